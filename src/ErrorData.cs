@@ -1,0 +1,4 @@
+public class ErrorData
+{
+    public delegate void OnErrorOccur(string descript);
+}

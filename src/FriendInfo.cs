@@ -1,0 +1,9 @@
+/// <summary>
+/// Pairs a social friend entry with the matching game user record.
+/// </summary>
+public class FriendInfo
+{
+	public PVPSdk.PVP.SocialFriend sf;
+
+	public GameUser gu;
+}

@@ -1,0 +1,39 @@
+using UnityEngine;
+
+public class SphereMove : MonoBehaviour
+{
+    public GameObject targetGO;
+    public float mvSpeed = 10.0f;
+    public float radius = -1.0f;
+    public Vector3 direct = Vector3.zero;
+
+    void Start()
+    {
+        // -1 means use the mesh's x size, which is the diameter and not the half width.
+        if(radius == -1.0f)
+        {
+            MeshFilter mf = GetComponent<MeshFilter>();
+            radius = mf.mesh.bounds.size.x;
+        }
+
+        if (targetGO != null)
+        {
+            direct = (targetGO.transform.position - transform.position).normalized;
+        }
+        else
+        {
+            direct = direct.normalized;
+        }
+    }
+
+    // Update is called once per frame
+    void Update()
+    {
+        float degree = Time.deltaTime * mvSpeed;
+        transform.position = transform.position + direct * degree;
+        // Turns the distance moved into a rolling angle using distance / (PI * radius) * 180; with
+        // radius 1 and a move of PI, the angle is 180 degrees.
+        float angle = degree / (Mathf.PI * radius) * 180.0f;
+        transform.rotation = transform.rotation * (Quaternion.AngleAxis(angle, Vector3.Cross(Vector3.up, direct)));
+    }
+}
