@@ -52,7 +52,7 @@ public class FinishGuide : BasePanel
         MazeRole r = role.GetComponent<MazeRole>();
         // Disabling MazeRole keeps the copy from acting as a live player; it is only posed.
         r.enabled = false;
-        r.PlayAnim(AnimType.Win);
+        r.PlayAnim(MazeRole.STATUS_WIN);
         role.transform.parent = parent.transform;
         game.mazeWay.target.ChangeParent(r.gameObject, Vector3.zero);
        

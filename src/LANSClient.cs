@@ -1,4 +1,5 @@
 using UnityEngine;
+using System;
 using System.Collections;
 using System.Net;
 using System.Net.Sockets;
@@ -124,7 +125,7 @@ public class LANSClient
 		if(m_pPlayClt.GetStream().CanWrite)
 		{	
 
-			Serializer.SerializeWithLengthPrefix(m_pPlayClt.GetStream(), info, PrefixStyle.Base128);
+			Serializer.SerializeWithLengthPrefix(m_pPlayClt.GetStream(), info, PrefixStyle.Fixed32);
 		}
 	}
 
@@ -138,7 +139,7 @@ public class LANSClient
 		}
 		if(m_pPlayClt.GetStream().CanRead)
 		{
-			return Serializer.DeserializeWithLengthPrefix<LocalEvent>(m_pPlayClt.GetStream(), PrefixStyle.Base128);
+			return Serializer.DeserializeWithLengthPrefix<LocalEvent>(m_pPlayClt.GetStream(), PrefixStyle.Fixed32);
 
 		}
 		return null;

@@ -114,6 +114,21 @@ public class MazeCell
         return null;
     }
 
+    //Spikeweed: the cell's trap and the animation window in which it hurts
+    public MazeWidget TriggerSpikeweed(out Vector2 range)
+    {
+        for (int i = 0; i < widgets.Count; i++)
+        {
+            if (widgets[i].type == MazeWidget.Type.TRAP)
+            {
+                range = widgets[i].hurtRange;
+                return widgets[i];
+            }
+        }
+        range = Vector2.zero;
+        return null;
+    }
+
     //MC Block Trigger Active
     public bool TriggerActive()
     {

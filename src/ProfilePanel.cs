@@ -182,7 +182,7 @@ public class ProfilePanel : BasePanel {
 
 	private void OnLoginResponse(NetWorkManager.ResponseType type,bool isSuccessful)
 	{
-		if (type == NetWorkManager.ResponseType.Login) {
+		if (type == NetWorkManager.ResponseType.LOGIN) {
 			WaitingPanel.HideWaiting ();
 			if (!isSuccessful) {
 				DialogPanel.ShowDialog(gameObject.transform.parent.gameObject, DialogPanel.Mode.Single, Localization.getLocalString("txtDisConnect","Connect Failed!"), delegate(DialogPanel.Response response) {

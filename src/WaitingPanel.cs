@@ -1,0 +1,51 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// Full-screen "please wait" overlay while a login or a match is being set up. One at a time.
+/// </summary>
+public class WaitingPanel : MonoBehaviour
+{
+	/// <summary>
+	/// The overlay on screen, or null.
+	/// </summary>
+	public static WaitingPanel instance;
+
+	public Text tipText;
+
+	/// <summary>
+	/// Shows the overlay under parent (moving it there if it is already shown). A tip replaces
+	/// the overlay's own text; null keeps it.
+	/// </summary>
+	public static void ShowWaiting(GameObject parent, string tip = null)
+	{
+		if (instance == null)
+		{
+			GameObject go = Instantiate(Resources.Load(GameRes.UI_WAITING)) as GameObject;
+			instance = go.GetComponent<WaitingPanel>();
+		}
+		instance.transform.SetParent(parent.transform, false);
+		if (tip != null)
+		{
+			instance.tipText.text = tip;
+		}
+	}
+
+	public static void HideWaiting()
+	{
+		if (instance != null)
+		{
+			Destroy(instance.gameObject);
+			instance = null;
+		}
+	}
+
+	void OnDestroy()
+	{
+		// Also gone when its scene unloads.
+		if (instance == this)
+		{
+			instance = null;
+		}
+	}
+}

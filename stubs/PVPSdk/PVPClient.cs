@@ -1,0 +1,145 @@
+// Stand-in for the online game service's client SDK (PVPSdk.PVP): player sign-in and connection, lobby matching,
+// rooms, leaderboards and the data types of the handler signatures. See PVPGlobal.cs.
+using System;
+using System.Collections.Generic;
+using PVPSdk.Leaderboards;
+
+namespace PVPSdk.PVP
+{
+    public class Player
+    {
+        public ulong playerId { get; internal set; }
+        public LoginType loginType { get; internal set; }
+        public string name { get; internal set; }
+        public string avatar { get; internal set; }
+
+        /// <summary>Signs in this device's guest account (made on first use); answers
+        /// autoLoginOrRegisterResponseHandler(0).</summary>
+        public static bool OpAutoLogin(int connectTimeout, int timeout)
+        {
+            PVPGlobal.handlerRegister.autoLoginOrRegisterResponseHandler?.Invoke(StandInServer.Login(LoginType.Guest, null));
+            return true;
+        }
+
+        /// <summary>Guest: this device's account; Facebook: the account of that token (needs one). Answers
+        /// loginOrRegisterResponseHandler(0), or ERR_BAD_LOGIN for another type or an empty token.</summary>
+        public static bool OpLoginOrRegister(LoginType type, string account, string password, string facebookToken,
+            long facebookExpire, int connectTimeout, int timeout)
+        {
+            PVPGlobal.handlerRegister.loginOrRegisterResponseHandler?.Invoke(StandInServer.Login(type, facebookToken));
+            return true;
+        }
+
+        /// <summary>Answers startConnectToGameServerEventHandler, then connectedToGameServerEventHandler(0), or
+        /// (ERR_NOT_LOGGED_IN) when this player is not the signed-in one.</summary>
+        public bool OpConnectGameServer()
+        {
+            PVPGlobal.handlerRegister.startConnectToGameServerEventHandler?.Invoke();
+            bool ok = PVPGlobal.player == this;
+            if (ok) StandInServer.Connect(playerId);
+            PVPGlobal.handlerRegister.connectedToGameServerEventHandler?.Invoke(ok ? 0 : StandInServer.ERR_NOT_LOGGED_IN);
+            return ok;
+        }
+
+        /// <summary>Signs out: leaves room, lobby and any open match, forgets the custom data copy.</summary>
+        public bool OpLoginOut()
+        {
+            if (PVPGlobal.player != this) return false;
+            StandInServer.Logout();
+            return true;
+        }
+    }
+
+    public class Lobby
+    {
+        public int lobbyId { get; private set; }
+
+        internal Lobby(int lobbyId) { this.lobbyId = lobbyId; }
+
+        /// <summary>Enters the lobby and opens a match request, answered roomMatchOpponentResponseHandler(0,
+        /// false, empty): no opponent is ever there, so it stays open until cancelled.</summary>
+        public static bool OpMatchOpponentWithLobbyId(int lobbyId, int score, int minScore, int maxScore, int time,
+            int minSpeed, int maxSpeed, int gameMode, int extra, int versionCode)
+        {
+            if (!StandInServer.IsConnected) return false;
+            PVPGlobal.lobby = new Lobby(lobbyId);
+            StandInServer.matchOpen = true;
+            PVPGlobal.handlerRegister.roomMatchOpponentResponseHandler?.Invoke(0, false, new List<PlayerMiniInfo>());
+            return true;
+        }
+
+        /// <summary>Closes the open match request, which finishes without opponent:
+        /// roomMatchOpponentFinishedBroadcastHandler(ERR_MATCH_CANCELLED). False when none is open.</summary>
+        public bool OpCancelMatchOpnnent(int timeout)
+        {
+            if (!StandInServer.IsConnected || !StandInServer.matchOpen) return false;
+            StandInServer.matchOpen = false;
+            PVPGlobal.handlerRegister.roomMatchOpponentFinishedBroadcastHandler?.Invoke(StandInServer.ERR_MATCH_CANCELLED);
+            return true;
+        }
+    }
+
+    /// <summary>A game room; none is ever formed here, as no match completes.</summary>
+    public class Room
+    {
+        public class MemberInfo { }
+
+        /// <summary>Member ids in the server's random order; the first is the host.</summary>
+        public readonly List<ulong> randomSequence = new List<ulong>();
+
+        /// <summary>Answers leaveRoomResponseHandler(0), or (ERR_NOT_IN_ROOM) if this is not the current room.</summary>
+        public bool OpLeaveRoom(int timeout = 5)
+        {
+            bool ok = PVPGlobal.room == this;
+            if (ok) PVPGlobal.room = null;
+            PVPGlobal.handlerRegister.leaveRoomResponseHandler?.Invoke(ok ? 0 : StandInServer.ERR_NOT_IN_ROOM);
+            return true;
+        }
+
+        /// <summary>Sends to the other members; none is online, so the message reaches no one.</summary>
+        public bool OpSendNewMessage(int type, byte[] data, int timeout)
+        {
+            return PVPGlobal.room == this && StandInServer.IsConnected;
+        }
+    }
+
+    public static class Leaderboard
+    {
+        /// <summary>Answers leaderboardGetListResponseHandler(0, page): scores best first (ties by player id),
+        /// ranks from 1, the page from start for length entries (negative: the whole list). Friends holds only
+        /// the player (nobody has friends here); Country is the world list.</summary>
+        public static bool OpLeaderboardGetList(string leaderboardId, SpatialDimension spatial, TimeDimension time,
+            int start, int length, int connectTimeout, int timeout)
+        {
+            if (!StandInServer.IsConnected) return false;
+            PVPGlobal.handlerRegister.leaderboardGetListResponseHandler?.Invoke(0, StandInServer.LeaderboardPage(leaderboardId,
+                spatial == SpatialDimension.Friends, start, length));
+            return true;
+        }
+
+        /// <summary>Sets (TotalScore) or adds to (AddScore) the player's score; no answer.</summary>
+        public static bool OpLeaderboardSubmitScore(string leaderboardId, uint score, UpdateType type, int lobbyId, int timeout)
+        {
+            if (!StandInServer.IsConnected) return false;
+            StandInServer.SubmitScore(leaderboardId, score, type);
+            return true;
+        }
+    }
+
+    public class SocialChallengeInfo
+    {
+        public ulong challengePlayerId;
+        public string key;
+    }
+
+    public class RoomNewMessage
+    {
+        public byte[] message;
+    }
+
+    public class SocialFriend { }
+    public class SocialStranger { }
+    public class NewCustomData { }
+    public class UpdateAppPlayerInfoResult { }
+    public class ReceivedProtoEventArgs : EventArgs { }
+}

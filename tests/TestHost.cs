@@ -1,0 +1,30 @@
+using System.Collections.Generic;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+// The engine stand-in is one static world, so tests run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>Puts the engine stand-in into a fresh state for a test and keeps what it prints.</summary>
+static class TestHost
+{
+    public static readonly List<string> Lines = new List<string>();
+
+    public static void Begin([System.Runtime.CompilerServices.CallerFilePath] string here = "")
+    {
+        EngineHost.ResourcesPath = Path.Combine(Path.GetDirectoryName(here), "..", "Resources");
+        EngineHost.DataPath = Path.Combine(Path.GetTempPath(), "maze-tests-" + System.Environment.ProcessId);
+        EngineHost.Reset();
+        PlayerPrefs.DeleteAll();
+        Lines.Clear();
+        EngineHost.Output = Lines.Add;
+        InitScript.InitAll();
+    }
+
+    /// <summary>Lines the loop logged for exceptions thrown in scripts.</summary>
+    public static List<string> Exceptions()
+    {
+        return Lines.FindAll(l => l.StartsWith("[exception]") || l.StartsWith("[error]"));
+    }
+}
