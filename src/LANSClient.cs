@@ -305,13 +305,13 @@ public class LANSClient
 	private void ThreadTCPRoomReceived()
 	{
 		NetWorkUtil.Log("LANS-Client: Start Receive TCP Data !!");
+		TcpClient mine = m_pPlayClt = new TcpClient();	// this thread's connection, until EventJoinHost/EventLeaveHost replace it
 		try
 		{
-			m_pPlayClt = new TcpClient();
 			m_pPlayClt.Connect(RoomLHost.GetEndPoint());
 			EventSendTCPServiceData(((LANSPlayer)m_aPlayers[0]).BuildEvent(LocalMsgType.JOIN, System.Text.Encoding.Default.GetBytes(GameUser.Instance().name)));
 
-			while(IsInRoom && IsRunning)
+			while(IsInRoom && IsRunning && m_pPlayClt == mine)
 			{
 				if(NetWorkUtil.IsOnline(ref m_pPlayClt))
 				{
@@ -352,7 +352,7 @@ public class LANSClient
 		}
 		catch(System.Exception error)
 		{
-			if(onInRoomError != null)
+			if(onInRoomError != null && m_pPlayClt == mine)	// a room left on purpose is no error
 			{
 				onInRoomError(string.Format("LANS-Client-ReceiveTCPData-ERROR: {0}",error.Message));
 			}

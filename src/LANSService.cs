@@ -300,8 +300,8 @@ public class LANSService
         NetWorkUtil.Log("LANS-Service: Start Broadcasting Room !!");
         try
         {
-            m_pBroadcastClt = new UdpClient(new IPEndPoint(IPAddress.Any, 0)); // Any IP(random one), port 0 (random port)
-            IPEndPoint endPoint = new IPEndPoint(IPAddress.Broadcast, c_iLOCAL_PORT);
+            m_pBroadcastClt = new UdpClient(new IPEndPoint(IPAddress.Any, 0)) { EnableBroadcast = true }; // Any IP(random one), port 0 (random port)
+            IPEndPoint endPoint = new IPEndPoint(IPAddress.Parse(Environment.GetEnvironmentVariable("MAZE_LAN_BROADCAST") ?? IPAddress.Broadcast.ToString()), c_iLOCAL_PORT); // MAZE_LAN_BROADCAST: where the room is announced
 
             while (IsBroadcast && IsRunning)
             {
@@ -393,7 +393,7 @@ public class LANSService
         }
         catch (Exception ex)
         {
-            if (onEnterRoomError != null)
+            if (onEnterRoomError != null && m_aPlayers != null) // no error once EventShutDown has closed the room
                 onEnterRoomError(string.Format("LANS-Service-RoomGate-ERROR: {0}", ex.Message));
         }
         finally
@@ -507,7 +507,7 @@ public class LANSService
         }
         catch (Exception ex)
         {
-            if (onInRoomError != null)
+            if (onInRoomError != null && m_aPlayers != null) // no error once EventShutDown has closed the room
                 onInRoomError(string.Format("LANS-Service-RoomMgr-ERROR :{0}", ex.Message));
         }
         finally

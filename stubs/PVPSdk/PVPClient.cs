@@ -63,18 +63,19 @@ namespace PVPSdk.PVP
         {
             if (!StandInServer.IsConnected) return false;
             PVPGlobal.lobby = new Lobby(lobbyId);
-            StandInServer.matchOpen = true;
+            StandInServer.OpenMatch = new StandInServer.MatchRequest { lobbyId = lobbyId, score = score, minScore = minScore,
+                maxScore = maxScore, time = time, versionCode = versionCode };
             PVPGlobal.handlerRegister.roomMatchOpponentResponseHandler?.Invoke(0, false, new List<PlayerMiniInfo>());
             return true;
         }
 
-        /// <summary>Closes the open match request, which finishes without opponent:
-        /// roomMatchOpponentFinishedBroadcastHandler(ERR_MATCH_CANCELLED). False when none is open.</summary>
+        /// <summary>Closes the open match request. The server answers a cancel on its own response
+        /// (RoomCancelMatchOpponentResonseHandler, which the game does not register), not with the match-finished
+        /// broadcast, which reports a search that ended by itself. False when none is open.</summary>
         public bool OpCancelMatchOpnnent(int timeout)
         {
-            if (!StandInServer.IsConnected || !StandInServer.matchOpen) return false;
-            StandInServer.matchOpen = false;
-            PVPGlobal.handlerRegister.roomMatchOpponentFinishedBroadcastHandler?.Invoke(StandInServer.ERR_MATCH_CANCELLED);
+            if (!StandInServer.IsConnected || StandInServer.OpenMatch == null) return false;
+            StandInServer.OpenMatch = null;
             return true;
         }
     }

@@ -13,7 +13,7 @@ namespace PVPSdk
     {
         /// <summary>Error codes of the answers (0 is success).</summary>
         public const int ERR_BAD_LOGIN = 1001, ERR_NOT_LOGGED_IN = 1002, ERR_PLAYER_NOT_FOUND = 1003, ERR_PLAYER_OFFLINE = 1004,
-            ERR_NO_SUCH_CHALLENGE = 1005, ERR_MATCH_CANCELLED = 1006, ERR_NOT_IN_ROOM = 1007;
+            ERR_NO_SUCH_CHALLENGE = 1005, ERR_NOT_IN_ROOM = 1007;
 
         class Account
         {
@@ -28,7 +28,15 @@ namespace PVPSdk
         static readonly Dictionary<string, Dictionary<ulong, uint>> boards = new Dictionary<string, Dictionary<ulong, uint>>();
         static ulong nextId = 100001, connectedId;
         static int challengeCount;
-        internal static bool matchOpen;
+
+        /// <summary>A match request as the server holds it: the lobby and the window the player asked for.</summary>
+        public class MatchRequest
+        {
+            public int lobbyId, score, minScore, maxScore, time, versionCode;
+        }
+
+        /// <summary>The signed-in player's open match request, or null (none open).</summary>
+        public static MatchRequest OpenMatch { get; internal set; }
 
         /// <summary>The signed-in player holds a game-server connection.</summary>
         internal static bool IsConnected { get { return PVPGlobal.player != null && connectedId == PVPGlobal.player.playerId; } }
@@ -56,7 +64,19 @@ namespace PVPSdk
             PVPGlobal.lobby = null;
             PVPGlobal.localAppPlayer.customData = new Dictionary<string, byte[]>();
             connectedId = 0;
-            matchOpen = false;
+            OpenMatch = null;
+        }
+
+        /// <summary>Stand-in only, for tests and the start: the connection to the game server breaks, as when the
+        /// network goes. The player stays signed in but leaves room, lobby and any open match, and
+        /// gameServerNetworkErrorEventHandler is raised. Nothing in the game calls it.</summary>
+        public static void LoseConnection()
+        {
+            connectedId = 0;
+            PVPGlobal.room = null;
+            PVPGlobal.lobby = null;
+            OpenMatch = null;
+            PVPGlobal.handlerRegister.gameServerNetworkErrorEventHandler?.Invoke();
         }
 
         internal static Dictionary<string, byte[]> CustomData(ulong playerId)

@@ -56,6 +56,10 @@ namespace UnityEngine
             set { dataPath = value; }
         }
 
+        /// <summary>The address Network.player answers; null (default) looks up this host's own. A test gives each
+        /// in-process LANSClient its own loopback address with it.</summary>
+        public static string IpAddress { get; set; }
+
         public static void RegisterScene(string name, Action build) { scenes[name] = build; }
 
         /// <summary>Loads a scene at once: destroys what is not kept across loads, then runs the scene's builder.</summary>
@@ -150,7 +154,7 @@ namespace UnityEngine
             coroutines.RemoveAll(c => c.done);
         }
 
-        /// <summary>For tests: destroys every object, clears coroutines, input, pending loads, time and random.
+        /// <summary>For tests: destroys every object, clears coroutines, input, pending loads, time, random and IpAddress.
         /// Scene registrations and PlayerPrefs stay.</summary>
         public static void Reset()
         {
@@ -158,7 +162,7 @@ namespace UnityEngine
             objects.Clear(); behaviours.Clear(); colliders.Clear(); animators.Clear();
             foreach (var c in coroutines) c.done = true;
             coroutines.Clear(); toDestroy.Clear();
-            pendingScene = null; pendingOp = null; activeScene = ""; QuitRequested = false;
+            pendingScene = null; pendingOp = null; activeScene = ""; QuitRequested = false; IpAddress = null;
             Input.Clear(); Time.Clear(); Random.Reset(); Physics.Clear(); Resources.ClearCache();
         }
 
@@ -241,6 +245,8 @@ namespace UnityEngine
             }
         }
 
-        internal static void Emit(string line) { Output?.Invoke(line); }
+        static readonly object emitLock = new object();
+        /// <summary>Debug.Log may be called from any thread (the local-network threads log), so lines go out one at a time.</summary>
+        internal static void Emit(string line) { lock (emitLock) Output?.Invoke(line); }
     }
 }

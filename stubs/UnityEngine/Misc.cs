@@ -167,7 +167,7 @@ namespace UnityEngine
     /// <summary>Legacy networking: only this host's own address.</summary>
     public static class Network
     {
-        public static NetworkPlayer player { get { return new NetworkPlayer { ipAddress = OwnAddress() ?? "127.0.0.1" }; } }
+        public static NetworkPlayer player { get { return new NetworkPlayer { ipAddress = EngineHost.IpAddress ?? OwnAddress() ?? "127.0.0.1" }; } }
 
         /// <summary>First IPv4 address of an up, non-loopback interface, or null.</summary>
         internal static string OwnAddress()

@@ -1,0 +1,222 @@
+using System.Collections.Generic;
+using PVPSdk;
+using PVPSdk.Leaderboards;
+using PVPSdk.PVP;
+using UnityEngine;
+using Xunit;
+
+/// <summary>The online jobs through NetWorkManager over the game-service and sign-in stand-ins.</summary>
+public class OnlineTests
+{
+    readonly List<string> responses = new List<string>();
+
+    /// <summary>A fresh engine, signed out, and a NetWorkManager joined as a scene holds it; its onResponse
+    /// answers are kept as "TYPE ok".</summary>
+    NetWorkManager Join()
+    {
+        TestHost.Begin();
+        PVPGlobal.player?.OpLoginOut();
+        NetWorkManager.IsGameGuide = NetWorkManager.IsGameBot = NetWorkManager.IsGameLocal = false;
+        var mgr = new GameObject("NetWorkManager").AddComponent<NetWorkManager>();
+        mgr.onResponse += (type, ok) => responses.Add(type + " " + ok);
+        return mgr;
+    }
+
+    [Fact]
+    public void LoginConnectsReportsANetworkErrorAndLogsOut()
+    {
+        var mgr = Join();
+        mgr.EventAutoLogin();
+        Assert.True(NetWorkManager.IsConnectPVP);
+        Assert.Equal(LoginType.Guest, NetWorkManager.GetPlayer().loginType);
+
+        StandInServer.LoseConnection();
+        Assert.False(NetWorkManager.IsConnectPVP);
+
+        mgr.EventLogin();
+        Assert.True(NetWorkManager.IsConnectPVP);
+        mgr.EventLoginOut();
+        Assert.Null(NetWorkManager.GetPlayer());
+        Assert.Equal(new[] { "LOGIN True", "NetWork False", "LOGIN True" }, responses);
+    }
+
+    [Fact]
+    public void CloudSaveIsReadBackAfterAFacebookLogin()
+    {
+        var mgr = Join();
+        GameUser.OriginFill();
+        GameUser.Instance().gold = 77;
+        GameUser.Instance().winCount = 4;
+        mgr.EventLoginFacebook("token-cloud", 0);
+        GameUser.Save();
+        string name = NetWorkManager.GetPlayer().name;
+
+        GameUser.Clear();
+        mgr.EventLoginOut();
+        mgr.EventLoginFacebook("token-cloud", 0);
+        Assert.True(GameUser.ReadFromNet());
+        var user = GameUser.Instance();
+        Assert.Equal(new object[] { 77, 4, true, name }, new object[] { user.gold, user.winCount, user.facebookUser, user.name });
+    }
+
+    static T Add<T>(string name, Transform parent) where T : Component
+    {
+        var go = new GameObject(name);
+        go.transform.SetParent(parent, false);
+        return go.AddComponent<T>();
+    }
+
+    [Fact]
+    public void FacebookLoginFailsWithADialogAndLogoutClearsTheUser()
+    {
+        var mgr = Join();
+        mgr.EventAutoLogin();
+        EngineHost.RegisterScene("Login", () => { });
+        // The menu's parts that ProfilePanel uses: the UIManager (back key, gold counter, top bar) and the
+        // panel's view under the Canvas, made active by UIManager as the menu scene opens it.
+        var canvas = new GameObject("Canvas").AddComponent<RectTransform>();
+        var view = Add<RectTransform>("profilePanel", canvas);
+        view.gameObject.SetActive(false);
+        var panel = view.gameObject.AddComponent<ProfilePanel>();
+        panel.m_txName = Add<UnityEngine.UI.Text>("name", view);
+        panel.m_txWinCount = Add<UnityEngine.UI.Text>("win", view);
+        panel.m_txLostCount = Add<UnityEngine.UI.Text>("lost", view);
+        panel.m_txWinRateCount = Add<UnityEngine.UI.Text>("rate", view);
+        panel.m_txWinRote = Add<UnityEngine.UI.Text>("rote", view);
+        panel.m_RoteCountImage = Add<Transform>("roteImage", view);
+        panel.m_btnFbLogin = Add<Transform>("fbLogin", view).gameObject;
+        panel.m_btnFbLogout = Add<Transform>("fbLogout", view).gameObject;
+        var menu = new GameObject("UIManager");
+        menu.SetActive(false);
+        var ui = menu.AddComponent<UIManager>();
+        ui.kbl = menu.AddComponent<KeyBoardListener>();
+        ui.GoldsGrow = menu.AddComponent<GoldGrow>();
+        ui.GoldsGrow.goldText = Add<UnityEngine.UI.Text>("gold", canvas);
+        ui.GoldsGrow.addBtn = new GameObject("add");
+        ui.topPanel = menu.AddComponent<TopPanel>();
+        ui.topPanel.goldGrow = ui.GoldsGrow;
+        ui.mainPanel = Add<RectTransform>("mainPanel", canvas);
+        ui.panels = new[] { ui.mainPanel.gameObject, view.gameObject };
+        UIManager.showPanel = "profilePanel";
+        menu.SetActive(true);
+        EngineHost.Step();
+        Assert.True(view.gameObject.activeSelf);
+
+        panel.OnFacebook();
+        Assert.NotNull(WaitingPanel.instance);
+        EngineHost.Run(0.1f);
+        Assert.Null(WaitingPanel.instance);
+        Assert.Equal("Connect Failed!", Object.FindObjectOfType<DialogPanel>().mText.text);
+
+        GameUser.Instance().gold = 50;
+        GameUser.Save();
+        AchieveSystem.WriteAchieve(AchieveSystem.FstWon);
+        panel.OnFacebookLogout();
+        Assert.Equal(0, GameUser.Instance().gold);
+        Assert.Equal("", Storage.ReadConfig("infos") + Storage.ReadConfig("achieve_" + AchieveSystem.FstWon));
+        Assert.Null(NetWorkManager.GetPlayer());
+        Assert.Equal("Login", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+        Assert.Empty(TestHost.Exceptions());
+    }
+
+    [Fact]
+    public void MatchingStaysOpenUntilCancelled()
+    {
+        var mgr = Join();
+        mgr.EventAutoLogin();
+        responses.Clear();
+        Assert.True(mgr.EventMatchingGame(InitScript.versionCode));
+        EngineHost.Run(30);
+        Assert.NotNull(StandInServer.OpenMatch);
+        Assert.True(NetWorkManager.IsPlayerMatched);
+
+        Assert.True(mgr.EventStopMatchingGame());
+        Assert.Null(StandInServer.OpenMatch);
+        Assert.False(NetWorkManager.IsPlayerMatched);
+        Assert.Empty(responses);
+        Assert.Empty(TestHost.Exceptions());
+    }
+
+    [Fact]
+    public void LeaderboardKeepsTheSubmittedScore()
+    {
+        var mgr = Join();
+        mgr.EventAutoLogin();
+        ulong me = NetWorkManager.GetPlayer().playerId;
+        LeaderboardData page = null;
+        mgr.onUpdateLeaderboard += d => page = d;
+
+        Assert.True(mgr.SubmitLeaderboard(42));
+        Assert.True(mgr.GetGlobalLeaderboardList(0, 10));
+        Assert.Equal(42u, page.entries.Find(e => e.playerId == me).score);
+        Assert.True(mgr.GetFriendsLeaderboardList());
+        var only = Assert.Single(page.entries);
+        Assert.Equal(new object[] { me, 42u, 1 }, new object[] { only.playerId, only.score, only.rank });
+    }
+
+    [Fact]
+    public void FriendsAndChallengesGetTheServersAnswers()
+    {
+        var mgr = Join();
+        mgr.EventAutoLogin();
+        responses.Clear();
+        List<SocialFriend> friends = null;
+        AppPlayerInfo info = null;
+        mgr.onUpdateFriendList += l => friends = l;
+        mgr.onUpdatePlayerInfo += i => info = i;
+
+        Assert.True(mgr.EventDownloadFriendsInfo());
+        Assert.Empty(friends);
+        ulong me = NetWorkManager.GetPlayer().playerId;
+        mgr.GetPlayerInfo(me.ToString());
+        Assert.Equal(me, info.playerId);
+
+        // The challenged friend is not online: the server cancels the challenge.
+        Assert.True(mgr.SubmitChallengeToFriend(555));
+        mgr.ResetChallenge();
+        // A friend's challenge arrives, as the server broadcasts it; taking it up finds the challenger gone.
+        PVPGlobal.handlerRegister.socialReceivedChallengeBroadcastHandler(0, new SocialChallengeInfo { challengePlayerId = 556, key = "k1" });
+        mgr.AnswerChallengeToFriend(true);
+        mgr.CancelChallenge();
+        Assert.Equal(new[] { "FRIENDS_MATCH False", "FRIENDS_CHALLENGE True", "FRIENDS_MATCH False" }, responses);
+    }
+
+    [Theory]
+    [InlineData(3, 0, 13)]
+    [InlineData(25, 15, 35)]
+    public void MatchWindowIsCentredOnTheWinsAndFlooredAtZero(int wins, int min, int max)
+    {
+        var mgr = Join();
+        mgr.EventAutoLogin();
+        GameUser.Instance().winCount = wins;
+        mgr.EventMatchingGame(InitScript.versionCode);
+        var m = StandInServer.OpenMatch;
+        // The remote config answers nothing here, so the range (10) and time (5) are the code's defaults.
+        Assert.Equal(new[] { NetWorkManager.lobbyID, wins, min, max, 5, InitScript.versionCode },
+            new[] { m.lobbyId, m.score, m.minScore, m.maxScore, m.time, m.versionCode });
+    }
+
+    [Fact]
+    public void ChallengeIsTakenOnlyWhenNothingIsPendingOrItMatchesThePendingOne()
+    {
+        var mgr = Join();
+        bool Receives(ulong from, string key)
+        {
+            responses.Clear();
+            PVPGlobal.handlerRegister.socialReceivedChallengeBroadcastHandler(0, new SocialChallengeInfo { challengePlayerId = from, key = key });
+            return responses.Contains("FRIENDS_CHALLENGE True");
+        }
+
+        Assert.True(Receives(7, "a"));      // nothing pending: taken and cached
+        Assert.True(Receives(8, "a"));      // the cached key again
+        Assert.False(Receives(7, "b"));     // another key while one is cached
+        mgr.ResetChallenge();
+        mgr.targetPlayerID = 9;
+        Assert.False(Receives(7, "c"));     // not the player just challenged
+        Assert.True(Receives(9, "d"));      // the player just challenged
+        mgr.ResetChallenge();
+        NetWorkManager.IsGameGuide = true;
+        Assert.False(Receives(7, "e"));     // the guide takes no challenge
+        NetWorkManager.IsGameGuide = false;
+    }
+}
