@@ -139,7 +139,7 @@ public class FinishPanel : BasePanel
     {
         if (shareTex != null)
         {
-            shareGO.GetComponentInChildren<RawImage>().texture = null;
+            shareGO.GetComponentInChildren<RawImage>(true).texture = null;
             // The screenshot texture is a runtime object, so it is released here and not left for
             // scene unload.
             DestroyObject(shareTex);

@@ -28,3 +28,21 @@ static class TestHost
         return Lines.FindAll(l => l.StartsWith("[exception]") || l.StartsWith("[error]"));
     }
 }
+
+/// <summary>Plays typed commands as the start reads them, e.g. Play("swipe up", "wait 2").</summary>
+static class Hands
+{
+    public static void Play(params string[] lines)
+    {
+        foreach (string line in lines)
+            Program.Command(line.Split(' '));
+    }
+
+    /// <summary>Registers the start's scenes and loads one, as the start does.</summary>
+    public static void Load(string scene)
+    {
+        Scenes.RegisterAll();
+        EngineHost.LoadScene(scene);
+        EngineHost.Step();
+    }
+}

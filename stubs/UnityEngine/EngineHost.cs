@@ -71,8 +71,10 @@ namespace UnityEngine
                 Debug.LogError("Scene '" + name + "' couldn't be loaded because it has not been registered.");
                 return;
             }
-            foreach (var g in objects.ToArray())
-                if (!g.destroyed && g.tf.par == null && !g.keep) DestroyNow(g);
+            var old = objects.Where(g => !g.destroyed && g.tf.par == null && !g.keep).ToArray();
+            // as the engine unloads a scene: every script is disabled before any object of it is destroyed
+            foreach (var g in old) DisableTree(g);
+            foreach (var g in old) DestroyNow(g);
             activeScene = name;
             build();
             if (pendingOp != null) { pendingOp.isDone = true; pendingOp = null; }
@@ -228,12 +230,17 @@ namespace UnityEngine
             if (b is MonoBehaviour m) { StopCoroutines(m, null); if (b.awoken) Messages.Call(b, "OnDestroy"); }
         }
 
+        static void DisableTree(GameObject root)
+        {
+            foreach (var t in root.GetComponentsInChildren<Transform>(true))
+                foreach (var b in t.gameObject.comps.OfType<Behaviour>().ToArray())
+                    if (b.isOn) { b.isOn = false; Messages.Call(b, "OnDisable"); }
+        }
+
         static void DestroyTree(GameObject root)
         {
             var all = root.GetComponentsInChildren<Transform>(true).Select(t => t.gameObject).ToArray();
-            foreach (var g in all)
-                foreach (var b in g.comps.OfType<Behaviour>().ToArray())
-                    if (b.isOn) { b.isOn = false; Messages.Call(b, "OnDisable"); }
+            DisableTree(root);
             foreach (var g in all)
                 foreach (var b in g.comps.OfType<Behaviour>().ToArray()) Shutdown(b);
             root.tf.par?.kids.Remove(root.tf);

@@ -1,0 +1,187 @@
+// The start: builds the first scene (first argument; Login by default) and reads the player's hands from
+// standard input, one command a line, printing the game's output as it goes. Each command runs at least one
+// frame of 0.02 s. At the end of input the program ends.
+//
+//   swipe up|down|left|right   finger down at the screen centre (one frame), moved 200 px that way (one frame),
+//                              then held there; a finger still held from before is lifted first (one frame)
+//   release                    lift the finger
+//   back                       the back key (Escape)
+//   press <object> <Method> [arg]
+//                              a button's click: calls the public method of that name on the components of the
+//                              object (a name or a path such as Canvas/FinishPanel, inactive ones too; "(Clone)"
+//                              may be left off); arg is converted to the parameter's type: int, float, bool,
+//                              string or a GameObject by name
+//   wait <seconds>             runs the game for that much time
+//   scene <name>               loads a scene: Login, MazeGame, MazeGameSingle, MazeGameOnline
+//   quit                       ends the program
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+
+public static class Program
+{
+    static readonly Vector2 centre = new Vector2(Screen.width / 2, Screen.height / 2);
+    static bool held;
+    static Vector2 fingerAt;
+
+    public static void Main(string[] args)
+    {
+        Scenes.RegisterAll();
+        EngineHost.LoadScene(args.Length > 0 ? args[0] : "Login");
+        EngineHost.Step();
+
+        string line;
+        while (!EngineHost.QuitRequested && (line = Console.ReadLine()) != null)
+        {
+            string[] words = line.Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
+            if (words.Length == 0 || words[0].StartsWith("#"))
+                continue;
+            Console.WriteLine("> " + line.Trim());
+            if (words[0] == "quit")
+                break;
+            Command(words);
+        }
+    }
+
+    /// <summary>Carries out one command and runs one frame (the tests drive the game through it too).</summary>
+    public static void Command(params string[] words)
+    {
+        if (!Run(words))
+            Console.WriteLine("unknown command: " + string.Join(" ", words));
+        EngineHost.Step();
+    }
+
+    // Carries out one command; the caller then runs one frame.
+    static bool Run(string[] w)
+    {
+        switch (w[0])
+        {
+            case "swipe":
+                Vector2 way = Way(w.Length > 1 ? w[1] : "");
+                if (way == Vector2.zero)
+                    return false;
+                if (held)
+                    Release();
+                EngineHost.SetTouch(TouchPhase.Began, centre);
+                EngineHost.Step();
+                fingerAt = centre + way * 200;
+                EngineHost.SetTouch(TouchPhase.Moved, fingerAt);
+                held = true;
+                return true;
+            case "release":
+                if (held)
+                    EngineHost.SetTouch(TouchPhase.Ended, fingerAt);
+                held = false;
+                return true;
+            case "back":
+                EngineHost.PressKey(KeyCode.Escape);
+                return true;
+            case "press":
+                if (w.Length < 3)
+                    return false;
+                Press(w[1], w[2], w.Length > 3 ? string.Join(" ", w.Skip(3)) : null);
+                return true;
+            case "wait":
+                float seconds;
+                if (w.Length < 2 || !float.TryParse(w[1], NumberStyles.Float, CultureInfo.InvariantCulture, out seconds))
+                    return false;
+                EngineHost.Run(seconds);
+                return true;
+            case "scene":
+                if (w.Length < 2)
+                    return false;
+                held = false;
+                EngineHost.ClearTouch();
+                EngineHost.LoadScene(w[1]);
+                return true;
+        }
+        return false;
+    }
+
+    static Vector2 Way(string name)
+    {
+        switch (name)
+        {
+            case "up": return Vector2.up;
+            case "down": return Vector2.down;
+            case "left": return Vector2.left;
+            case "right": return Vector2.right;
+        }
+        return Vector2.zero;
+    }
+
+    static void Release()
+    {
+        EngineHost.SetTouch(TouchPhase.Ended, fingerAt);
+        EngineHost.Step();
+        held = false;
+    }
+
+    static void Press(string objectName, string method, string arg)
+    {
+        GameObject target = FindObject(objectName);
+        if (target == null)
+        {
+            Console.WriteLine("no object " + objectName);
+            return;
+        }
+        int argCount = arg == null ? 0 : 1;
+        foreach (MonoBehaviour script in target.GetComponents<MonoBehaviour>())
+        {
+            MethodInfo m = script.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public)
+                .FirstOrDefault(x => x.Name == method && x.GetParameters().Length == argCount);
+            if (m == null)
+                continue;
+            object[] values = argCount == 0 ? null : new[] { Convert(arg, m.GetParameters()[0].ParameterType) };
+            try
+            {
+                m.Invoke(script, values);
+            }
+            catch (TargetInvocationException e)
+            {
+                Debug.LogException(e.InnerException);
+            }
+            return;
+        }
+        Console.WriteLine("no method " + method + (argCount == 0 ? "()" : "(arg)") + " on " + objectName);
+    }
+
+    static object Convert(string arg, Type type)
+    {
+        if (type == typeof(int)) return int.Parse(arg, CultureInfo.InvariantCulture);
+        if (type == typeof(float)) return float.Parse(arg, CultureInfo.InvariantCulture);
+        if (type == typeof(bool)) return bool.Parse(arg);
+        if (type == typeof(GameObject)) return FindObject(arg);
+        return arg;
+    }
+
+    /// <summary>
+    /// An object of the scene by name or by the end of its path ("(Clone)" may be left off), an active one
+    /// before an inactive one.
+    /// </summary>
+    public static GameObject FindObject(string nameOrPath)
+    {
+        GameObject active = GameObject.Find(nameOrPath);
+        if (active != null)
+            return active;
+        string[] parts = nameOrPath.Trim('/').Split('/');
+        IEnumerable<Transform> roots = UnityEngine.Object.FindObjectsOfType<Transform>().Select(t => t.root).Distinct();
+        foreach (Transform root in roots)
+            foreach (Transform t in root.GetComponentsInChildren<Transform>(true))
+            {
+                Transform p = t;
+                int i = parts.Length - 1;
+                while (i >= 0 && p != null && (p.name == parts[i] || p.name == parts[i] + "(Clone)"))
+                {
+                    p = p.parent;
+                    i--;
+                }
+                if (i < 0)
+                    return t.gameObject;
+            }
+        return null;
+    }
+}
