@@ -8,24 +8,36 @@
 //   back                       the back key (Escape)
 //   press <object> <Method> [arg]
 //                              a button's click: calls the public method of that name on the components of the
-//                              object (a name or a path such as Canvas/FinishPanel, inactive ones too; "(Clone)"
+//                              object or of the object itself (SetActive, as a plain panel's button does) (a name
+//                              or a path such as Canvas/FinishPanel, inactive ones too; "(Clone)"
 //                              may be left off); arg is converted to the parameter's type: int, float, bool,
-//                              string or a GameObject by name
+//                              string or a GameObject by name; where no object has that name, a class of the
+//                              game: the instance one of its static fields holds (press LANSGameMgr
+//                              EventEnterBroadcastPage reaches NetWorkManager.s_pLANSGameMgr) or a static method
 //   wait <seconds>             runs the game for that much time
 //   scene <name>               loads a scene: Login, MazeGame, MazeGameSingle, MazeGameOnline
 //   quit                       ends the program
+//
+// With MAZE_REALTIME=1 (a race over the local network, whose network threads keep the wall clock) the frames
+// keep running at the wall clock's pace while the next command is awaited, and `wait` lets that much time pass so.
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.Globalization;
 using System.Linq;
 using System.Reflection;
+using System.Threading;
 using UnityEngine;
+using Debug = UnityEngine.Debug;
 
 public static class Program
 {
     static readonly Vector2 centre = new Vector2(Screen.width / 2, Screen.height / 2);
     static bool held;
     static Vector2 fingerAt;
+    static readonly bool realTime = Environment.GetEnvironmentVariable("MAZE_REALTIME") == "1";
+    static float waitUntil;   // real time: no command is read before this game time
 
     public static void Main(string[] args)
     {
@@ -33,8 +45,11 @@ public static class Program
         EngineHost.LoadScene(args.Length > 0 ? args[0] : "Login");
         EngineHost.Step();
 
+        BlockingCollection<string> lines = new BlockingCollection<string>();
+        if (realTime)
+            new Thread(() => { string l; while ((l = Console.ReadLine()) != null) lines.Add(l); lines.CompleteAdding(); }) { IsBackground = true }.Start();
         string line;
-        while (!EngineHost.QuitRequested && (line = Console.ReadLine()) != null)
+        while (!EngineHost.QuitRequested && (line = realTime ? ReadPaced(lines) : Console.ReadLine()) != null)
         {
             string[] words = line.Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
             if (words.Length == 0 || words[0].StartsWith("#"))
@@ -44,6 +59,24 @@ public static class Program
                 break;
             Command(words);
         }
+        Environment.Exit(0);   // the local network's threads would keep the program alive
+    }
+
+    // Runs frames at the wall clock's pace until a command is there and a running wait is over; null at the end.
+    static string ReadPaced(BlockingCollection<string> lines)
+    {
+        Stopwatch clock = Stopwatch.StartNew();
+        float start = Time.realtimeSinceStartup;
+        while (!EngineHost.QuitRequested)
+        {
+            while (Time.realtimeSinceStartup - start < clock.Elapsed.TotalSeconds)
+                EngineHost.Step();
+            string line;
+            if (Time.realtimeSinceStartup >= waitUntil && (lines.TryTake(out line) || lines.IsCompleted))
+                return line;
+            Thread.Sleep(5);
+        }
+        return null;
     }
 
     /// <summary>Carries out one command and runs one frame (the tests drive the game through it too).</summary>
@@ -88,7 +121,10 @@ public static class Program
                 float seconds;
                 if (w.Length < 2 || !float.TryParse(w[1], NumberStyles.Float, CultureInfo.InvariantCulture, out seconds))
                     return false;
-                EngineHost.Run(seconds);
+                if (realTime)
+                    waitUntil = Time.realtimeSinceStartup + seconds;
+                else
+                    EngineHost.Run(seconds);
                 return true;
             case "scene":
                 if (w.Length < 2)
@@ -123,16 +159,22 @@ public static class Program
     static void Press(string objectName, string method, string arg)
     {
         GameObject target = FindObject(objectName);
-        if (target == null)
+        Type type = target == null ? typeof(MazeGame).Assembly.GetType(objectName) : null;
+        if (target == null && type == null)
         {
             Console.WriteLine("no object " + objectName);
             return;
         }
+        // A class without an object: the instance a static field of the game holds, else its static methods.
+        object held = type == null ? null : type.Assembly.GetTypes()
+            .SelectMany(t => t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+            .Where(f => f.FieldType == type).Select(f => f.GetValue(null)).FirstOrDefault(v => v != null);
+        IEnumerable<object> scripts = type == null ? target.GetComponents<MonoBehaviour>().Append<object>(target) : new[] { held };
         int argCount = arg == null ? 0 : 1;
-        foreach (MonoBehaviour script in target.GetComponents<MonoBehaviour>())
+        foreach (object script in scripts)
         {
-            MethodInfo m = script.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public)
-                .FirstOrDefault(x => x.Name == method && x.GetParameters().Length == argCount);
+            MethodInfo m = (type ?? script.GetType()).GetMethods(BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public)
+                .FirstOrDefault(x => x.Name == method && x.GetParameters().Length == argCount && (script != null || x.IsStatic));
             if (m == null)
                 continue;
             object[] values = argCount == 0 ? null : new[] { Convert(arg, m.GetParameters()[0].ParameterType) };

@@ -41,7 +41,10 @@ public static class Scenes
     }
 
     /// <summary>
-    /// The menus for now: UIManager on the Canvas with the top bar's gold and a plain main panel.
+    /// The menus: UIManager on the Canvas shows the panel named by UIManager.showPanel; the top bar's gold; the
+    /// shop (roleSelectPanel) and profile (profilePanel) views; the panels the files do not hold (main, matching,
+    /// local-network list, friends, leaderboard) as plain objects; the 3D view of the chosen build and role, and
+    /// the moving clouds.
     /// </summary>
     static void BuildMenu()
     {
@@ -52,9 +55,15 @@ public static class Scenes
         GameObject net = Make("NetWorkManager", null, roots);
         net.AddComponent<NetWorkManager>();
         KeyBoardListener kbl = net.AddComponent<KeyBoardListener>();
+        Make("UI3DEnv", null, roots).AddComponent<UI3DEnv>();
+        Make("PointLight", null, roots).AddComponent<PointLightFollow>().offsetPlayer = new Vector3(0, 1, 0);
         Camera uiCamera = Make("UICamera", null, roots).AddComponent<Camera>();
         GameObject canvas = Canvas(uiCamera, roots);
 
+        GameObject clouds = Make("clouds", canvas.transform, null);
+        clouds.AddComponent<CloudManager>();
+        Make("cloud0", clouds.transform, null).AddComponent<Image>();
+        Make("cloud1", clouds.transform, null).AddComponent<Image>();
         GameObject top = Make("topPanel", canvas.transform, null);
         top.AddComponent<RectTransform>();
         TopPanel topPanel = top.AddComponent<TopPanel>();
@@ -62,15 +71,28 @@ public static class Scenes
         gold.goldText = Make("num", gold.transform, null).AddComponent<Text>();
         gold.addBtn = Make("add", gold.transform, null);
         topPanel.goldGrow = gold;
-        GameObject main = Make("mainPanel", canvas.transform, null);
-        main.AddComponent<RectTransform>();
+        List<GameObject> panels = new List<GameObject>();
+        foreach (string name in new[] { "mainPanel", "matchingPanel", "wifiPanel", "friendsPanel", "leaderboardPanel" })
+        {
+            panels.Add(Make(name, canvas.transform, null));
+            panels[panels.Count - 1].AddComponent<RectTransform>();
+        }
+        RoleSelectPanel shop = Panel<RoleSelectPanel>("RoleSelectPanel", canvas);
+        shop.gameObject.name = "roleSelectPanel";
+        ProfilePanel profile = Panel<ProfilePanel>("ProfilePanel", canvas);
+        profile.gameObject.name = "profilePanel";
+        panels.Add(shop.gameObject);
+        panels.Add(profile.gameObject);
 
         UIManager ui = canvas.AddComponent<UIManager>();
         ui.kbl = kbl;
         ui.GoldsGrow = gold;
         ui.topPanel = topPanel;
-        ui.mainPanel = main.transform;
-        ui.panels = new GameObject[] { main };
+        ui.mainPanel = panels[0].transform;
+        ui.roleSelectPanel = shop;
+        ui.panels = panels.ToArray();
+        roots.Remove(net);   // NetWorkManager wakes last: the local-network manager looks up UIManager then
+        roots.Add(net);
         Activate(roots);
     }
 
