@@ -16,7 +16,6 @@ public class OnlineTests
     {
         TestHost.Begin();
         PVPGlobal.player?.OpLoginOut();
-        NetWorkManager.IsGameGuide = NetWorkManager.IsGameBot = NetWorkManager.IsGameLocal = false;
         var mgr = new GameObject("NetWorkManager").AddComponent<NetWorkManager>();
         mgr.onResponse += (type, ok) => responses.Add(type + " " + ok);
         return mgr;

@@ -20,6 +20,7 @@ static class TestHost
         Lines.Clear();
         EngineHost.Output = Lines.Add;
         InitScript.InitAll();
+        NetWorkManager.IsGameGuide = NetWorkManager.IsGameBot = NetWorkManager.IsGameLocal = false;
     }
 
     /// <summary>Lines the loop logged for exceptions thrown in scripts.</summary>
