@@ -457,7 +457,7 @@ public class LANSService
                                 }
                             }
                             else
-                            {  removeThisPlayer = true;}
+                            {  removeThisPlayer = player.IsOnline();}  // a player let go in game (DisAbleOnline) is let go once
 
                             if (removeThisPlayer) //Leave                            
                             {

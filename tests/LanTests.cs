@@ -41,8 +41,10 @@ public class LanTests
         return null;
     }
 
-    [Fact]
-    public void TwoClientsMeetInOneRoomPassAnEventAndSeeALeave()
+    [Theory]
+    [InlineData(false)]
+    [InlineData(true)]   // a player who goes in game is kept disabled: one LEAVE, no room error
+    public void TwoClientsMeetInOneRoomPassAnEventAndSeeALeave(bool inGame)
     {
         TestHost.Begin();
         Environment.SetEnvironmentVariable("MAZE_LAN_BROADCAST", "127.255.255.255");
@@ -89,10 +91,12 @@ public class LanTests
             Assert.Equal(2ul, got.id);
             Assert.Equal((MazeEventType.PLAY_EVENT, 4, 9), (Event(got).type, Event(got).m_Row, Event(got).m_Col));
 
+            if (inGame) service.OnChallengeReply(true);
             a.EventShutDown();
             Assert.True(Until(() => b.m_aPlayers.Count == 1));
+            Thread.Sleep(50);
             Assert.Equal(1, leaves);
-            Assert.False(service.IsReadyGame);
+            Assert.Equal(inGame, service.IsReadyGame);
             Assert.Empty(roomErrors);
         }
         finally
