@@ -6,14 +6,17 @@
 //                              then held there; a finger still held from before is lifted first (one frame)
 //   release                    lift the finger
 //   back                       the back key (Escape)
-//   press <object> <Method> [arg]
+//   press <object> <Method> [arg ...]
 //                              a button's click: calls the public method of that name on the components of the
 //                              object or of the object itself (SetActive, as a plain panel's button does) (a name
 //                              or a path such as Canvas/FinishPanel, inactive ones too; "(Clone)"
 //                              may be left off); arg is converted to the parameter's type: int, float, bool,
-//                              string or a GameObject by name; where no object has that name, a class of the
+//                              string, a GameObject by name, or a pointer event at the screen point x,y (the
+//                              emoji button's OnPointerDown, OnDrag, OnPointerUp); where no object has that name,
+//                              a class of the
 //                              game: the instance one of its static fields holds (press LANSGameMgr
 //                              EventEnterBroadcastPage reaches NetWorkManager.s_pLANSGameMgr) or a static method
+//                              (press GameUser Save); one arg a parameter; what the method returns prints as "= ..."
 //   wait <seconds>             runs the game for that much time
 //   scene <name>               loads a scene: Login, MazeGame, MazeGameSingle, MazeGameOnline
 //   quit                       ends the program
@@ -115,7 +118,7 @@ public static class Program
             case "press":
                 if (w.Length < 3)
                     return false;
-                Press(w[1], w[2], w.Length > 3 ? string.Join(" ", w.Skip(3)) : null);
+                Press(w[1], w[2], w.Skip(3).ToArray());
                 return true;
             case "wait":
                 float seconds;
@@ -156,7 +159,7 @@ public static class Program
         held = false;
     }
 
-    static void Press(string objectName, string method, string arg)
+    static void Press(string objectName, string method, string[] args)
     {
         GameObject target = FindObject(objectName);
         Type type = target == null ? typeof(MazeGame).Assembly.GetType(objectName) : null;
@@ -170,17 +173,19 @@ public static class Program
             .SelectMany(t => t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
             .Where(f => f.FieldType == type).Select(f => f.GetValue(null)).FirstOrDefault(v => v != null);
         IEnumerable<object> scripts = type == null ? target.GetComponents<MonoBehaviour>().Append<object>(target) : new[] { held };
-        int argCount = arg == null ? 0 : 1;
+        int argCount = args.Length;
         foreach (object script in scripts)
         {
             MethodInfo m = (type ?? script.GetType()).GetMethods(BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public)
                 .FirstOrDefault(x => x.Name == method && x.GetParameters().Length == argCount && (script != null || x.IsStatic));
             if (m == null)
                 continue;
-            object[] values = argCount == 0 ? null : new[] { Convert(arg, m.GetParameters()[0].ParameterType) };
+            object[] values = m.GetParameters().Select((p, i) => Convert(args[i], p.ParameterType)).ToArray();
             try
             {
-                m.Invoke(script, values);
+                object answer = m.Invoke(script, values);
+                if (m.ReturnType != typeof(void))
+                    Console.WriteLine("= " + Show(answer));
             }
             catch (TargetInvocationException e)
             {
@@ -188,7 +193,7 @@ public static class Program
             }
             return;
         }
-        Console.WriteLine("no method " + method + (argCount == 0 ? "()" : "(arg)") + " on " + objectName);
+        Console.WriteLine("no method " + method + " with " + argCount + " argument(s) on " + objectName);
     }
 
     static object Convert(string arg, Type type)
@@ -197,7 +202,22 @@ public static class Program
         if (type == typeof(float)) return float.Parse(arg, CultureInfo.InvariantCulture);
         if (type == typeof(bool)) return bool.Parse(arg);
         if (type == typeof(GameObject)) return FindObject(arg);
-        return arg;
+        if (type == typeof(UnityEngine.EventSystems.BaseEventData))
+        {
+            string[] xy = arg.Split(',');
+            Vector2 at = new Vector2(float.Parse(xy[0], CultureInfo.InvariantCulture), float.Parse(xy[1], CultureInfo.InvariantCulture));
+            return new UnityEngine.EventSystems.PointerEventData(null) { position = at };
+        }
+        return System.Convert.ChangeType(arg, type, CultureInfo.InvariantCulture);
+    }
+
+    // A pressed method's answer as text: a dictionary as its key: value pairs, bytes as UTF-8 text.
+    static string Show(object answer)
+    {
+        System.Collections.IDictionary pairs = answer as System.Collections.IDictionary;
+        if (pairs == null)
+            return answer + "";
+        return string.Join(", ", pairs.Keys.Cast<object>().Select(k => k + ": " + (pairs[k] is byte[] b ? System.Text.Encoding.UTF8.GetString(b) : pairs[k])));
     }
 
     /// <summary>

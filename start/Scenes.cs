@@ -236,6 +236,7 @@ public class LoginStart : MonoBehaviour
 {
     void Start()
     {
+        GetComponent<NetWorkManager>().EventAutoLogin();   // the auto login; its session outlives the scene
         if (GameUser.Instance().newGuy)
         {
             NetWorkManager.IsGameGuide = true;

@@ -10,33 +10,43 @@ public class OnlineTests
 {
     readonly List<string> responses = new List<string>();
 
-    /// <summary>A fresh engine, signed out, and a NetWorkManager joined as a scene holds it; its onResponse
-    /// answers are kept as "TYPE ok".</summary>
+    /// <summary>A fresh engine, signed out, a player who played before, and a NetWorkManager joined as a scene
+    /// holds it; its onResponse answers are kept as "TYPE ok".</summary>
     NetWorkManager Join()
     {
         TestHost.Begin();
         PVPGlobal.player?.OpLoginOut();
+        GameUser.Clear();
+        GameUser.OriginFill();
+        GameUser.Instance().newGuy = false;
         var mgr = new GameObject("NetWorkManager").AddComponent<NetWorkManager>();
         mgr.onResponse += (type, ok) => responses.Add(type + " " + ok);
         return mgr;
     }
 
     [Fact]
-    public void LoginConnectsReportsANetworkErrorAndLogsOut()
+    public void TheLoginSceneLogsInForTheMenusANetworkErrorIsReportedAndLogoutEnds()
     {
-        var mgr = Join();
-        mgr.EventAutoLogin();
+        Join();
+        Scenes.RegisterAll();
+        EngineHost.LoadScene("Login");
+        Object.FindObjectOfType<NetWorkManager>().onResponse += (type, ok) => responses.Add(type + " " + ok);
+        Hands.Play("wait 0.1");
+        Assert.Equal("MazeGame", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
         Assert.True(NetWorkManager.IsConnectPVP);
         Assert.Equal(LoginType.Guest, NetWorkManager.GetPlayer().loginType);
 
+        // The menus' manager works on the session the Login scene opened.
+        var mgr = Object.FindObjectOfType<NetWorkManager>();
+        mgr.onResponse += (type, ok) => responses.Add(type + " " + ok);
         StandInServer.LoseConnection();
         Assert.False(NetWorkManager.IsConnectPVP);
-
         mgr.EventLogin();
         Assert.True(NetWorkManager.IsConnectPVP);
         mgr.EventLoginOut();
         Assert.Null(NetWorkManager.GetPlayer());
         Assert.Equal(new[] { "LOGIN True", "NetWork False", "LOGIN True" }, responses);
+        Assert.Empty(TestHost.Exceptions());
     }
 
     [Fact]
@@ -217,5 +227,31 @@ public class OnlineTests
         NetWorkManager.IsGameGuide = true;
         Assert.False(Receives(7, "e"));     // the guide takes no challenge
         NetWorkManager.IsGameGuide = false;
+    }
+
+    [Theory]
+    [InlineData(70, "matchingPanel", true)]
+    [InlineData(-171, "matchingPanel", false)]
+    [InlineData(70, "friendsPanel", false)]
+    public void ALostOpponentGivesTheBotWhenTheSeedIsWithinItsChanceElseTheRoundEnds(int seed, string panel, bool bot)
+    {
+        Join().ActiveLuckyEgg();
+        UIManager.showPanel = panel;
+        Hands.Load("MazeGameOnline");
+        Hands.Play("wait 3");
+        var game = Object.FindObjectOfType<MazeGame>();
+        Assert.Equal(MazeGame.Status.RUNNING, game.status);
+
+        // The race turns into an online one whose opponent is gone. The remote config is empty: a 70 % bot chance.
+        LuckyEgg.ReleaseGame();
+        NetWorkManager.IsGameBot = NetWorkManager.IsP2Connected = false;
+        NetWorkManager.m_iHosterRandSeed = seed;
+        Hands.Play("wait 9.8");
+        Assert.Null(LuckyEgg.instance);
+        Hands.Play("wait 0.4");
+        // The bot races on; else the round ends: "Connect Failed!" and the results.
+        Assert.Equal(new[] { bot, bot, bot, !bot, !bot }, new[] { LuckyEgg.instance != null, NetWorkManager.IsGameBot,
+            game.status == MazeGame.Status.RUNNING, Object.FindObjectOfType<DialogPanel>() != null, game.finishPanel.gameObject.activeSelf });
+        Assert.Empty(TestHost.Exceptions());
     }
 }

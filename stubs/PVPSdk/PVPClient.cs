@@ -106,15 +106,18 @@ namespace PVPSdk.PVP
 
     public static class Leaderboard
     {
-        /// <summary>Answers leaderboardGetListResponseHandler(0, page): scores best first (ties by player id),
+        /// <summary>Logs and answers leaderboardGetListResponseHandler(0, page): scores best first (ties by player id),
         /// ranks from 1, the page from start for length entries (negative: the whole list). Friends holds only
         /// the player (nobody has friends here); Country is the world list.</summary>
         public static bool OpLeaderboardGetList(string leaderboardId, SpatialDimension spatial, TimeDimension time,
             int start, int length, int connectTimeout, int timeout)
         {
             if (!StandInServer.IsConnected) return false;
-            PVPGlobal.handlerRegister.leaderboardGetListResponseHandler?.Invoke(0, StandInServer.LeaderboardPage(leaderboardId,
-                spatial == SpatialDimension.Friends, start, length));
+            LeaderboardData page = StandInServer.LeaderboardPage(leaderboardId, spatial == SpatialDimension.Friends, start, length);
+            // The SDK's log of the answer, the one place the page shows when no panel lists it.
+            UnityEngine.Debug.Log("[PVPSdk] leaderboard " + leaderboardId + " " + spatial + ": "
+                + string.Join(", ", page.entries.ConvertAll(e => e.rank + ". " + e.name + " " + e.score)));
+            PVPGlobal.handlerRegister.leaderboardGetListResponseHandler?.Invoke(0, page);
             return true;
         }
 
