@@ -85,10 +85,24 @@ public class GoldGrow : MonoBehaviour
 	void ShowGold(int gold)
 	{
 		shownGold = gold;
-		string text = gold.ToString();
-		if (goldText.text != text)
+		if (gameObject.activeInHierarchy)
 		{
-			goldText.text = text;
+			goldText.text = gold.ToString();
+		}
+	}
+
+	// The number is drawn while the counter is on screen: written as it appears, cleared as it hides
+	// (not as the scene unloads it).
+	void OnEnable()
+	{
+		goldText.text = shownGold.ToString();
+	}
+
+	void OnDisable()
+	{
+		if (!gameObject.activeInHierarchy)
+		{
+			goldText.text = string.Empty;
 		}
 	}
 
