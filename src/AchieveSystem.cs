@@ -40,8 +40,7 @@ public sealed class AchieveSystem
 	{
 		GameUser user 		= GameUser.Instance();
 		string archive 		= string.Format("{0}{1}", "achieve_", type);
-		// The user list holds bare type names, so this prefixed lookup does not match them.
-		if (user.achieves.Contains(archive))
+		if (user.achieves.Contains(type))
 			return false;
 		Storage.WriteConfig(archive, "true");
 		return true;
