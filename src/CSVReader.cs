@@ -11,15 +11,10 @@ public static class CSVReader
 	{
 		List<List<string>> rows = new List<List<string>>();
 		TextAsset asset = Resources.Load(resourcePath) as TextAsset;
-		if (asset == null)
-		{
-			Debug.LogWarning("CSVReader: missing table " + resourcePath);
-			return rows;
-		}
-		string[] lines = asset.text.TrimStart('\uFEFF').Split('\n');
+		string[] lines = asset.text.Split('\n');
 		for (int i = 0; i < lines.Length; i++)
 		{
-			string line = lines[i].TrimEnd('\r');
+			string line = lines[i];
 			// Blank lines (such as the one after the last newline) are not rows.
 			if (line.Length == 0)
 			{

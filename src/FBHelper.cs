@@ -30,10 +30,7 @@ public static class FBHelper
 		}
 		FB.LogInWithReadPermissions(permissions, delegate(ILoginResult result) {
 			bool ok = string.IsNullOrEmpty(result.Error) && result.AccessToken != null;
-			if (callback != null)
-			{
-				callback(ok, result.RawResult);
-			}
+			callback(ok, result.RawResult);
 		});
 	}
 

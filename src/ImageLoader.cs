@@ -14,7 +14,7 @@ public static class ImageLoader
 {
 	static readonly HttpClient http = new HttpClient() { Timeout = TimeSpan.FromSeconds(10) };
 	static readonly Dictionary<string, Texture> cache = new Dictionary<string, Texture>();
-	static readonly Dictionary<string, Action<Texture>> pending = new Dictionary<string, Action<Texture>>();
+	static readonly HashSet<string> pending = new HashSet<string>();
 	static readonly ConcurrentQueue<KeyValuePair<string, bool>> finished = new ConcurrentQueue<KeyValuePair<string, bool>>();
 
 	/// <summary>
@@ -32,34 +32,21 @@ public static class ImageLoader
 	}
 
 	/// <summary>
-	/// Starts downloading url once (http and https only); callback, if any, gets the texture.
+	/// Starts downloading url once (http and https only). The game passes no callback; GetImage reads the
+	/// result.
 	/// </summary>
 	public static void AddDownLoadImage(string url, Action<Texture> callback)
 	{
 		MakeFinished();
-		if (string.IsNullOrEmpty(url))
+		if (string.IsNullOrEmpty(url) || cache.ContainsKey(url) || pending.Contains(url))
 		{
-			return;
-		}
-		Texture tex;
-		if (cache.TryGetValue(url, out tex))
-		{
-			if (callback != null)
-			{
-				callback(tex);
-			}
-			return;
-		}
-		if (pending.ContainsKey(url))
-		{
-			pending[url] += callback;
 			return;
 		}
 		if (!url.StartsWith("http://", StringComparison.OrdinalIgnoreCase) && !url.StartsWith("https://", StringComparison.OrdinalIgnoreCase))
 		{
 			return;
 		}
-		pending[url] = callback;
+		pending.Add(url);
 		Task.Run(async () =>
 		{
 			bool ok = false;
@@ -81,8 +68,6 @@ public static class ImageLoader
 		KeyValuePair<string, bool> done;
 		while (finished.TryDequeue(out done))
 		{
-			Action<Texture> callback;
-			pending.TryGetValue(done.Key, out callback);
 			pending.Remove(done.Key);
 			if (!done.Value)
 			{
@@ -91,10 +76,6 @@ public static class ImageLoader
 			Texture2D tex = new Texture2D(2, 2);
 			tex.name = done.Key;
 			cache[done.Key] = tex;
-			if (callback != null)
-			{
-				callback(tex);
-			}
 		}
 	}
 }

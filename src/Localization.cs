@@ -19,10 +19,6 @@ public static class Localization
 		strings.Clear();
 		columns.Clear();
 		List<List<string>> table = CSVReader.ReadCSVData(GameRes.UI_LOCALIZATION);
-		if (table.Count == 0)
-		{
-			return;
-		}
 		for (int j = 1; j < table[0].Count; j++)
 		{
 			columns[table[0][j]] = j;
@@ -60,7 +56,7 @@ public static class Localization
 	public static string getLocalString(string key, string fallback)
 	{
 		List<string> row;
-		if (key == null || !strings.TryGetValue(key, out row))
+		if (!strings.TryGetValue(key, out row))
 		{
 			return fallback;
 		}

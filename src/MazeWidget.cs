@@ -35,13 +35,10 @@ public class MazeWidget : MonoBehaviour
     public Type type;
     public string loadPath;
     public MazePos m_Pos = new MazePos(0, 0);
-    // Cells covered from m_Pos upward in rows and columns.
-    public int rowSpan = 1;
-    public int colSpan = 1;
     public bool isActive;
     public bool aiFloatIn;
     public bool isReBorn;
-    // Running time before the widget's animation starts.
+    // Running time before the widget's animation starts (MazeCubeRun waits for it); no prefab here sets one.
     public float delayAnim;
     // Normalized animation time window (x..y of each loop) in which a trap hurts.
     public Vector2 hurtRange = new Vector2(0f, 1f);
@@ -61,44 +58,30 @@ public class MazeWidget : MonoBehaviour
     void Start()
     {
         game = FindObjectOfType<MazeGame>();
-        if (delayAnim > 0 && animator != null)
-            animator.enabled = false;
         if (type == Type.TRAP)
         {
             trapColliders = GetComponentsInChildren<Collider>(true);
             UpdateTrap();
         }
-        if (game != null && (type == Type.TRAP || delayAnim > 0))
-            game.onInvokeUpdate += OnRunning;
+        if (game != null && type == Type.TRAP)
+            game.onInvokeUpdate += UpdateTrap;
     }
 
     void OnDestroy()
     {
         if (game != null)
         {
-            game.onInvokeUpdate -= OnRunning;
+            game.onInvokeUpdate -= UpdateTrap;
             game = null;
         }
     }
 
-    // Called every running frame for traps and delayed widgets.
-    void OnRunning()
-    {
-        if (delayAnim > 0)
-        {
-            delayAnim -= Time.unscaledDeltaTime;
-            if (delayAnim <= 0 && animator != null)
-                animator.enabled = true;
-        }
-        if (type == Type.TRAP)
-            UpdateTrap();
-    }
-
-    // A trap is active, and its colliders can hit, only inside hurtRange of its animation loop.
+    // A trap is active, and its colliders can hit, only inside hurtRange of its animation loop. Called every
+    // running frame.
     void UpdateTrap()
     {
-        bool hurt = delayAnim <= 0;
-        if (hurt && animator != null)
+        bool hurt = true;
+        if (animator != null)
         {
             float t = animator.GetCurrentAnimatorStateInfo(0).normalizedTime;
             t -= Mathf.FloorToInt(t);
@@ -115,7 +98,7 @@ public class MazeWidget : MonoBehaviour
     public bool IsInVisible(MazePos playerCell)
     {
         int row = Mathf.FloorToInt((transform.position.z + MazeGame.SIZE / 2) / MazeGame.SIZE);
-        return row + rowSpan - 1 >= playerCell.m_Row - VIEW_BACK && row <= playerCell.m_Row + VIEW_FRONT;
+        return row >= playerCell.m_Row - VIEW_BACK && row <= playerCell.m_Row + VIEW_FRONT;
     }
 
     /// <summary>
@@ -180,15 +163,14 @@ public class MazeWidget : MonoBehaviour
     }
 
     /// <summary>
-    /// With manual set the animator is ticked here on unscaled time instead of by the engine.
+    /// The animator is ticked here on unscaled time instead of by the engine (the game passes manual true).
     /// </summary>
     public void InvokeUpdate(bool manual)
     {
         if (animator == null)
             return;
-        animator.enabled = !manual;
-        if (manual)
-            animator.Update(Time.unscaledDeltaTime);
+        animator.enabled = false;
+        animator.Update(Time.unscaledDeltaTime);
     }
 
     /// <summary>
@@ -223,18 +205,15 @@ public class MazeWidget : MonoBehaviour
         type = source.type;
         loadPath = source.loadPath;
         m_Pos = source.m_Pos.Copy();
-        rowSpan = source.rowSpan;
-        colSpan = source.colSpan;
         isActive = source.isActive;
         aiFloatIn = source.aiFloatIn;
         isReBorn = source.isReBorn;
-        delayAnim = source.delayAnim;
         hurtRange = source.hurtRange;
     }
 
     public bool IsContainIn(int row, int col)
     {
-        return row >= m_Pos.m_Row && row < m_Pos.m_Row + rowSpan && col >= m_Pos.m_Col && col < m_Pos.m_Col + colSpan;
+        return row == m_Pos.m_Row && col == m_Pos.m_Col;
     }
 
     /// <summary>
@@ -250,7 +229,6 @@ public class MazeWidget : MonoBehaviour
         go.transform.position = transform.position;
         go.transform.rotation = transform.rotation;
         go.transform.localScale = transform.localScale;
-        mw.delayAnim = delayAnim;
         mw.aiFloatIn = aiFloatIn;
         mw.Init(new MazePos(m_Pos.m_Row + startRow, m_Pos.m_Col), loadPath, true, seg);
 

@@ -10,7 +10,7 @@ public static class Storage
 
 	public static void Init(string salt)
 	{
-		prefix = string.IsNullOrEmpty(salt) ? "" : salt + "_";
+		prefix = salt + "_";
 	}
 
 	// A missing key gives def.

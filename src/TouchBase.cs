@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Turns the finger (or mouse, or arrow keys) into swipe arrows. A swipe is reported as soon as
+/// Turns the finger (or mouse) into swipe arrows. A swipe is reported as soon as
 /// the held finger has travelled far enough, and again for each further swipe while held; lifting
 /// the finger reports TouchFinished. Its owner calls InvokeUpdate every running frame.
 /// </summary>
@@ -33,7 +33,6 @@ public class TouchBase : MonoBehaviour
     private OnTouch touchFunc;
     private bool touching;
     private Vector3 startPos;
-    private ArrowType keyArrow = ArrowType.NULL;
 
     public void RegistArrowTapFunc(OnArrowTap func)
     {
@@ -94,24 +93,6 @@ public class TouchBase : MonoBehaviour
             ArrowType arrow = Swipe(pos);
             if (arrow != ArrowType.NULL && arrowTapFunc != null)
                 arrowTapFunc(TouchBaseType.TouchFinished, arrow, pos);
-        }
-
-        // A held arrow key acts as a held swipe.
-        ArrowType key = Input.GetKey(KeyCode.UpArrow) ? ArrowType.Up :
-            Input.GetKey(KeyCode.RightArrow) ? ArrowType.Right :
-            Input.GetKey(KeyCode.DownArrow) ? ArrowType.Down :
-            Input.GetKey(KeyCode.LeftArrow) ? ArrowType.Left : ArrowType.NULL;
-        if (key != ArrowType.NULL && key != keyArrow)
-        {
-            keyArrow = key;
-            if (arrowTapFunc != null)
-                arrowTapFunc(TouchBaseType.TouchMoved, key, Vector3.zero);
-        }
-        else if (key == ArrowType.NULL && keyArrow != ArrowType.NULL)
-        {
-            keyArrow = ArrowType.NULL;
-            if (touchFunc != null)
-                touchFunc(0, TouchBaseType.TouchFinished, Vector3.zero);
         }
     }
 

@@ -31,7 +31,7 @@ public class TrailGhostManager : MonoBehaviour
 
     void Update()
     {
-        if (!beActived || role == null)
+        if (!beActived)
             return;
 
         waitTime -= Time.deltaTime;

@@ -1,15 +1,10 @@
 /// <summary>
-/// Names of the menu panels; UIManager.showPanel holds one as text.
+/// Menu panel names; UIManager.showPanel holds one as text (the game names only the main panel here).
 /// </summary>
 public class Types
 {
 	public enum PanelType
 	{
-		mainPanel,
-		leaderboardPanel,
-		roleSelectPanel,
-		matchingPanel,
-		wifiPanel,
-		friendsPanel
+		mainPanel
 	}
 }

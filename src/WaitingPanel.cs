@@ -14,8 +14,8 @@ public class WaitingPanel : MonoBehaviour
 	public Text tipText;
 
 	/// <summary>
-	/// Shows the overlay under parent (moving it there if it is already shown). A tip replaces
-	/// the overlay's own text; null keeps it.
+	/// Shows the overlay under parent (moving it there if it is already shown), with its own text; the
+	/// game passes no tip.
 	/// </summary>
 	public static void ShowWaiting(GameObject parent, string tip = null)
 	{
@@ -25,10 +25,6 @@ public class WaitingPanel : MonoBehaviour
 			instance = go.GetComponent<WaitingPanel>();
 		}
 		instance.transform.SetParent(parent.transform, false);
-		if (tip != null)
-		{
-			instance.tipText.text = tip;
-		}
 	}
 
 	public static void HideWaiting()

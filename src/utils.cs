@@ -44,10 +44,6 @@ public static class utils
 		RenderTexture rt = new RenderTexture(width, height, 24);
 		foreach (Camera cam in cams)
 		{
-			if (cam == null)
-			{
-				continue;
-			}
 			RenderTexture old = cam.targetTexture;
 			cam.targetTexture = rt;
 			cam.Render();

@@ -52,10 +52,10 @@ public static class Program
         if (realTime)
             new Thread(() => { string l; while ((l = Console.ReadLine()) != null) lines.Add(l); lines.CompleteAdding(); }) { IsBackground = true }.Start();
         string line;
-        while (!EngineHost.QuitRequested && (line = realTime ? ReadPaced(lines) : Console.ReadLine()) != null)
+        while ((line = realTime ? ReadPaced(lines) : Console.ReadLine()) != null)
         {
             string[] words = line.Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
-            if (words.Length == 0 || words[0].StartsWith("#"))
+            if (words.Length == 0)
                 continue;
             Console.WriteLine("> " + line.Trim());
             if (words[0] == "quit")
@@ -70,7 +70,7 @@ public static class Program
     {
         Stopwatch clock = Stopwatch.StartNew();
         float start = Time.realtimeSinceStartup;
-        while (!EngineHost.QuitRequested)
+        while (true)
         {
             while (Time.realtimeSinceStartup - start < clock.Elapsed.TotalSeconds)
                 EngineHost.Step();
@@ -79,7 +79,6 @@ public static class Program
                 return line;
             Thread.Sleep(5);
         }
-        return null;
     }
 
     /// <summary>Carries out one command and runs one frame (the tests drive the game through it too).</summary>
@@ -198,9 +197,6 @@ public static class Program
 
     static object Convert(string arg, Type type)
     {
-        if (type == typeof(int)) return int.Parse(arg, CultureInfo.InvariantCulture);
-        if (type == typeof(float)) return float.Parse(arg, CultureInfo.InvariantCulture);
-        if (type == typeof(bool)) return bool.Parse(arg);
         if (type == typeof(GameObject)) return FindObject(arg);
         if (type == typeof(UnityEngine.EventSystems.BaseEventData))
         {

@@ -3,7 +3,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using FMODUnity;
 
 public static class Scenes
 {
@@ -57,8 +56,7 @@ public static class Scenes
         KeyBoardListener kbl = net.AddComponent<KeyBoardListener>();
         Make("UI3DEnv", null, roots).AddComponent<UI3DEnv>();
         Make("PointLight", null, roots).AddComponent<PointLightFollow>().offsetPlayer = new Vector3(0, 1, 0);
-        Camera uiCamera = Make("UICamera", null, roots).AddComponent<Camera>();
-        GameObject canvas = Canvas(uiCamera, roots);
+        GameObject canvas = Canvas(null, roots);
 
         GameObject clouds = Make("clouds", canvas.transform, null);
         clouds.AddComponent<CloudManager>();
@@ -119,8 +117,6 @@ public static class Scenes
         GameObject mainCamera = Make("Main Camera", director.transform, null);
         mainCamera.tag = "MainCamera";
         director.mianCamera = mainCamera.AddComponent<Camera>();
-        // ExGlobalFog is internal to the game assembly.
-        mainCamera.AddComponent(typeof(MazeGame).Assembly.GetType("ExGlobalFog"));
         director.snapshotCamera = Make("SnapshotCamera", root.transform, null).AddComponent<Camera>();
 
         game.mazeWay = Make("MazeWay", root.transform, null).AddComponent<MazeWay>();
@@ -192,9 +188,7 @@ public static class Scenes
     static GameObject Canvas(Camera uiCamera, List<GameObject> roots)
     {
         GameObject go = Make("Canvas", null, roots);
-        go.layer = LayerMask.NameToLayer("UI");
         Canvas canvas = go.AddComponent<Canvas>();
-        canvas.renderMode = RenderMode.ScreenSpaceCamera;
         canvas.worldCamera = uiCamera;
         go.GetComponent<RectTransform>().sizeDelta = new Vector2(720, 1280);
         return go;

@@ -47,7 +47,6 @@ public class LanTests
     public void TwoClientsMeetInOneRoomPassAnEventAndSeeALeave(bool inGame)
     {
         TestHost.Begin();
-        Environment.SetEnvironmentVariable("MAZE_LAN_BROADCAST", "127.255.255.255");
         var roomErrors = new List<string>();
         ErrorData.OnErrorOccur roomError = e => { lock (roomErrors) roomErrors.Add(e); };
         ErrorData.OnErrorOccur ignored = e => { };   // both clients search on UDP 1901, one of them cannot bind it

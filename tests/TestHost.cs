@@ -14,6 +14,7 @@ static class TestHost
     public static void Begin([System.Runtime.CompilerServices.CallerFilePath] string here = "")
     {
         EngineHost.ResourcesPath = Path.Combine(Path.GetDirectoryName(here), "..", "Resources");
+        System.Environment.SetEnvironmentVariable("MAZE_LAN_BROADCAST", "127.255.255.255");   // rooms announced on this machine only
         EngineHost.DataPath = Path.Combine(Path.GetTempPath(), "maze-tests-" + System.Environment.ProcessId);
         EngineHost.Reset();
         PlayerPrefs.DeleteAll();

@@ -5,7 +5,7 @@ using UnityEngine;
 
 namespace FMOD
 {
-    public enum RESULT { OK, ERR_INVALID_HANDLE }
+    public enum RESULT { OK }
 
     public struct VECTOR { public float x, y, z; }
 
@@ -37,7 +37,7 @@ namespace FMOD
 
 namespace FMOD.Studio
 {
-    public enum PLAYBACK_STATE { PLAYING, SUSTAINING, STOPPED, STARTING, STOPPING }
+    public enum PLAYBACK_STATE { PLAYING, STOPPED }
     public enum STOP_MODE { ALLOWFADEOUT, IMMEDIATE }
 
     /// <summary>An event of the banks, found by path. Events under event:/Game/ are positional unless their
@@ -54,7 +54,7 @@ namespace FMOD.Studio
             return RESULT.OK;
         }
 
-        public RESULT createInstance(out EventInstance instance) { instance = new EventInstance(path); return RESULT.OK; }
+        public RESULT createInstance(out EventInstance instance) { instance = new EventInstance(); return RESULT.OK; }
     }
 
     /// <summary>A playing copy of an event: keeps its playback state, pause flag, parameters and position.</summary>
@@ -62,19 +62,17 @@ namespace FMOD.Studio
     {
         internal static readonly List<EventInstance> live = new List<EventInstance>();
 
-        internal readonly string path;
         PLAYBACK_STATE state = PLAYBACK_STATE.STOPPED;
         bool paused, released;
         readonly Dictionary<string, float> parameters = new Dictionary<string, float>();
         ATTRIBUTES_3D attributes;
 
-        internal EventInstance(string path) { this.path = path; live.Add(this); }
+        internal EventInstance() { live.Add(this); }
 
         public bool isValid() { return !released; }
 
         public RESULT start()
         {
-            if (released) return RESULT.ERR_INVALID_HANDLE;
             state = PLAYBACK_STATE.PLAYING;
             return RESULT.OK;
         }
@@ -82,7 +80,6 @@ namespace FMOD.Studio
         /// <summary>Stops at once; a fade-out has nothing to fade here.</summary>
         public RESULT stop(STOP_MODE mode)
         {
-            if (released) return RESULT.ERR_INVALID_HANDLE;
             state = PLAYBACK_STATE.STOPPED;
             return RESULT.OK;
         }
@@ -91,7 +88,6 @@ namespace FMOD.Studio
         /// it ends, and nothing lasts here.</summary>
         public RESULT release()
         {
-            if (released) return RESULT.ERR_INVALID_HANDLE;
             released = true;
             state = PLAYBACK_STATE.STOPPED;
             live.Remove(this);
@@ -101,40 +97,29 @@ namespace FMOD.Studio
         public RESULT getPlaybackState(out PLAYBACK_STATE value)
         {
             value = state;
-            return released ? RESULT.ERR_INVALID_HANDLE : RESULT.OK;
+            return RESULT.OK;
         }
 
         public RESULT getPaused(out bool value)
         {
             value = paused;
-            return released ? RESULT.ERR_INVALID_HANDLE : RESULT.OK;
+            return RESULT.OK;
         }
 
         public RESULT setPaused(bool value)
         {
-            if (released) return RESULT.ERR_INVALID_HANDLE;
             paused = value;
             return RESULT.OK;
         }
 
         public RESULT setParameterValue(string name, float value)
         {
-            if (released) return RESULT.ERR_INVALID_HANDLE;
             parameters[name] = value;
             return RESULT.OK;
         }
 
-        /// <summary>Reads a parameter back (the value set, or 0); the game does not call it.</summary>
-        public RESULT getParameterValue(string name, out float value, out float finalvalue)
-        {
-            parameters.TryGetValue(name, out value);
-            finalvalue = value;
-            return released ? RESULT.ERR_INVALID_HANDLE : RESULT.OK;
-        }
-
         public RESULT set3DAttributes(ATTRIBUTES_3D value)
         {
-            if (released) return RESULT.ERR_INVALID_HANDLE;
             attributes = value;
             return RESULT.OK;
         }
@@ -189,10 +174,8 @@ namespace FMODUnity
             FMOD.Studio.EventInstance instance;
             GetEventDescription(path).createInstance(out instance);
             instance.set3DAttributes(RuntimeUtils.To3DAttributes(gameObject, null));
-            AttachInstanceToGameObject(instance, gameObject.transform, null);
             instance.start();
             instance.release();
-            DetachInstanceFromGameObject(instance);
         }
     }
 

@@ -15,14 +15,7 @@ namespace Facebook.Unity
         /// <summary>The signed-in user's token, or null; set only by a successful login, which never happens here.</summary>
         public static AccessToken CurrentAccessToken { get; internal set; }
 
-        public string TokenString { get; private set; }
-        public DateTime ExpirationTime { get; private set; }
-
-        public AccessToken(string tokenString, DateTime expirationTime)
-        {
-            TokenString = tokenString;
-            ExpirationTime = expirationTime;
-        }
+        public string TokenString { get; }
     }
 
     public interface ILoginResult
@@ -38,7 +31,7 @@ namespace Facebook.Unity
     {
         public string Error { get; set; }
         public string RawResult { get; set; }
-        public AccessToken AccessToken { get; set; }
+        public AccessToken AccessToken { get; }
     }
 
     public static class FB
@@ -59,9 +52,9 @@ namespace Facebook.Unity
         /// and no token, since no sign-in service is reachable.</summary>
         public static void LogInWithReadPermissions(IEnumerable<string> permissions, FacebookDelegate<ILoginResult> callback)
         {
-            string error = IsInitialized ? "No sign-in service is available" : "FB.Init() has not been called";
+            string error = "No sign-in service is available";
             var result = new LoginResult { Error = error, RawResult = JsonConvert.SerializeObject(new Dictionary<string, object> { { "error", error } }) };
-            FBCallbackRunner.Later(() => { if (callback != null) callback(result); });
+            FBCallbackRunner.Later(() => callback(result));
         }
 
         public static void LogOut()
@@ -119,11 +112,6 @@ namespace Facebook.MiniJSON
             {
                 return null;
             }
-        }
-
-        public static string Serialize(object obj)
-        {
-            return JsonConvert.SerializeObject(obj);
         }
 
         static object Convert(JToken token)

@@ -30,21 +30,18 @@ namespace PVPSdk.PVP
             return true;
         }
 
-        /// <summary>Answers startConnectToGameServerEventHandler, then connectedToGameServerEventHandler(0), or
-        /// (ERR_NOT_LOGGED_IN) when this player is not the signed-in one.</summary>
+        /// <summary>Answers startConnectToGameServerEventHandler, then connectedToGameServerEventHandler(0).</summary>
         public bool OpConnectGameServer()
         {
             PVPGlobal.handlerRegister.startConnectToGameServerEventHandler?.Invoke();
-            bool ok = PVPGlobal.player == this;
-            if (ok) StandInServer.Connect(playerId);
-            PVPGlobal.handlerRegister.connectedToGameServerEventHandler?.Invoke(ok ? 0 : StandInServer.ERR_NOT_LOGGED_IN);
-            return ok;
+            StandInServer.Connect(playerId);
+            PVPGlobal.handlerRegister.connectedToGameServerEventHandler?.Invoke(0);
+            return true;
         }
 
         /// <summary>Signs out: leaves room, lobby and any open match, forgets the custom data copy.</summary>
         public bool OpLoginOut()
         {
-            if (PVPGlobal.player != this) return false;
             StandInServer.Logout();
             return true;
         }
@@ -52,17 +49,13 @@ namespace PVPSdk.PVP
 
     public class Lobby
     {
-        public int lobbyId { get; private set; }
-
-        internal Lobby(int lobbyId) { this.lobbyId = lobbyId; }
-
         /// <summary>Enters the lobby and opens a match request, answered roomMatchOpponentResponseHandler(0,
         /// false, empty): no opponent is ever there, so it stays open until cancelled.</summary>
         public static bool OpMatchOpponentWithLobbyId(int lobbyId, int score, int minScore, int maxScore, int time,
             int minSpeed, int maxSpeed, int gameMode, int extra, int versionCode)
         {
             if (!StandInServer.IsConnected) return false;
-            PVPGlobal.lobby = new Lobby(lobbyId);
+            PVPGlobal.lobby = new Lobby();
             StandInServer.OpenMatch = new StandInServer.MatchRequest { lobbyId = lobbyId, score = score, minScore = minScore,
                 maxScore = maxScore, time = time, versionCode = versionCode };
             PVPGlobal.handlerRegister.roomMatchOpponentResponseHandler?.Invoke(0, false, new List<PlayerMiniInfo>());
@@ -88,19 +81,18 @@ namespace PVPSdk.PVP
         /// <summary>Member ids in the server's random order; the first is the host.</summary>
         public readonly List<ulong> randomSequence = new List<ulong>();
 
-        /// <summary>Answers leaveRoomResponseHandler(0), or (ERR_NOT_IN_ROOM) if this is not the current room.</summary>
+        /// <summary>Leaves the room (the game calls it on PVPGlobal.room); answers leaveRoomResponseHandler(0).</summary>
         public bool OpLeaveRoom(int timeout = 5)
         {
-            bool ok = PVPGlobal.room == this;
-            if (ok) PVPGlobal.room = null;
-            PVPGlobal.handlerRegister.leaveRoomResponseHandler?.Invoke(ok ? 0 : StandInServer.ERR_NOT_IN_ROOM);
+            PVPGlobal.room = null;
+            PVPGlobal.handlerRegister.leaveRoomResponseHandler?.Invoke(0);
             return true;
         }
 
         /// <summary>Sends to the other members; none is online, so the message reaches no one.</summary>
         public bool OpSendNewMessage(int type, byte[] data, int timeout)
         {
-            return PVPGlobal.room == this && StandInServer.IsConnected;
+            return StandInServer.IsConnected;
         }
     }
 

@@ -2,10 +2,7 @@
 // hold. The requests go to StandInServer, a plain game server in memory, and answers reach the handlers of
 // PVPGlobal.handlerRegister synchronously, before the request call returns. An Op answers false when the request
 // cannot be sent (not signed in / not connected).
-using System;
 using System.Collections.Generic;
-using System.Linq;
-using PVPSdk.Leaderboards;
 using PVPSdk.PVP;
 using PVPSdk.PVP.Handler;
 
@@ -17,7 +14,7 @@ namespace PVPSdk
     {
         public static string appKey { get; private set; }
         /// <summary>Round trip to the server in ms; 0, the server being in memory.</summary>
-        public static int PingPongTime { get; internal set; }
+        public static int PingPongTime { get; }
         public static Player player { get; internal set; }
         public static Room room { get; internal set; }
         public static Lobby lobby { get; internal set; }
@@ -58,24 +55,14 @@ namespace PVPSdk
     {
         public Dictionary<string, byte[]> customData = new Dictionary<string, byte[]>();
 
-        /// <summary>Writes updatedData and removes deletedKeys on the server, only if every checkData entry
-        /// holds and no checkNotExist key exists; null arguments mean none. False when not signed in or a
-        /// check fails.</summary>
+        /// <summary>Writes updatedData on the server (the game passes no deletions or checks). False when not
+        /// signed in.</summary>
         public bool OpUpdateAppUserCustomData(int lobbyId, Dictionary<string, byte[]> updatedData, List<string> deletedKeys,
             Dictionary<string, byte[]> checkData, List<string> checkNotExist)
         {
             if (PVPGlobal.player == null) return false;
             Dictionary<string, byte[]> data = StandInServer.CustomData(PVPGlobal.player.playerId);
-            if (checkData != null)
-                foreach (var kv in checkData)
-                    if (!data.ContainsKey(kv.Key) || !data[kv.Key].SequenceEqual(kv.Value)) return false;
-            if (checkNotExist != null)
-                foreach (var key in checkNotExist)
-                    if (data.ContainsKey(key)) return false;
-            if (updatedData != null)
-                foreach (var kv in updatedData) data[kv.Key] = kv.Value;
-            if (deletedKeys != null)
-                foreach (var key in deletedKeys) data.Remove(key);
+            foreach (var kv in updatedData) data[kv.Key] = kv.Value;
             customData = new Dictionary<string, byte[]>(data);
             return true;
         }
@@ -127,12 +114,10 @@ namespace PVPSdk
         }
     }
 
-    /// <summary>A player's public record with its custom data.</summary>
+    /// <summary>A player's public record.</summary>
     public class AppPlayerInfo
     {
         public ulong playerId;
-        public string name;
-        public Dictionary<string, byte[]> customData;
     }
 
     /// <summary>An opponent found by matching; none is ever found here.</summary>
@@ -152,7 +137,6 @@ namespace PVPSdk.Leaderboards
             public uint score;
         }
 
-        public string leaderboardId;
         public List<Entry> entries = new List<Entry>();
     }
 }

@@ -12,8 +12,8 @@ namespace PVPSdk
     public static class StandInServer
     {
         /// <summary>Error codes of the answers (0 is success).</summary>
-        public const int ERR_BAD_LOGIN = 1001, ERR_NOT_LOGGED_IN = 1002, ERR_PLAYER_NOT_FOUND = 1003, ERR_PLAYER_OFFLINE = 1004,
-            ERR_NO_SUCH_CHALLENGE = 1005, ERR_NOT_IN_ROOM = 1007;
+        public const int ERR_BAD_LOGIN = 1001, ERR_PLAYER_NOT_FOUND = 1003, ERR_PLAYER_OFFLINE = 1004,
+            ERR_NO_SUCH_CHALLENGE = 1005;
 
         class Account
         {
@@ -88,7 +88,7 @@ namespace PVPSdk
         internal static AppPlayerInfo FindPlayer(string token)
         {
             Account a = accounts.Values.FirstOrDefault(x => (x.token != null && x.token == token) || x.id.ToString() == token);
-            return a == null ? null : new AppPlayerInfo { playerId = a.id, name = a.name, customData = new Dictionary<string, byte[]>(a.data) };
+            return a == null ? null : new AppPlayerInfo { playerId = a.id };
         }
 
         internal static string NewChallengeKey() { return "challenge" + (++challengeCount); }
@@ -105,7 +105,7 @@ namespace PVPSdk
 
         internal static LeaderboardData LeaderboardPage(string leaderboardId, bool friendsOnly, int start, int length)
         {
-            var data = new LeaderboardData { leaderboardId = leaderboardId };
+            var data = new LeaderboardData();
             Dictionary<ulong, uint> board;
             if (!boards.TryGetValue(leaderboardId, out board)) return data;
             var ranked = board.Where(kv => !friendsOnly || kv.Key == PVPGlobal.player.playerId)

@@ -2,13 +2,5 @@
 // files under src/PlatformSupport name; nothing in the game raises or reads it.
 namespace PlatformSupport.Collections.Specialized
 {
-    public class NotifyCollectionChangedEventArgs : System.EventArgs
-    {
-        public NotifyCollectionChangedAction Action { get; private set; }
-
-        public NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction action)
-        {
-            Action = action;
-        }
-    }
+    public class NotifyCollectionChangedEventArgs : System.EventArgs { }
 }

@@ -59,14 +59,11 @@ namespace UnityEngine
                 return null;
             }
             var co = new Coroutine { owner = this, name = name, root = routine };
-            co.stack.Push(routine);
             EngineHost.coroutines.Add(co);
             co.Advance();
             return co;
         }
         public void StopCoroutine(string methodName) { EngineHost.StopCoroutines(this, c => c.name == methodName); }
-        public void StopCoroutine(IEnumerator routine) { EngineHost.StopCoroutines(this, c => c.root == routine); }
-        public void StopCoroutine(Coroutine routine) { if (routine != null) routine.done = true; }
         public void StopAllCoroutines() { EngineHost.StopCoroutines(this, null); }
     }
 
@@ -128,23 +125,17 @@ namespace UnityEngine
         }
     }
 
-    public class YieldInstruction { }
-
-    public sealed class WaitForSeconds : YieldInstruction
+    public sealed class WaitForSeconds
     {
         internal float seconds;
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
     }
-    public sealed class WaitForEndOfFrame : YieldInstruction { }
-    public sealed class WaitForFixedUpdate : YieldInstruction { }
+    public sealed class WaitForEndOfFrame { }
 
     /// <summary>A yield that waits while keepWaiting is true (checked once per frame).</summary>
-    public abstract class CustomYieldInstruction : IEnumerator
+    public abstract class CustomYieldInstruction
     {
         public abstract bool keepWaiting { get; }
-        public object Current { get { return null; } }
-        public bool MoveNext() { return keepWaiting; }
-        public virtual void Reset() { }
     }
 
     public class WaitForSecondsRealtime : CustomYieldInstruction
@@ -154,13 +145,12 @@ namespace UnityEngine
         public override bool keepWaiting { get { return Time.realtimeSinceStartup < until; } }
     }
 
-    /// <summary>A running coroutine: a stack of iterators (nested IEnumerators) and what it waits for.</summary>
-    public sealed class Coroutine : YieldInstruction
+    /// <summary>A running coroutine: its iterator and what it waits for.</summary>
+    public sealed class Coroutine
     {
         internal MonoBehaviour owner;
         internal string name;
         internal IEnumerator root;
-        internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
         internal bool done;
         internal object wait;
         internal double waitUntil;
@@ -172,43 +162,20 @@ namespace UnityEngine
             if (done || wait is WaitForEndOfFrame || waitFrame >= Time.frameCount) return false;
             if (wait is WaitForSeconds) return Time.timeD + 1e-5 >= waitUntil;
             if (wait is CustomYieldInstruction cy) return !cy.keepWaiting;
-            if (wait is Coroutine other) return other.done;
-            if (wait is AsyncOperation op) return op.isDone;
             return true;
         }
 
-        /// <summary>Runs the iterators on until the next yield that waits.</summary>
+        /// <summary>Runs the iterator on until its next yield.</summary>
         internal void Advance()
         {
-            while (!done)
-            {
-                if (Object.IsNull(owner) || !owner.gameObject.activeInHierarchy) { done = true; return; }
-                var top = stack.Peek();
-                bool moved;
-                try { moved = top.MoveNext(); }
-                catch (Exception e) { Debug.LogException(e); done = true; return; }
-                if (done) return;
-                if (!moved)
-                {
-                    stack.Pop();
-                    if (stack.Count == 0) done = true;
-                    continue;
-                }
-                object y = top.Current;
-                if (y is IEnumerator nested && !(y is CustomYieldInstruction)) { stack.Push(nested); continue; }
-                wait = y;
-                waitFrame = Time.frameCount;
-                if (y is WaitForSeconds ws) waitUntil = Time.timeD + ws.seconds;
-                return;
-            }
+            if (Object.IsNull(owner) || !owner.gameObject.activeInHierarchy) { done = true; return; }
+            bool moved;
+            try { moved = root.MoveNext(); }
+            catch (Exception e) { Debug.LogException(e); done = true; return; }
+            if (done || !moved) { done = true; return; }
+            wait = root.Current;
+            waitFrame = Time.frameCount;
+            if (wait is WaitForSeconds ws) waitUntil = Time.timeD + ws.seconds;
         }
-    }
-
-    /// <summary>Progress of an asynchronous scene load.</summary>
-    public class AsyncOperation : YieldInstruction
-    {
-        public bool isDone { get; internal set; }
-        public float progress { get { return isDone ? 1f : 0f; } }
-        public bool allowSceneActivation { get; set; } = true;
     }
 }

@@ -14,10 +14,9 @@ namespace UnityEngine
         internal static readonly List<Collider> colliders = new List<Collider>();
         internal static readonly List<Animator> animators = new List<Animator>();
         internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
-        static readonly List<(Object obj, double at)> toDestroy = new List<(Object, double)>();
+        static readonly List<Object> toDestroy = new List<Object>();
         static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>();
         static string pendingScene;
-        static AsyncOperation pendingOp;
         static bool inFrame;
         static string resourcesPath, dataPath;
 
@@ -27,8 +26,6 @@ namespace UnityEngine
         public static Action<string> Output = Console.WriteLine;
         /// <summary>Unscaled seconds per frame.</summary>
         public static float FrameTime = 0.02f;
-        /// <summary>Set by Application.Quit.</summary>
-        public static bool QuitRequested { get; internal set; }
 
         /// <summary>Folder read by Resources.Load.</summary>
         public static string ResourcesPath
@@ -77,15 +74,12 @@ namespace UnityEngine
             foreach (var g in old) DestroyNow(g);
             activeScene = name;
             build();
-            if (pendingOp != null) { pendingOp.isDone = true; pendingOp = null; }
         }
 
-        internal static AsyncOperation RequestScene(string name)
+        internal static void RequestScene(string name)
         {
-            var op = new AsyncOperation();
-            if (!inFrame) { pendingOp = op; LoadScene(name); }
-            else { pendingScene = name; pendingOp = op; }
-            return op;
+            if (!inFrame) LoadScene(name);
+            else pendingScene = name;
         }
 
         // ---- simulated input ----
@@ -93,7 +87,7 @@ namespace UnityEngine
         /// Began/Moved become Stationary and Ended/Canceled touches are gone.</summary>
         public static void SetTouch(TouchPhase phase, Vector2 position) { Input.Set(phase, position); }
         public static void ClearTouch() { Input.hasTouch = false; }
-        /// <summary>GetKeyDown/GetKey/GetKeyUp(key) are true during the next frame.</summary>
+        /// <summary>GetKeyDown(key) is true during the next frame.</summary>
         public static void PressKey(KeyCode key) { Input.pendingKeys.Add(key); }
 
         // ---- frame loop ----
@@ -127,8 +121,7 @@ namespace UnityEngine
                 foreach (var b in behaviours.ToArray()) if (b.isOn && b.started) Messages.Call(b, "LateUpdate");
                 foreach (var c in coroutines.ToArray())
                     if (!c.done && c.wait is WaitForEndOfFrame) { c.wait = null; c.Advance(); }
-                foreach (var d in toDestroy.ToArray())
-                    if (d.at <= Time.timeD) { toDestroy.Remove(d); DestroyNow(d.obj); }
+                foreach (var d in toDestroy.ToArray()) { toDestroy.Remove(d); DestroyNow(d); }
                 if (pendingScene != null) LoadScene(pendingScene);
                 Input.EndFrame();
                 Compact();
@@ -164,7 +157,7 @@ namespace UnityEngine
             objects.Clear(); behaviours.Clear(); colliders.Clear(); animators.Clear();
             foreach (var c in coroutines) c.done = true;
             coroutines.Clear(); toDestroy.Clear();
-            pendingScene = null; pendingOp = null; activeScene = ""; QuitRequested = false; IpAddress = null;
+            pendingScene = null; activeScene = ""; IpAddress = null;
             Input.Clear(); Time.Clear(); Random.Reset(); Physics.Clear(); Resources.ClearCache();
         }
 
@@ -208,13 +201,12 @@ namespace UnityEngine
         }
 
         // ---- destruction ----
-        internal static void ScheduleDestroy(Object o, float t) { toDestroy.Add((o, Time.timeD + t)); }
+        internal static void ScheduleDestroy(Object o) { toDestroy.Add(o); }
 
         internal static void DestroyNow(Object o)
         {
             if (o.destroyed) return;
             if (o is GameObject g) DestroyTree(g);
-            else if (o is Transform tr) DestroyTree(tr.gameObject);
             else if (o is Component c)
             {
                 if (c is Behaviour b) Shutdown(b);

@@ -2,7 +2,6 @@
 // QualitySettings, Gizmos and SceneManager.
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Net.NetworkInformation;
 using System.Net.Sockets;
@@ -17,12 +16,10 @@ namespace UnityEngine
         static float dt, udt;
 
         public static float time { get { return (float)(inFixed ? fixedTimeD : timeD); } }
-        public static float unscaledTime { get { return (float)unscaledD; } }
         public static float realtimeSinceStartup { get { return (float)unscaledD; } }
         public static float deltaTime { get { return inFixed ? fixedDeltaTime : dt; } }
         public static float unscaledDeltaTime { get { return udt; } }
-        public static float fixedDeltaTime { get; set; } = 0.02f;
-        public static float fixedTime { get { return (float)fixedTimeD; } }
+        public static float fixedDeltaTime { get; } = 0.02f;
         public static float timeScale { get; set; } = 1f;
         public static int frameCount { get; private set; }
 
@@ -36,7 +33,7 @@ namespace UnityEngine
         }
         internal static void Clear()
         {
-            timeD = fixedTimeD = unscaledD = 0; dt = udt = 0; frameCount = 0; timeScale = 1f; fixedDeltaTime = 0.02f; inFixed = false;
+            timeD = fixedTimeD = unscaledD = 0; dt = udt = 0; frameCount = 0; timeScale = 1f; inFixed = false;
         }
     }
 
@@ -44,22 +41,11 @@ namespace UnityEngine
 
     public struct Touch
     {
-        public int fingerId { get; set; }
         public Vector2 position { get; set; }
-        public Vector2 deltaPosition { get; set; }
-        public float deltaTime { get; set; }
-        public int tapCount { get; set; }
         public TouchPhase phase { get; set; }
     }
 
-    public enum KeyCode
-    {
-        None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32,
-        Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-        A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-        Delete = 127, UpArrow = 273, DownArrow = 274, RightArrow = 275, LeftArrow = 276, Menu = 319,
-        Mouse0 = 323, Mouse1 = 324
-    }
+    public enum KeyCode { Escape = 27 }
 
     /// <summary>One simulated touch, mirrored to mouse button 0, and pressed keys, as EngineHost sets them.</summary>
     public static class Input
@@ -72,24 +58,18 @@ namespace UnityEngine
 
         public static bool multiTouchEnabled { get; set; } = true;
         public static int touchCount { get { return hasTouch ? 1 : 0; } }
-        public static Touch[] touches { get { return hasTouch ? new[] { touch } : new Touch[0]; } }
         public static Touch GetTouch(int index)
         {
             if (index != 0 || !hasTouch) throw new ArgumentException("Index out of bounds.");
             return touch;
         }
         public static Vector3 mousePosition { get { return mouse; } }
-        public static bool GetMouseButtonDown(int button) { return button == 0 && hasTouch && touch.phase == TouchPhase.Began; }
-        public static bool GetMouseButtonUp(int button) { return button == 0 && hasTouch && touch.phase >= TouchPhase.Ended; }
         public static bool GetMouseButton(int button) { return button == 0 && hasTouch && touch.phase < TouchPhase.Ended; }
         public static bool GetKeyDown(KeyCode key) { return keys.Contains(key); }
-        public static bool GetKeyUp(KeyCode key) { return keys.Contains(key); }
-        public static bool GetKey(KeyCode key) { return keys.Contains(key); }
 
         internal static void Set(TouchPhase phase, Vector2 pos)
         {
-            var delta = hasTouch && phase != TouchPhase.Began ? pos - touch.position : Vector2.zero;
-            touch = new Touch { phase = phase, position = pos, deltaPosition = delta, tapCount = 1, deltaTime = Time.unscaledDeltaTime };
+            touch = new Touch { phase = phase, position = pos };
             hasTouch = true;
             mouse = pos;
         }
@@ -104,7 +84,7 @@ namespace UnityEngine
             keys.Clear();
             if (!hasTouch) return;
             if (touch.phase >= TouchPhase.Ended) hasTouch = false;
-            else { var t = touch; t.phase = TouchPhase.Stationary; t.deltaPosition = Vector2.zero; touch = t; }
+            else { var t = touch; t.phase = TouchPhase.Stationary; touch = t; }
         }
         internal static void Clear() { hasTouch = false; keys.Clear(); pendingKeys.Clear(); mouse = Vector2.zero; }
     }
@@ -112,24 +92,14 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) { EngineHost.Emit(Text(message)); }
-        public static void Log(object message, Object context) { Log(message); }
-        public static void LogFormat(string format, params object[] args) { Log(string.Format(format, args)); }
         public static void LogWarning(object message) { EngineHost.Emit("[warning] " + Text(message)); }
-        public static void LogWarning(object message, Object context) { LogWarning(message); }
-        public static void LogWarningFormat(string format, params object[] args) { LogWarning(string.Format(format, args)); }
         public static void LogError(object message) { EngineHost.Emit("[error] " + Text(message)); }
-        public static void LogError(object message, Object context) { LogError(message); }
-        public static void LogErrorFormat(string format, params object[] args) { LogError(string.Format(format, args)); }
         public static void LogException(Exception exception) { EngineHost.Emit("[exception] " + exception); }
         static string Text(object m) { return m == null ? "Null" : m.ToString(); }
     }
 
-    public enum RuntimePlatform
-    {
-        OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11,
-        LinuxPlayer = 13, LinuxEditor = 16
-    }
-    public enum NetworkReachability { NotReachable = 0, ReachableViaCarrierDataNetwork = 1, ReachableViaLocalAreaNetwork = 2 }
+    public enum RuntimePlatform { IPhonePlayer = 8, Android = 11 }
+    public enum NetworkReachability { NotReachable = 0, ReachableViaLocalAreaNetwork = 2 }
 
     public static class Application
     {
@@ -139,25 +109,17 @@ namespace UnityEngine
         public static bool isPlaying { get { return true; } }
         public static int targetFrameRate { get; set; } = -1;
         public static string persistentDataPath { get { return EngineHost.DataPath; } }
-        public static string dataPath { get { return AppContext.BaseDirectory.TrimEnd('/', '\\'); } }
-        public static string temporaryCachePath
-        {
-            get { var p = Path.Combine(Path.GetTempPath(), "mazegame-cache"); Directory.CreateDirectory(p); return p; }
-        }
         /// <summary>Reachable over the local network when this host has an up interface other than loopback.</summary>
         public static NetworkReachability internetReachability
         {
             get { return Network.OwnAddress() != null ? NetworkReachability.ReachableViaLocalAreaNetwork : NetworkReachability.NotReachable; }
         }
-        public static void OpenURL(string url) { EngineHost.Emit("[url] " + url); }
-        public static void Quit() { EngineHost.QuitRequested = true; EngineHost.Emit("[quit]"); }
     }
 
     public static class Screen
     {
-        public static int width { get; internal set; } = 1080;
-        public static int height { get; internal set; } = 1920;
-        public static float dpi { get { return 420f; } }
+        public static int width { get; } = 1080;
+        public static int height { get; } = 1920;
     }
 
     public struct NetworkPlayer
@@ -188,9 +150,8 @@ namespace UnityEngine
 
     public static class QualitySettings
     {
-        static int level;
-        public static int GetQualityLevel() { return level; }
-        public static void SetQualityLevel(int index) { level = index; }
+        /// <summary>The stand-in has one quality level.</summary>
+        public static int GetQualityLevel() { return 0; }
     }
 
     /// <summary>Gizmos are drawn only in the editor; the stand-in counts the calls.</summary>
@@ -206,16 +167,12 @@ namespace UnityEngine.SceneManagement
     public struct Scene
     {
         public string name { get; internal set; }
-        public bool isLoaded { get { return !string.IsNullOrEmpty(name); } }
     }
-
-    public enum LoadSceneMode { Single = 0, Additive = 1 }
 
     /// <summary>Scenes are built by the host's registered builders; a load takes effect at the end of the frame.</summary>
     public static class SceneManager
     {
         public static void LoadScene(string sceneName) { EngineHost.RequestScene(sceneName); }
-        public static AsyncOperation LoadSceneAsync(string sceneName) { return EngineHost.RequestScene(sceneName); }
         public static Scene GetActiveScene() { return new Scene { name = EngineHost.activeScene }; }
     }
 }

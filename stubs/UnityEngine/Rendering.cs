@@ -9,57 +9,32 @@ using UnityEngine.Rendering;
 
 namespace UnityEngine.Rendering
 {
-    public enum ShadowCastingMode { Off = 0, On = 1, TwoSided = 2, ShadowsOnly = 3 }
+    public enum ShadowCastingMode { Off = 0, On = 1 }
 }
 
 namespace UnityEngine
 {
     public sealed class Mesh : Object
     {
-        public Vector3[] vertices = new Vector3[0];
-        public int[] triangles = new int[0];
         public Bounds bounds;
 
-        public void RecalculateBounds()
+        /// <summary>Meshes here hold only their bounds: the joined bounds cover the meshes' bounds carried by
+        /// their matrices.</summary>
+        public void CombineMeshes(CombineInstance[] combine, bool mergeSubMeshes, bool useMatrices)
         {
-            if (vertices.Length == 0) { bounds = new Bounds(); return; }
-            var b = new Bounds(vertices[0], Vector3.zero);
-            foreach (var v in vertices) b.Encapsulate(v);
-            bounds = b;
-        }
-
-        /// <summary>Joins the meshes' vertices and triangles (carried by their matrices when useMatrices);
-        /// bounds cover the joined vertices, or the carried bounds of meshes without vertices.</summary>
-        public void CombineMeshes(CombineInstance[] combine, bool mergeSubMeshes = true, bool useMatrices = true)
-        {
-            var verts = new List<Vector3>();
-            var tris = new List<int>();
             Bounds? all = null;
             foreach (var ci in combine)
             {
                 if (ci.mesh == null) continue;
-                Func<Vector3, Vector3> place = p => useMatrices ? ci.transform.MultiplyPoint3x4(p) : p;
-                tris.AddRange(ci.mesh.triangles.Select(i => i + verts.Count));
-                verts.AddRange(ci.mesh.vertices.Select(place));
                 var src = ci.mesh.bounds;
                 foreach (var corner in new[] { src.min, src.max })
                 {
-                    var p = place(corner);
+                    var p = ci.transform.MultiplyPoint3x4(corner);
                     if (all == null) all = new Bounds(p, Vector3.zero);
                     var b = all.Value; b.Encapsulate(p); all = b;
                 }
             }
-            vertices = verts.ToArray();
-            triangles = tris.ToArray();
-            if (vertices.Length > 0) RecalculateBounds(); else bounds = all ?? new Bounds();
-        }
-
-        internal override Object CloneAsset()
-        {
-            var m = (Mesh)base.CloneAsset();
-            m.vertices = (Vector3[])vertices.Clone();
-            m.triangles = (int[])triangles.Clone();
-            return m;
+            bounds = all ?? new Bounds();
         }
     }
 
@@ -67,7 +42,6 @@ namespace UnityEngine
     {
         public Mesh mesh { get; set; }
         public Matrix4x4 transform { get; set; }
-        public int subMeshIndex { get; set; }
     }
 
     public sealed class MeshFilter : Component
@@ -89,40 +63,19 @@ namespace UnityEngine
 
     public class Renderer : Component
     {
-        [SerializeField] bool m_Enabled = true;
         [SerializeField] Material[] m_Materials = new Material[0];
-        [NonSerialized] bool instanced;
         public bool receiveShadows = true;
         public ShadowCastingMode shadowCastingMode = ShadowCastingMode.On;
-        public bool enabled { get { return m_Enabled; } set { m_Enabled = value; } }
         public Material sharedMaterial
         {
             get { return m_Materials.Length > 0 ? m_Materials[0] : null; }
-            set { m_Materials = new[] { value }; instanced = false; }
-        }
-        public Material[] sharedMaterials { get { return (Material[])m_Materials.Clone(); } set { m_Materials = (Material[])value.Clone(); instanced = false; } }
-        /// <summary>This renderer's own copies of its materials, made on first use.</summary>
-        public Material[] materials
-        {
-            get
-            {
-                if (!instanced) { m_Materials = m_Materials.Select(m => m == null ? null : new Material(m)).ToArray(); instanced = true; }
-                return (Material[])m_Materials.Clone();
-            }
-            set { m_Materials = (Material[])value.Clone(); instanced = true; }
-        }
-        public Material material
-        {
-            get { var ms = materials; return ms.Length > 0 ? ms[0] : null; }
-            set { m_Materials = new[] { value }; instanced = true; }
+            set { m_Materials = new[] { value }; }
         }
     }
 
     public class MeshRenderer : Renderer { }
-    public class SkinnedMeshRenderer : Renderer { public Mesh sharedMesh; }
     public sealed class SpriteRenderer : Renderer
     {
-        public Sprite sprite;
         public Color color = Color.white;
     }
 
@@ -149,31 +102,16 @@ namespace UnityEngine
         [SerializeField] Shader m_Shader;
         [NonSerialized] Dictionary<int, object> props = new Dictionary<int, object>();
 
-        Material() { }
         public Material(Shader shader) { m_Shader = shader; name = shader?.name ?? ""; }
-        public Material(Material source) { m_Shader = source.m_Shader; name = source.name; CopyPropertiesFromMaterial(source); }
         public Shader shader { get { return m_Shader; } set { m_Shader = value; } }
-        public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
-        public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
 
         public void CopyPropertiesFromMaterial(Material m) { props = new Dictionary<int, object>(m.props); }
-        public bool HasProperty(string name) { return props.ContainsKey(Shader.PropertyToID(name)); }
-        T Get<T>(int id) { return props.TryGetValue(id, out var v) && v is T t ? t : default(T); }
 
         public void SetInt(string name, int value) { props[Shader.PropertyToID(name)] = (float)value; }
-        public void SetInt(int id, int value) { props[id] = (float)value; }
-        public int GetInt(string name) { return (int)Get<float>(Shader.PropertyToID(name)); }
-        public void SetFloat(string name, float value) { props[Shader.PropertyToID(name)] = value; }
         public void SetFloat(int id, float value) { props[id] = value; }
-        public float GetFloat(string name) { return Get<float>(Shader.PropertyToID(name)); }
-        public float GetFloat(int id) { return Get<float>(id); }
         public void SetColor(string name, Color value) { props[Shader.PropertyToID(name)] = value; }
-        public void SetColor(int id, Color value) { props[id] = value; }
-        public Color GetColor(string name) { return Get<Color>(Shader.PropertyToID(name)); }
         public void SetTexture(string name, Texture value) { props[Shader.PropertyToID(name)] = value; }
-        public Texture GetTexture(string name) { return Get<Texture>(Shader.PropertyToID(name)); }
         public void SetMatrix(string name, Matrix4x4 value) { props[Shader.PropertyToID(name)] = value; }
-        public Matrix4x4 GetMatrix(string name) { return Get<Matrix4x4>(Shader.PropertyToID(name)); }
 
         internal override Object CloneAsset()
         {
@@ -183,13 +121,11 @@ namespace UnityEngine
         }
     }
 
-    public enum LightShadows { None = 0, Hard = 1, Soft = 2 }
+    public enum LightShadows { None = 0, Soft = 2 }
 
     public sealed class Light : Behaviour
     {
         public LightShadows shadows = LightShadows.Soft;
-        public Color color = Color.white;
-        public float intensity = 1f;
     }
 
     public class Texture : Object
@@ -198,24 +134,19 @@ namespace UnityEngine
         public virtual int height { get; set; }
     }
 
-    public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
-
     /// <summary>A render target; Camera.Render fills it with the camera's background colour.</summary>
     public sealed class RenderTexture : Texture
     {
         [NonSerialized] internal Color filled = Color.clear;
         public int depth;
         public static RenderTexture active { get; set; }
-        RenderTexture() { }
         public RenderTexture(int width, int height, int depth) { this.width = width; this.height = height; this.depth = depth; }
     }
 
     public sealed class Texture2D : Texture
     {
         [NonSerialized] Color32[] pixels;
-        Texture2D() { }
         public Texture2D(int width, int height) { this.width = width; this.height = height; }
-        public Texture2D(int width, int height, TextureFormat format, bool mipChain) : this(width, height) { }
         Color32[] Pixels { get { return pixels ?? (pixels = new Color32[width * height]); } }
 
         /// <summary>Copies the active render target (its filled colour) into the given region.</summary>
@@ -263,26 +194,15 @@ namespace UnityEngine
         }
     }
 
-    public sealed class Sprite : Object
-    {
-        public Texture2D texture { get; private set; }
-        public Rect rect { get; private set; }
-        public Vector2 pivot { get; private set; }
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
-        {
-            return new Sprite { texture = texture, rect = rect, pivot = pivot, name = texture?.name ?? "" };
-        }
-    }
+    public sealed class Sprite : Object { }
 
     public sealed class ParticleSystem : Component
     {
-        [NonSerialized] bool playing, paused;
-        public bool isPlaying { get { return playing && !paused; } }
-        public bool isPaused { get { return paused; } }
+        [NonSerialized] bool playing;
+        public bool isPlaying { get { return playing; } }
         public bool isStopped { get { return !playing; } }
-        public void Play(bool withChildren = true) { playing = true; paused = false; if (withChildren) Each(p => p.Play(false)); }
-        public void Stop(bool withChildren = true) { playing = false; paused = false; if (withChildren) Each(p => p.Stop(false)); }
-        public void Pause(bool withChildren = true) { paused = playing; if (withChildren) Each(p => p.Pause(false)); }
+        public void Play(bool withChildren = true) { playing = true; if (withChildren) Each(p => p.Play(false)); }
+        public void Stop(bool withChildren = true) { playing = false; if (withChildren) Each(p => p.Stop(false)); }
         void Each(Action<ParticleSystem> a) { foreach (var p in GetComponentsInChildren<ParticleSystem>(true)) if (p != this) a(p); }
     }
 
@@ -310,16 +230,15 @@ namespace UnityEngine
         public float fieldOfView = 60f;
         public float nearClipPlane = 0.3f;
         public float farClipPlane = 1000f;
-        public float depth;
         public RenderTexture targetTexture;
 
-        /// <summary>First enabled camera tagged or named MainCamera ("Main Camera"), else the first camera.</summary>
+        /// <summary>First enabled camera tagged MainCamera, else the first camera.</summary>
         public static Camera main
         {
             get
             {
                 var cams = EngineHost.FindObjects(typeof(Camera)).Cast<Camera>().Where(c => c.enabled).ToList();
-                return cams.FirstOrDefault(c => c.tag == "MainCamera" || c.name == "MainCamera" || c.name == "Main Camera") ?? cams.FirstOrDefault();
+                return cams.FirstOrDefault(c => c.tag == "MainCamera") ?? cams.FirstOrDefault();
             }
         }
         public float aspect { get { return (float)Screen.width / Screen.height; } }
@@ -347,12 +266,6 @@ namespace UnityEngine
         {
             var v = WorldToViewportPoint(p);
             return new Vector3(v.x * Screen.width, v.y * Screen.height, v.z);
-        }
-        public Vector3 ScreenToWorldPoint(Vector3 s)
-        {
-            float h = Mathf.Tan(fieldOfView * Mathf.Deg2Rad / 2f) * s.z;
-            var c = new Vector3((s.x / Screen.width - 0.5f) * 2f * h * aspect, (s.y / Screen.height - 0.5f) * 2f * h, s.z);
-            return transform.position + transform.rotation * c;
         }
         /// <summary>Nothing is drawn; the target texture takes the background colour.</summary>
         public void Render() { if (targetTexture != null) targetTexture.filled = backgroundColor; }
@@ -391,12 +304,6 @@ namespace UnityEngine
             pars[name] = value;
         }
         public int GetInteger(string name) { return pars.TryGetValue(name, out var v) ? (int)v : 0; }
-        public void SetFloat(string name, float value) { pars[name] = value; }
-        public float GetFloat(string name) { return pars.TryGetValue(name, out var v) ? v : 0f; }
-        public void SetBool(string name, bool value) { pars[name] = value ? 1 : 0; }
-        public bool GetBool(string name) { return GetFloat(name) != 0; }
-        public void SetTrigger(string name) { pars[name] = 1; }
-        public void ResetTrigger(string name) { pars[name] = 0; }
 
         /// <summary>Advances the state time by deltaTime * speed, firing due events, then a due transition.</summary>
         public void Update(float deltaTime)
@@ -406,7 +313,7 @@ namespace UnityEngine
             foreach (var e in events.Where(e => e.state == s && e.time <= stateTime && !fired.Contains(e)).OrderBy(e => e.time).ToArray())
             {
                 fired.Add(e);
-                if (go.inScene) go.SendMessage(e.function, e.arg, SendMessageOptions.RequireReceiver);
+                if (go.inScene) go.SendMessage(e.function, e.arg);
                 if (state != s || destroyed) return;
             }
             var t = transitions.FirstOrDefault(tr => tr.from == s && stateTime >= tr.after);

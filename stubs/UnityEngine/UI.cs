@@ -1,17 +1,12 @@
 // Stand-in for the UnityEngine engine: UI (Canvas, Graphic, Text, Image, RawImage, RectTransformUtility) and
 // the event-system types. The stand-in renderer prints each new text of an active Text in the scene.
-using System;
-using UnityEngine.EventSystems;
 
 namespace UnityEngine
 {
-    public enum RenderMode { ScreenSpaceOverlay = 0, ScreenSpaceCamera = 1, WorldSpace = 2 }
-
     [RequireComponent(typeof(RectTransform))]
     public sealed class Canvas : Behaviour
     {
         public Camera worldCamera;
-        public RenderMode renderMode;
     }
 
     public static class RectTransformUtility
@@ -67,10 +62,7 @@ namespace UnityEngine.UI
 
     public sealed class Image : Graphic
     {
-        public enum Type { Simple = 0, Sliced = 1, Tiled = 2, Filled = 3 }
         public Sprite sprite;
-        public Type type;
-        public float fillAmount = 1f;
     }
 
     public sealed class RawImage : Graphic
@@ -83,10 +75,7 @@ namespace UnityEngine.UI
 
 namespace UnityEngine.EventSystems
 {
-    public class EventSystem : MonoBehaviour
-    {
-        public static EventSystem current { get { return FindObjectOfType<EventSystem>(); } }
-    }
+    public class EventSystem : MonoBehaviour { }
 
     public class BaseEventData
     {
@@ -98,17 +87,12 @@ namespace UnityEngine.EventSystems
     {
         public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
         public Vector2 position { get; set; }
-        public Vector2 delta { get; set; }
-        public Vector2 pressPosition { get; set; }
     }
 
     /// <summary>Receives pointer events; the host presses the scripts' methods directly.</summary>
     public class EventTrigger : MonoBehaviour { }
 
     public interface IEventSystemHandler { }
-    public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData eventData); }
-    public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData eventData); }
-    public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
     public interface IBeginDragHandler : IEventSystemHandler { void OnBeginDrag(PointerEventData eventData); }
     public interface IDragHandler : IEventSystemHandler { void OnDrag(PointerEventData eventData); }
     public interface IEndDragHandler : IEventSystemHandler { void OnEndDrag(PointerEventData eventData); }

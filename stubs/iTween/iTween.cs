@@ -9,7 +9,6 @@ public class iTween : MonoBehaviour
 
 	Kind kind;
 	float duration, elapsed;
-	bool isLocal;
 	float fromY, toY;
 	Vector2 from, to;
 	GameObject updateTarget;
@@ -36,33 +35,24 @@ public class iTween : MonoBehaviour
 		}
 	}
 
-	/// <summary>Turns the object's y euler angle (degrees, world unless islocal) to "y" over "time" seconds by
-	/// the shorter way; replaces a rotation already running on it. looptype "none" is the only kind.</summary>
+	/// <summary>Turns the object's world y euler angle (degrees) to "y" over "time" seconds by the shorter way.
+	/// looptype "none" is the only kind; islocal false the only way (the game stops the old tween first).</summary>
 	public static void RotateTo(GameObject target, Hashtable args)
 	{
-		foreach (iTween old in target.GetComponents<iTween>())
-		{
-			if (old.kind == Kind.Rotate)
-			{
-				old.enabled = false;
-				Destroy(old);
-			}
-		}
 		iTween tween = Create(target, Kind.Rotate, args);
-		tween.isLocal = args.Contains("islocal") && (bool)args["islocal"];
-		tween.fromY = tween.isLocal ? target.transform.localEulerAngles.y : target.transform.eulerAngles.y;
+		tween.fromY = target.transform.eulerAngles.y;
 		float delta = ((System.Convert.ToSingle(args["y"]) - tween.fromY) % 360f + 540f) % 360f - 180f;
 		tween.toY = tween.fromY + delta;
 	}
 
-	/// <summary>Each frame sends "onupdate" to "onupdatetarget" (default: the tweened object) with the Vector2
-	/// between "from" and "to"; the last frame sends "to".</summary>
+	/// <summary>Each frame sends "onupdate" to "onupdatetarget" with the Vector2 between "from" and "to"; the
+	/// last frame sends "to".</summary>
 	public static void ValueTo(GameObject target, Hashtable args)
 	{
 		iTween tween = Create(target, Kind.Value, args);
 		tween.from = (Vector2)args["from"];
 		tween.to = (Vector2)args["to"];
-		tween.updateTarget = args["onupdatetarget"] as GameObject ?? target;
+		tween.updateTarget = (GameObject)args["onupdatetarget"];
 		tween.updateMethod = (string)args["onupdate"];
 	}
 
@@ -70,7 +60,7 @@ public class iTween : MonoBehaviour
 	{
 		iTween tween = target.AddComponent<iTween>();
 		tween.kind = kind;
-		tween.duration = args.Contains("time") ? System.Convert.ToSingle(args["time"]) : 1f;
+		tween.duration = System.Convert.ToSingle(args["time"]);
 		return tween;
 	}
 
@@ -81,11 +71,11 @@ public class iTween : MonoBehaviour
 		float t = done ? 1f : 1f - Mathf.Pow(2f, -10f * elapsed / duration);
 		if (kind == Kind.Rotate)
 		{
-			Vector3 e = isLocal ? transform.localEulerAngles : transform.eulerAngles;
+			Vector3 e = transform.eulerAngles;
 			e.y = fromY + (toY - fromY) * t;
-			if (isLocal) transform.localEulerAngles = e; else transform.eulerAngles = e;
+			transform.eulerAngles = e;
 		}
-		else if (updateTarget != null && !string.IsNullOrEmpty(updateMethod))
+		else
 		{
 			updateTarget.SendMessage(updateMethod, new Vector2(from.x + (to.x - from.x) * t, from.y + (to.y - from.y) * t));
 		}
