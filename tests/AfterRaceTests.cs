@@ -29,10 +29,6 @@ public class AfterRaceTests
     static void NewPlayer(int gold)
     {
         TestHost.Begin();
-        NetWorkManager.IsGameGuide = NetWorkManager.IsGameBot = NetWorkManager.IsGameLocal = false;
-        GameUser.Clear();
-        GameUser.OriginFill();
-        GameUser.Instance().newGuy = false;
         GameUser.Instance().gold = gold;
     }
 

@@ -9,8 +9,6 @@ public class MenuTests
     static GameUser Menus(int gold)
     {
         TestHost.Begin();
-        GameUser.Clear();
-        GameUser.OriginFill();
         GameUser user = GameUser.Instance();
         user.gold = gold;
         user.roles = new List<string> { "role_0" };

@@ -16,9 +16,6 @@ public class OnlineTests
     {
         TestHost.Begin();
         PVPGlobal.player?.OpLoginOut();
-        GameUser.Clear();
-        GameUser.OriginFill();
-        GameUser.Instance().newGuy = false;
         var mgr = new GameObject("NetWorkManager").AddComponent<NetWorkManager>();
         mgr.onResponse += (type, ok) => responses.Add(type + " " + ok);
         return mgr;

@@ -21,7 +21,11 @@ static class TestHost
         Lines.Clear();
         EngineHost.Output = Lines.Add;
         InitScript.InitAll();
-        NetWorkManager.IsGameGuide = NetWorkManager.IsGameBot = NetWorkManager.IsGameLocal = false;
+        NetWorkManager.IsGameGuide = NetWorkManager.IsGameBot = NetWorkManager.IsGameLocal = NetWorkManager.IsPlayerHost = false;
+        // a returning player with the free role
+        GameUser.Clear();
+        GameUser.OriginFill();
+        GameUser.Instance().newGuy = false;
     }
 
     /// <summary>Lines the loop logged for exceptions thrown in scripts.</summary>
