@@ -8,8 +8,6 @@ using Xunit;
 /// panels as the race scenes join them.</summary>
 public class AfterRaceTests
 {
-    static readonly string[] WinLevel0 = { "swipe up", "wait 2.5", "swipe right", "wait 2", "swipe up", "wait 2",
-        "swipe left", "wait 2.5", "swipe up", "wait 2.5", "swipe right", "wait 1.5", "swipe up", "wait 3" };
     // From level 0's start onto the fire floor (9,6); the role is reborn at (7,7).
     static readonly string[] DieFromStart = { "swipe up", "wait 2.2", "swipe right", "wait 1.6", "swipe up",
         "wait 2.1", "swipe left", "wait 0.1", "swipe up", "wait 3" };
@@ -20,10 +18,18 @@ public class AfterRaceTests
     static MazeGame Level(int index, int gold)
     {
         NewPlayer(gold);
-        MazeGame.levelIndex = index;
-        Hands.Load("MazeGameSingle");
+        MazeGame game = Hands.Level(index);
         Hands.Play("wait 2.2");
-        return Object.FindObjectOfType<MazeGame>();
+        return game;
+    }
+
+    /// <summary>Level 0 with one life left, lost on the fire floor.</summary>
+    static MazeGame LastLifeLost(int gold)
+    {
+        MazeGame game = Level(0, gold);
+        game.gamePanel.heartsManager.SetHearts(1);
+        Hands.Play(DieFromStart);
+        return game;
     }
 
     static void NewPlayer(int gold)
@@ -47,7 +53,7 @@ public class AfterRaceTests
     public void AWonLevelShowsTheResultsSharesAndNextPlaysTheNextLevel()
     {
         MazeGame game = Level(0, 100);
-        Hands.Play(WinLevel0);
+        Hands.Play(Hands.WinLevel0);
 
         FinishPanel finish = game.finishPanel;
         Assert.True(finish.gameObject.activeSelf);
@@ -69,9 +75,7 @@ public class AfterRaceTests
     [Fact]
     public void TheLastLifeIsBoughtBackFor30GoldAndSkipEndsTheRace()
     {
-        MazeGame game = Level(0, 100);
-        game.gamePanel.heartsManager.SetHearts(1);
-        Hands.Play(DieFromStart);
+        MazeGame game = LastLifeLost(100);
 
         ResumePanel resume = game.gamePanel.resumePanel;
         Assert.True(resume.gameObject.activeSelf);
@@ -101,9 +105,7 @@ public class AfterRaceTests
     [Fact]
     public void WithoutThePriceTheLastLifeEndsTheRaceAndRestartPlaysALevelFrom25Up()
     {
-        MazeGame game = Level(0, 29);
-        game.gamePanel.heartsManager.SetHearts(1);
-        Hands.Play(DieFromStart);
+        MazeGame game = LastLifeLost(29);
 
         Assert.False(game.gamePanel.resumePanel.gameObject.activeSelf);
         Assert.True(game.finishPanel.gameObject.activeSelf);

@@ -102,9 +102,7 @@ public class BotRaceTests
     static MazeWay Level0()
     {
         TestHost.Begin();
-        MazeGame.levelIndex = 0;
-        Hands.Load("MazeGameSingle");
-        return Object.FindObjectOfType<MazeGame>().mazeWay;
+        return Hands.Level(0).mazeWay;
     }
 
     [Fact]

@@ -10,10 +10,7 @@ public class MazeRuleTests
     static MazeGame Load(int level)
     {
         TestHost.Begin();
-        MazeGame.levelIndex = level;
-        MazeGame.themeIndex = 0;
-        Hands.Load("MazeGameSingle");
-        return Object.FindObjectOfType<MazeGame>();
+        return Hands.Level(level);
     }
 
     static int[] At(MazePos p)

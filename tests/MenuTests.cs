@@ -19,6 +19,10 @@ public class MenuTests
         return user;
     }
 
+    // The roles tab scrolled to role_1 (100 gold) and its gold unlock pressed.
+    static readonly string[] BuyRole1 = { "press roleSelectPanel OnChangeChoice 1",
+        "press roleSelectPanel/roleBuild/roles/scroll ScrolltoTarget 2", "wait 1.5", "press roleSelectPanel OnUnLockGold" };
+
     // The main panel's button: the panel shown instead of the main one.
     static void Open(string panel)
     {
@@ -63,8 +67,8 @@ public class MenuTests
     {
         GameUser user = Menus(1100);
         Open("roleSelectPanel");
-        Hands.Play("press roleSelectPanel OnChangeChoice 1", "press roleSelectPanel/roleBuild/roles/scroll ScrolltoTarget 2",
-            "wait 1.5", "press roleSelectPanel OnUnLockGold", "press roleSelectPanel OnSelect");
+        Hands.Play(BuyRole1);
+        Hands.Play("press roleSelectPanel OnSelect");
         Assert.Contains("role_1", user.roles);
         Assert.Equal("true", Storage.ReadConfig("achieve_" + AchieveSystem.NewRole));
         Assert.Contains("\"curUseRole\":\"role_1\"", Storage.ReadConfig("infos"));
@@ -110,8 +114,8 @@ public class MenuTests
     {
         GameUser user = Menus(50);
         Open("roleSelectPanel");
-        Hands.Play("press roleSelectPanel OnChangeChoice 1", "press roleSelectPanel/roleBuild/roles/scroll ScrolltoTarget 2",
-            "wait 1.5", "press roleSelectPanel OnUnLockGold", "wait 0.1");
+        Hands.Play(BuyRole1);
+        Hands.Play("wait 0.1");
         Assert.Equal("Gold is not enough!", Object.FindObjectOfType<DialogPanel>().mText.text);
         Assert.Equal(new[] { "role_0" }, user.roles);
 

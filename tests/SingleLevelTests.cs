@@ -1,4 +1,3 @@
-using UnityEngine;
 using Xunit;
 
 public class SingleLevelTests
@@ -6,9 +5,7 @@ public class SingleLevelTests
     static MazeGame StartLevel0()
     {
         TestHost.Begin();
-        MazeGame.levelIndex = 0;
-        Hands.Load("MazeGameSingle");
-        MazeGame game = Object.FindObjectOfType<MazeGame>();
+        MazeGame game = Hands.Level(0);
         Hands.Play("wait 2.5");
         Assert.Equal(MazeGame.Status.RUNNING, game.status);
         return game;
@@ -20,8 +17,7 @@ public class SingleLevelTests
         MazeGame game = StartLevel0();
         Assert.Equal(new[] { 0, 4 }, new[] { game.selfRole.curPoint.m_Row, game.selfRole.curPoint.m_Col });
 
-        Hands.Play("swipe up", "wait 2.5", "swipe right", "wait 2", "swipe up", "wait 2", "swipe left",
-            "wait 2.5", "swipe up", "wait 2.5", "swipe right", "wait 1.5", "swipe up", "wait 3");
+        Hands.Play(Hands.WinLevel0);
 
         Assert.True(game.selfRole.isWin);
         Assert.True(game.finishPanel.gameObject.activeSelf);

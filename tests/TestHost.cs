@@ -44,6 +44,19 @@ static class Hands
             Program.Command(line.Split(' '));
     }
 
+    /// <summary>Level 0 won by swiping from the spawn (0,4) to the target (15,4).</summary>
+    public static readonly string[] WinLevel0 = { "swipe up", "wait 2.5", "swipe right", "wait 2", "swipe up", "wait 2",
+        "swipe left", "wait 2.5", "swipe up", "wait 2.5", "swipe right", "wait 1.5", "swipe up", "wait 3" };
+
+    /// <summary>Loads the single-player level of that index, in theme 0, as the start does.</summary>
+    public static MazeGame Level(int index)
+    {
+        MazeGame.levelIndex = index;
+        MazeGame.themeIndex = 0;
+        Load("MazeGameSingle");
+        return Object.FindObjectOfType<MazeGame>();
+    }
+
     /// <summary>Registers the start's scenes and loads one, as the start does.</summary>
     public static void Load(string scene)
     {
