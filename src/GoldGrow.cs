@@ -32,12 +32,10 @@ public class GoldGrow : MonoBehaviour
 	float growPass;
 	bool growing;
 
+	// OnEnable, which follows, draws it.
 	void Awake()
 	{
-		if (!growing)
-		{
-			ShowGold(GameUser.Instance().gold);
-		}
+		shownGold = GameUser.Instance().gold;
 	}
 
 	/// <summary>

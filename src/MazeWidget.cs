@@ -62,9 +62,9 @@ public class MazeWidget : MonoBehaviour
         {
             trapColliders = GetComponentsInChildren<Collider>(true);
             UpdateTrap();
+            if (game != null)
+                game.onInvokeUpdate += UpdateTrap;
         }
-        if (game != null && type == Type.TRAP)
-            game.onInvokeUpdate += UpdateTrap;
     }
 
     void OnDestroy()

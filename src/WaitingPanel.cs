@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.UI;
 
 /// <summary>
 /// Full-screen "please wait" overlay while a login or a match is being set up. One at a time.
@@ -11,11 +10,8 @@ public class WaitingPanel : MonoBehaviour
 	/// </summary>
 	public static WaitingPanel instance;
 
-	public Text tipText;
-
 	/// <summary>
-	/// Shows the overlay under parent (moving it there if it is already shown), with its own text; the
-	/// game passes no tip.
+	/// Shows the overlay under parent (moving it there if it is already shown); the game passes no tip.
 	/// </summary>
 	public static void ShowWaiting(GameObject parent, string tip = null)
 	{

@@ -8,15 +8,14 @@
 //   back                       the back key (Escape)
 //   press <object> <Method> [arg ...]
 //                              a button's click: calls the public method of that name on the components of the
-//                              object or of the object itself (SetActive, as a plain panel's button does) (a name
-//                              or a path such as Canvas/FinishPanel, inactive ones too; "(Clone)"
-//                              may be left off); arg is converted to the parameter's type: int, float, bool,
-//                              string, a GameObject by name, or a pointer event at the screen point x,y (the
-//                              emoji button's OnPointerDown, OnDrag, OnPointerUp); where no object has that name,
-//                              a class of the
-//                              game: the instance one of its static fields holds (press LANSGameMgr
-//                              EventEnterBroadcastPage reaches NetWorkManager.s_pLANSGameMgr) or a static method
-//                              (press GameUser Save); one arg a parameter; what the method returns prints as "= ..."
+//                              object or on the object itself (SetActive, as a plain panel's button does); the
+//                              object is a name or a path such as Canvas/FinishPanel, inactive ones too, and
+//                              "(Clone)" may be left off. Where no object has that name, a class of the game: the
+//                              instance one of its static fields holds (press LANSGameMgr EventEnterBroadcastPage
+//                              reaches NetWorkManager.s_pLANSGameMgr) or a static method (press GameUser Save).
+//                              One arg a parameter, converted to its type: a plain type, a GameObject by name, or a
+//                              pointer event at the screen point x,y (the emoji button's OnPointerDown, OnDrag,
+//                              OnPointerUp). What the method returns prints as "= ..."
 //   wait <seconds>             runs the game for that much time
 //   scene <name>               loads a scene: Login, MazeGame, MazeGameSingle, MazeGameOnline
 //   quit                       ends the program
@@ -168,10 +167,10 @@ public static class Program
             return;
         }
         // A class without an object: the instance a static field of the game holds, else its static methods.
-        object held = type == null ? null : type.Assembly.GetTypes()
+        object holder = type == null ? null : type.Assembly.GetTypes()
             .SelectMany(t => t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
             .Where(f => f.FieldType == type).Select(f => f.GetValue(null)).FirstOrDefault(v => v != null);
-        IEnumerable<object> scripts = type == null ? target.GetComponents<MonoBehaviour>().Append<object>(target) : new[] { held };
+        IEnumerable<object> scripts = type == null ? target.GetComponents<MonoBehaviour>().Append<object>(target) : new[] { holder };
         int argCount = args.Length;
         foreach (object script in scripts)
         {

@@ -51,9 +51,6 @@ public static class Scenes
         List<GameObject> roots = new List<GameObject>();
         roots.Add(Platform());
         Make("FmodAudioSystem", null, roots).AddComponent<FmodAudioSystem>();
-        GameObject net = Make("NetWorkManager", null, roots);
-        net.AddComponent<NetWorkManager>();
-        KeyBoardListener kbl = net.AddComponent<KeyBoardListener>();
         Make("UI3DEnv", null, roots).AddComponent<UI3DEnv>();
         Make("PointLight", null, roots).AddComponent<PointLightFollow>().offsetPlayer = new Vector3(0, 1, 0);
         GameObject canvas = Canvas(null, roots);
@@ -82,15 +79,16 @@ public static class Scenes
         panels.Add(shop.gameObject);
         panels.Add(profile.gameObject);
 
+        // NetWorkManager wakes last: the local-network manager looks up UIManager then.
+        GameObject net = Make("NetWorkManager", null, roots);
+        net.AddComponent<NetWorkManager>();
         UIManager ui = canvas.AddComponent<UIManager>();
-        ui.kbl = kbl;
+        ui.kbl = net.AddComponent<KeyBoardListener>();
         ui.GoldsGrow = gold;
         ui.topPanel = topPanel;
         ui.mainPanel = panels[0].transform;
         ui.roleSelectPanel = shop;
         ui.panels = panels.ToArray();
-        roots.Remove(net);   // NetWorkManager wakes last: the local-network manager looks up UIManager then
-        roots.Add(net);
         Activate(roots);
     }
 
