@@ -60,10 +60,16 @@ namespace PVPSdk
         internal static void Logout()
         {
             PVPGlobal.player = null;
+            PVPGlobal.localAppPlayer.customData = new Dictionary<string, byte[]>();
+            DropConnection();
+        }
+
+        // No game-server connection, and so no room, lobby or open match.
+        static void DropConnection()
+        {
+            connectedId = 0;
             PVPGlobal.room = null;
             PVPGlobal.lobby = null;
-            PVPGlobal.localAppPlayer.customData = new Dictionary<string, byte[]>();
-            connectedId = 0;
             OpenMatch = null;
         }
 
@@ -72,10 +78,7 @@ namespace PVPSdk
         /// gameServerNetworkErrorEventHandler is raised. Nothing in the game calls it.</summary>
         public static void LoseConnection()
         {
-            connectedId = 0;
-            PVPGlobal.room = null;
-            PVPGlobal.lobby = null;
-            OpenMatch = null;
+            DropConnection();
             PVPGlobal.handlerRegister.gameServerNetworkErrorEventHandler?.Invoke();
         }
 
