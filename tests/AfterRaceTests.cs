@@ -56,6 +56,7 @@ public class AfterRaceTests
         Hands.Play(Hands.WinLevel0);
 
         FinishPanel finish = game.finishPanel;
+        Assert.True(game.selfRole.isWin);
         Assert.True(finish.gameObject.activeSelf);
         Assert.NotNull(finish.p1RoleParent.GetComponentInChildren<MazeRole>(true));
         Assert.True(finish.nextBtn.activeSelf);

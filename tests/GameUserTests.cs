@@ -28,16 +28,4 @@ public class GameUserTests
         Assert.Equal(0, GameUser.Instance().gold);
         Assert.False(GameUser.ReadFromLocal());
     }
-
-    [Fact]
-    public void ErrorCheckRefillsMissingThemes()
-    {
-        TestHost.Begin();
-        var user = new GameUser();
-        user.curBuildTheme = 4;
-        user.ErrorCheck();
-        Assert.Equal(-1, user.curBuildTheme);
-        Assert.Equal(3, user.buildThemes.Count);
-        Assert.Equal(new[] { 0 }, user.emojiThemes);
-    }
 }

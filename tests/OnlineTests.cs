@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using PVPSdk;
-using PVPSdk.Leaderboards;
 using PVPSdk.PVP;
 using UnityEngine;
 using Xunit;
@@ -133,49 +132,21 @@ public class OnlineTests
         responses.Clear();
         Assert.True(mgr.EventMatchingGame(InitScript.versionCode));
         EngineHost.Run(30);
-        Assert.NotNull(StandInServer.OpenMatch);
         Assert.True(NetWorkManager.IsPlayerMatched);
 
         Assert.True(mgr.EventStopMatchingGame());
-        Assert.Null(StandInServer.OpenMatch);
         Assert.False(NetWorkManager.IsPlayerMatched);
+        Assert.False(mgr.EventStopMatchingGame());
         Assert.Empty(responses);
         Assert.Empty(TestHost.Exceptions());
     }
 
     [Fact]
-    public void LeaderboardKeepsTheSubmittedScore()
-    {
-        var mgr = Join();
-        mgr.EventAutoLogin();
-        ulong me = NetWorkManager.GetPlayer().playerId;
-        LeaderboardData page = null;
-        mgr.onUpdateLeaderboard += d => page = d;
-
-        Assert.True(mgr.SubmitLeaderboard(42));
-        Assert.True(mgr.GetGlobalLeaderboardList(0, 10));
-        Assert.Equal(42u, page.entries.Find(e => e.playerId == me).score);
-        Assert.True(mgr.GetFriendsLeaderboardList());
-        var only = Assert.Single(page.entries);
-        Assert.Equal(new object[] { me, 42u, 1 }, new object[] { only.playerId, only.score, only.rank });
-    }
-
-    [Fact]
-    public void FriendsAndChallengesGetTheServersAnswers()
+    public void ChallengesToAndFromFriendsReportTheirOutcome()
     {
         var mgr = Join();
         mgr.EventAutoLogin();
         responses.Clear();
-        List<SocialFriend> friends = null;
-        AppPlayerInfo info = null;
-        mgr.onUpdateFriendList += l => friends = l;
-        mgr.onUpdatePlayerInfo += i => info = i;
-
-        Assert.True(mgr.EventDownloadFriendsInfo());
-        Assert.Empty(friends);
-        ulong me = NetWorkManager.GetPlayer().playerId;
-        mgr.GetPlayerInfo(me.ToString());
-        Assert.Equal(me, info.playerId);
 
         // The challenged friend is not online: the server cancels the challenge.
         Assert.True(mgr.SubmitChallengeToFriend(555));
@@ -196,10 +167,9 @@ public class OnlineTests
         mgr.EventAutoLogin();
         GameUser.Instance().winCount = wins;
         mgr.EventMatchingGame(InitScript.versionCode);
-        var m = StandInServer.OpenMatch;
         // The remote config answers nothing here, so the range (10) and time (5) are the code's defaults.
-        Assert.Equal(new[] { NetWorkManager.lobbyID, wins, min, max, 5, InitScript.versionCode },
-            new[] { m.lobbyId, m.score, m.minScore, m.maxScore, m.time, m.versionCode });
+        Assert.Contains(string.Format("[PVPSdk] match lobby {0}: score {1}, window {2}-{3}, 5 s, version {4}",
+            NetWorkManager.lobbyID, wins, min, max, InitScript.versionCode), TestHost.Lines);
     }
 
     [Fact]

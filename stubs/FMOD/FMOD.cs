@@ -15,15 +15,13 @@ namespace FMOD
     /// <summary>A mixer group; the master group reaches every event instance.</summary>
     public class ChannelGroup
     {
-        bool paused;
-
         public RESULT stop()
         {
             foreach (var inst in Studio.EventInstance.live.ToArray()) inst.stop(Studio.STOP_MODE.IMMEDIATE);
             return RESULT.OK;
         }
 
-        public RESULT setPaused(bool value) { paused = value; return RESULT.OK; }
+        public RESULT setPaused(bool value) { return RESULT.OK; }
     }
 
     /// <summary>The low-level system; holds the master channel group.</summary>
@@ -57,15 +55,13 @@ namespace FMOD.Studio
         public RESULT createInstance(out EventInstance instance) { instance = new EventInstance(); return RESULT.OK; }
     }
 
-    /// <summary>A playing copy of an event: keeps its playback state, pause flag, parameters and position.</summary>
+    /// <summary>A playing copy of an event: keeps its playback state and pause flag.</summary>
     public class EventInstance
     {
         internal static readonly List<EventInstance> live = new List<EventInstance>();
 
         PLAYBACK_STATE state = PLAYBACK_STATE.STOPPED;
         bool paused, released;
-        readonly Dictionary<string, float> parameters = new Dictionary<string, float>();
-        ATTRIBUTES_3D attributes;
 
         internal EventInstance() { live.Add(this); }
 
@@ -114,13 +110,11 @@ namespace FMOD.Studio
 
         public RESULT setParameterValue(string name, float value)
         {
-            parameters[name] = value;
             return RESULT.OK;
         }
 
         public RESULT set3DAttributes(ATTRIBUTES_3D value)
         {
-            attributes = value;
             return RESULT.OK;
         }
     }
@@ -135,7 +129,6 @@ namespace FMODUnity
     {
         static FMOD.System lowlevel;
         static readonly Dictionary<string, FMOD.Studio.EventDescription> descriptions = new Dictionary<string, FMOD.Studio.EventDescription>();
-        static readonly Dictionary<FMOD.Studio.EventInstance, Transform> attached = new Dictionary<FMOD.Studio.EventInstance, Transform>();
 
         public static FMOD.System LowlevelSystem
         {
@@ -150,15 +143,13 @@ namespace FMODUnity
             return d;
         }
 
-        /// <summary>Ties the instance to the object's transform (the plugin moves it along each frame).</summary>
+        /// <summary>Nothing sounds, so nothing follows the object.</summary>
         public static void AttachInstanceToGameObject(FMOD.Studio.EventInstance instance, Transform transform, Rigidbody rigidBody)
         {
-            attached[instance] = transform;
         }
 
         public static void DetachInstanceFromGameObject(FMOD.Studio.EventInstance instance)
         {
-            attached.Remove(instance);
         }
 
         public static void PlayOneShot(string path)

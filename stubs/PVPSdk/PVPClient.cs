@@ -56,8 +56,10 @@ namespace PVPSdk.PVP
         {
             if (!StandInServer.IsConnected) return false;
             PVPGlobal.lobby = new Lobby();
-            StandInServer.OpenMatch = new StandInServer.MatchRequest { lobbyId = lobbyId, score = score, minScore = minScore,
-                maxScore = maxScore, time = time, versionCode = versionCode };
+            StandInServer.MatchOpen = true;
+            // The SDK's log of the request: the lobby and the window the player asked for.
+            UnityEngine.Debug.Log(string.Format("[PVPSdk] match lobby {0}: score {1}, window {2}-{3}, {4} s, version {5}",
+                lobbyId, score, minScore, maxScore, time, versionCode));
             PVPGlobal.handlerRegister.roomMatchOpponentResponseHandler?.Invoke(0, false, new List<PlayerMiniInfo>());
             return true;
         }
@@ -67,8 +69,8 @@ namespace PVPSdk.PVP
         /// broadcast, which reports a search that ended by itself. False when none is open.</summary>
         public bool OpCancelMatchOpnnent(int timeout)
         {
-            if (!StandInServer.IsConnected || StandInServer.OpenMatch == null) return false;
-            StandInServer.OpenMatch = null;
+            if (!StandInServer.IsConnected || !StandInServer.MatchOpen) return false;
+            StandInServer.MatchOpen = false;
             return true;
         }
     }

@@ -12,7 +12,6 @@ namespace PVPSdk
     /// the registered handlers.</summary>
     public static class PVPGlobal
     {
-        public static string appKey { get; private set; }
         /// <summary>Round trip to the server in ms; 0, the server being in memory.</summary>
         public static int PingPongTime { get; }
         public static Player player { get; internal set; }
@@ -25,7 +24,6 @@ namespace PVPSdk
         /// <summary>Called on every scene load; keeps the session, the data and the handlers.</summary>
         public static void Init(string appKey)
         {
-            PVPGlobal.appKey = appKey;
         }
     }
 

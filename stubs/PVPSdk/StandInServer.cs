@@ -29,14 +29,8 @@ namespace PVPSdk
         static ulong nextId = 100001, connectedId;
         static int challengeCount;
 
-        /// <summary>A match request as the server holds it: the lobby and the window the player asked for.</summary>
-        public class MatchRequest
-        {
-            public int lobbyId, score, minScore, maxScore, time, versionCode;
-        }
-
-        /// <summary>The signed-in player's open match request, or null (none open).</summary>
-        public static MatchRequest OpenMatch { get; internal set; }
+        /// <summary>The signed-in player has a match request open.</summary>
+        internal static bool MatchOpen { get; set; }
 
         /// <summary>The signed-in player holds a game-server connection.</summary>
         internal static bool IsConnected { get { return PVPGlobal.player != null && connectedId == PVPGlobal.player.playerId; } }
@@ -70,10 +64,10 @@ namespace PVPSdk
             connectedId = 0;
             PVPGlobal.room = null;
             PVPGlobal.lobby = null;
-            OpenMatch = null;
+            MatchOpen = false;
         }
 
-        /// <summary>Stand-in only, for tests and the start: the connection to the game server breaks, as when the
+        /// <summary>Stand-in only, for tests: the connection to the game server breaks, as when the
         /// network goes. The player stays signed in but leaves room, lobby and any open match, and
         /// gameServerNetworkErrorEventHandler is raised. Nothing in the game calls it.</summary>
         public static void LoseConnection()

@@ -154,11 +154,10 @@ namespace UnityEngine
         public static int GetQualityLevel() { return 0; }
     }
 
-    /// <summary>Gizmos are drawn only in the editor; the stand-in counts the calls.</summary>
+    /// <summary>Gizmos are drawn only in the editor; here they draw nothing.</summary>
     public static class Gizmos
     {
-        internal static int drawn;
-        public static void DrawWireCube(Vector3 center, Vector3 size) { drawn++; }
+        public static void DrawWireCube(Vector3 center, Vector3 size) { }
     }
 }
 
