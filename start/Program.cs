@@ -7,12 +7,14 @@
 //   release                    lift the finger
 //   back                       the back key (Escape)
 //   press <object> <Method> [arg ...]
-//                              a button's click: calls the public method of that name on the components of the
-//                              object or on the object itself (SetActive, as a plain panel's button does); the
+//                              a button's click: calls the public method of that name on the game's scripts on the
+//                              object or SetActive on the object itself (as a plain panel's button does); the
 //                              object is a name or a path such as Canvas/FinishPanel, inactive ones too, and
-//                              "(Clone)" may be left off. Where no object has that name, a class of the game: the
-//                              instance one of its static fields holds (press LANSGameMgr EventEnterBroadcastPage
-//                              reaches NetWorkManager.s_pLANSGameMgr) or a static method (press GameUser Save).
+//                              "(Clone)" may be left off. Where no object has that name, only what a missing panel
+//                              would call: NetWorkManager, LANSGameMgr (the instance NetWorkManager.s_pLANSGameMgr
+//                              holds), FmodAudioSystem SwitchMusic|SwitchSound and GameUser Save. A press never
+//                              reaches a stand-in (stubs/) nor a method of the platform's answer form (int type,
+//                              string msg), which the billing and ad callbacks take: what is bought is never given.
 //                              One arg a parameter, converted to its type: a plain type, a GameObject by name, or a
 //                              pointer event at the screen point x,y (the emoji button's OnPointerDown, OnDrag,
 //                              OnPointerUp). What the method returns prints as "= ..."
@@ -157,25 +159,44 @@ public static class Program
         held = false;
     }
 
+    // The classes a press reaches without a scene object, with the methods it may call (null: all).
+    static readonly Dictionary<string, string[]> classes = new Dictionary<string, string[]>
+    {
+        { "NetWorkManager", null }, { "LANSGameMgr", null },
+        { "FmodAudioSystem", new[] { "SwitchMusic", "SwitchSound" } }, { "GameUser", new[] { "Save" } },
+    };
+
+    // The stand-ins' components in the game's assembly (the engine's are in its own).
+    static readonly Type[] standIns = { typeof(VectorNativeInstance), typeof(MetaInstance), typeof(iTween), typeof(FMODUnity.StudioListener) };
+
     static void Press(string objectName, string method, string[] args)
     {
         GameObject target = FindObject(objectName);
-        Type type = target == null ? typeof(MazeGame).Assembly.GetType(objectName) : null;
-        if (target == null && type == null)
+        string[] allowed = null;
+        if (target == null && !classes.TryGetValue(objectName, out allowed))
         {
             Console.WriteLine("no object " + objectName);
             return;
         }
+        if (target == null && allowed != null && !allowed.Contains(method))
+        {
+            Console.WriteLine("not a button: " + objectName + " " + method);
+            return;
+        }
+        Type type = target == null ? typeof(MazeGame).Assembly.GetType(objectName) : null;
         // A class without an object: the instance a static field of the game holds, else its static methods.
         object holder = type == null ? null : type.Assembly.GetTypes()
             .SelectMany(t => t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
             .Where(f => f.FieldType == type).Select(f => f.GetValue(null)).FirstOrDefault(v => v != null);
-        IEnumerable<object> scripts = type == null ? target.GetComponents<MonoBehaviour>().Append<object>(target) : new[] { holder };
+        IEnumerable<object> scripts = type == null ? target.GetComponents<MonoBehaviour>()
+            .Where(c => c.GetType().Assembly == typeof(MazeGame).Assembly && !standIns.Contains(c.GetType())).Append<object>(target) : new[] { holder };
         int argCount = args.Length;
         foreach (object script in scripts)
         {
             MethodInfo m = (type ?? script.GetType()).GetMethods(BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public)
-                .FirstOrDefault(x => x.Name == method && x.GetParameters().Length == argCount && (script != null || x.IsStatic));
+                .FirstOrDefault(x => x.Name == method && x.GetParameters().Length == argCount && (script != null || x.IsStatic)
+                    && (!(script is GameObject) || x.Name == "SetActive")
+                    && !x.GetParameters().Select(p => p.ParameterType).SequenceEqual(new[] { typeof(int), typeof(string) }));
             if (m == null)
                 continue;
             object[] values = m.GetParameters().Select((p, i) => Convert(args[i], p.ParameterType)).ToArray();
