@@ -45,83 +45,57 @@ public class OnlineTests
         Assert.Empty(TestHost.Exceptions());
     }
 
-    [Fact]
-    public void CloudSaveIsReadBackAfterAFacebookLogin()
+    // A returning player in the menus as the Login scene leads there, with the profile opened from the main panel.
+    static ProfilePanel Profile()
     {
-        var mgr = Join();
-        GameUser.OriginFill();
+        TestHost.Begin();
+        PVPGlobal.player?.OpLoginOut();
+        GameUser.Save();
+        UIManager.showPanel = null;
+        Hands.Load("Login");
+        Hands.Play("wait 0.1", "press mainPanel SetActive false", "press profilePanel SetActive true");
+        return Object.FindObjectOfType<ProfilePanel>();
+    }
+
+    [Fact]
+    public void FacebookSignInFromTheProfileKeepsTheCloudSaveAndLogoutReturnsToLogin()
+    {
+        ProfilePanel profile = Profile();
+        Hands.Play("press profilePanel OnFacebook", "wait 0.5");
+        Assert.Equal(LoginType.Facebook, NetWorkManager.GetPlayer().loginType);
+        Assert.Equal(new[] { false, true }, new[] { profile.m_btnFbLogin.activeSelf, profile.m_btnFbLogout.activeSelf });
+        string name = NetWorkManager.GetPlayer().name;
         GameUser.Instance().gold = 77;
         GameUser.Instance().winCount = 4;
-        mgr.EventLoginFacebook("token-cloud", 0);
-        GameUser.Save();
-        string name = NetWorkManager.GetPlayer().name;
+        AchieveSystem.WriteAchieve(AchieveSystem.FstWon);
+        Hands.Play("press GameUser Save");
 
-        GameUser.Clear();
-        mgr.EventLoginOut();
-        mgr.EventLoginFacebook("token-cloud", 0);
-        Assert.True(GameUser.ReadFromNet());
+        profile.OnFacebookLogout();
+        Assert.Equal("Login", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+        // The user and achievements were cleared: the Login scene starts over with a new player.
+        var cleared = GameUser.Instance();
+        Assert.Equal(new object[] { true, false, "" }, new object[] { cleared.newGuy, cleared.facebookUser,
+            Storage.ReadConfig("achieve_" + AchieveSystem.FstWon) });
+        Assert.Null(NetWorkManager.GetPlayer());
+
+        // Signed in again on the same device: the save is read back from the game service.
+        Hands.Play("wait 0.1", "scene MazeGame", "press mainPanel SetActive false", "press profilePanel SetActive true",
+            "press profilePanel OnFacebook", "wait 0.5");
         var user = GameUser.Instance();
         Assert.Equal(new object[] { 77, 4, true, name }, new object[] { user.gold, user.winCount, user.facebookUser, user.name });
-    }
-
-    static T Add<T>(string name, Transform parent) where T : Component
-    {
-        var go = new GameObject(name);
-        go.transform.SetParent(parent, false);
-        return go.AddComponent<T>();
+        Assert.Empty(TestHost.Exceptions());
     }
 
     [Fact]
-    public void FacebookLoginFailsWithADialogAndLogoutClearsTheUser()
+    public void TheNetworkGoingWhileFacebookSignsInShowsConnectFailed()
     {
-        var mgr = Join();
-        mgr.EventAutoLogin();
-        EngineHost.RegisterScene("Login", () => { });
-        // The menu's parts that ProfilePanel uses: the UIManager (back key, gold counter, top bar) and the
-        // panel's view under the Canvas, made active by UIManager as the menu scene opens it.
-        var canvas = new GameObject("Canvas").AddComponent<RectTransform>();
-        var view = Add<RectTransform>("profilePanel", canvas);
-        view.gameObject.SetActive(false);
-        var panel = view.gameObject.AddComponent<ProfilePanel>();
-        panel.m_txName = Add<UnityEngine.UI.Text>("name", view);
-        panel.m_txWinCount = Add<UnityEngine.UI.Text>("win", view);
-        panel.m_txLostCount = Add<UnityEngine.UI.Text>("lost", view);
-        panel.m_txWinRateCount = Add<UnityEngine.UI.Text>("rate", view);
-        panel.m_txWinRote = Add<UnityEngine.UI.Text>("rote", view);
-        panel.m_RoteCountImage = Add<Transform>("roteImage", view);
-        panel.m_btnFbLogin = Add<Transform>("fbLogin", view).gameObject;
-        panel.m_btnFbLogout = Add<Transform>("fbLogout", view).gameObject;
-        var menu = new GameObject("UIManager");
-        menu.SetActive(false);
-        var ui = menu.AddComponent<UIManager>();
-        ui.kbl = menu.AddComponent<KeyBoardListener>();
-        ui.GoldsGrow = menu.AddComponent<GoldGrow>();
-        ui.GoldsGrow.goldText = Add<UnityEngine.UI.Text>("gold", canvas);
-        ui.GoldsGrow.addBtn = new GameObject("add");
-        ui.topPanel = menu.AddComponent<TopPanel>();
-        ui.topPanel.goldGrow = ui.GoldsGrow;
-        ui.mainPanel = Add<RectTransform>("mainPanel", canvas);
-        ui.panels = new[] { ui.mainPanel.gameObject, view.gameObject };
-        UIManager.showPanel = "profilePanel";
-        menu.SetActive(true);
-        EngineHost.Step();
-        Assert.True(view.gameObject.activeSelf);
-
-        panel.OnFacebook();
+        ProfilePanel profile = Profile();
+        profile.OnFacebook();
         Assert.NotNull(WaitingPanel.instance);
-        EngineHost.Run(0.1f);
+        StandInServer.LoseConnection();
         Assert.Null(WaitingPanel.instance);
+        EngineHost.Step();
         Assert.Equal("Connect Failed!", Object.FindObjectOfType<DialogPanel>().mText.text);
-
-        GameUser.Instance().gold = 50;
-        GameUser.Save();
-        AchieveSystem.WriteAchieve(AchieveSystem.FstWon);
-        panel.OnFacebookLogout();
-        Assert.Equal(0, GameUser.Instance().gold);
-        Assert.Equal("", Storage.ReadConfig("infos") + Storage.ReadConfig("achieve_" + AchieveSystem.FstWon));
-        Assert.Null(NetWorkManager.GetPlayer());
-        Assert.Equal("Login", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
-        Assert.Empty(TestHost.Exceptions());
     }
 
     [Fact]

@@ -1,7 +1,11 @@
 // Stand-in for the Facebook SDK for Unity (Facebook.Unity) and its bundled MiniJSON (Facebook.MiniJSON).
-// There is no sign-in service here: a login always reports failure. MiniJSON hands on to Newtonsoft.Json.
+// There is no sign-in service here: a login signs in this device's user, with a token made from the device's id
+// (its host name), so the same device always gets the same token, valid for 60 days from the clock; the user
+// stays signed in until FB.LogOut. MiniJSON hands on to Newtonsoft.Json.
 using System;
 using System.Collections.Generic;
+using System.Security.Cryptography;
+using System.Text;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
@@ -12,10 +16,10 @@ namespace Facebook.Unity
 
     public class AccessToken
     {
-        /// <summary>The signed-in user's token, or null; set only by a successful login, which never happens here.</summary>
+        /// <summary>The signed-in user's token, or null.</summary>
         public static AccessToken CurrentAccessToken { get; internal set; }
 
-        public string TokenString { get; }
+        public string TokenString { get; internal set; }
     }
 
     public interface ILoginResult
@@ -31,7 +35,7 @@ namespace Facebook.Unity
     {
         public string Error { get; set; }
         public string RawResult { get; set; }
-        public AccessToken AccessToken { get; }
+        public AccessToken AccessToken { get; set; }
     }
 
     public static class FB
@@ -48,13 +52,19 @@ namespace Facebook.Unity
             }
         }
 
-        /// <summary>Answers on the next frame, as the SDK does after its dialog: always a failure with an error
-        /// and no token, since no sign-in service is reachable.</summary>
+        /// <summary>Answers on the next frame, as the SDK does after its dialog: this device's user is signed in,
+        /// and the raw answer carries the token and its expiry (Unix seconds, as a string).</summary>
         public static void LogInWithReadPermissions(IEnumerable<string> permissions, FacebookDelegate<ILoginResult> callback)
         {
-            string error = "No sign-in service is available";
-            var result = new LoginResult { Error = error, RawResult = JsonConvert.SerializeObject(new Dictionary<string, object> { { "error", error } }) };
-            FBCallbackRunner.Later(() => callback(result));
+            var token = new AccessToken { TokenString = "fb" + Convert.ToHexStringLower(SHA256.HashData(Encoding.UTF8.GetBytes(Environment.MachineName))) };
+            string expires = DateTimeOffset.UtcNow.AddDays(60).ToUnixTimeSeconds().ToString();
+            var result = new LoginResult { AccessToken = token, RawResult = JsonConvert.SerializeObject(new Dictionary<string, object>
+                { { "access_token", token.TokenString }, { "expiration_timestamp", expires } }) };
+            FBCallbackRunner.Later(() =>
+            {
+                AccessToken.CurrentAccessToken = token;
+                callback(result);
+            });
         }
 
         public static void LogOut()
