@@ -23,12 +23,6 @@ public class MenuTests
     static readonly string[] BuyRole1 = { "press roleSelectPanel OnChangeChoice 1",
         "press roleSelectPanel/roleBuild/roles/scroll ScrolltoTarget 2", "wait 1.5", "press roleSelectPanel OnUnLockGold" };
 
-    // The main panel's button: the panel shown instead of the main one.
-    static void Open(string panel)
-    {
-        Hands.Play("press mainPanel SetActive false", "press " + panel + " SetActive true");
-    }
-
     [Fact]
     public void LoginSendsANewPlayerToTheGuideAndAReturningOneToTheMenus()
     {
@@ -66,7 +60,7 @@ public class MenuTests
     public void ShopBuysAndSelectsARoleAnEmojiAndABuildWithGold()
     {
         GameUser user = Menus(1100);
-        Open("roleSelectPanel");
+        Hands.Open("roleSelectPanel");
         Hands.Play(BuyRole1);
         Hands.Play("press roleSelectPanel OnSelect");
         Assert.Contains("role_1", user.roles);
@@ -95,7 +89,7 @@ public class MenuTests
         GameUser user = Menus(10);
         user.winCount = 2;
         user.lostCount = 1;
-        Open("profilePanel");
+        Hands.Open("profilePanel");
         Assert.Equal(new[] { "wins: 2", "losses: 1", "rate: 66%" },
             TestHost.Lines.FindAll(l => l.StartsWith("[text] Canvas/profilePanel/")).ConvertAll(l => l.Substring(27)));
 
@@ -113,7 +107,7 @@ public class MenuTests
     public void ShopRefusesTooLittleGoldAnOwnedRoleAndAnUnpaidPurchase()
     {
         GameUser user = Menus(50);
-        Open("roleSelectPanel");
+        Hands.Open("roleSelectPanel");
         Hands.Play(BuyRole1);
         Hands.Play("wait 0.1");
         Assert.Equal("Gold is not enough!", Object.FindObjectOfType<DialogPanel>().mText.text);

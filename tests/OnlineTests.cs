@@ -53,7 +53,8 @@ public class OnlineTests
         GameUser.Save();
         UIManager.showPanel = null;
         Hands.Load("Login");
-        Hands.Play("wait 0.1", "press mainPanel SetActive false", "press profilePanel SetActive true");
+        Hands.Play("wait 0.1");
+        Hands.Open("profilePanel");
         return Object.FindObjectOfType<ProfilePanel>();
     }
 
@@ -79,8 +80,9 @@ public class OnlineTests
         Assert.Null(NetWorkManager.GetPlayer());
 
         // Signed in again on the same device: the save is read back from the game service.
-        Hands.Play("wait 0.1", "scene MazeGame", "press mainPanel SetActive false", "press profilePanel SetActive true",
-            "press profilePanel OnFacebook", "wait 0.5");
+        Hands.Play("wait 0.1", "scene MazeGame");
+        Hands.Open("profilePanel");
+        Hands.Play("press profilePanel OnFacebook", "wait 0.5");
         var user = GameUser.Instance();
         Assert.Equal(new object[] { 77, 4, true, name }, new object[] { user.gold, user.winCount, user.facebookUser, user.name });
         Assert.Empty(TestHost.Exceptions());

@@ -44,6 +44,12 @@ static class Hands
             Program.Command(line.Split(' '));
     }
 
+    /// <summary>The main panel's button: the panel shown instead of the main one.</summary>
+    public static void Open(string panel)
+    {
+        Play("press mainPanel SetActive false", "press " + panel + " SetActive true");
+    }
+
     /// <summary>Level 0 won by swiping from the spawn (0,4) to the target (15,4).</summary>
     public static readonly string[] WinLevel0 = { "swipe up", "wait 2.5", "swipe right", "wait 2", "swipe up", "wait 2",
         "swipe left", "wait 2.5", "swipe up", "wait 2.5", "swipe right", "wait 1.5", "swipe up", "wait 3" };
