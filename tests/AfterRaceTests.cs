@@ -49,6 +49,32 @@ public class AfterRaceTests
         game.selfRole.AddEvent(new MazeBlock(game.selfRole.curPoint.Copy(), MazeRoleEvent.WIN, game.timestamp));
     }
 
+    // The bot reaches the target: its WIN comes as LuckyEgg sends it.
+    static void Lose(MazeGame game)
+    {
+        MazeBlock win = new MazeBlock(game.mazeWay.target.m_Pos.Copy(), MazeRoleEvent.WIN, game.timestamp);
+        win.arrow = MazeArrow.Down;
+        game.pvpManage.BotMessage(win.BuildMazeEvent());
+    }
+
+    /// <summary>A race against the bot from the menus' matching button, running.</summary>
+    static MazeGame BotRace()
+    {
+        Hands.Load("MazeGame");
+        Hands.Play("press NetWorkManager ActiveLuckyEgg", "scene MazeGameOnline", "wait 3");
+        return Object.FindObjectOfType<MazeGame>();
+    }
+
+    /// <summary>A race against the bot won or lost at once, on its results after the rate prompt's wait.</summary>
+    static FinishPanel BotResult(bool won)
+    {
+        MazeGame game = BotRace();
+        if (won) Win(game); else Lose(game);
+        Hands.Play("wait 5.5");
+        Assert.True(game.finishPanel.gameObject.activeSelf);
+        return game.finishPanel;
+    }
+
     [Fact]
     public void AWonLevelShowsTheResultsSharesAndNextPlaysTheNextLevel()
     {
@@ -118,6 +144,80 @@ public class AfterRaceTests
     }
 
     [Fact]
+    public void WithAVideoReadyTheLastLifeIsWonBackByWatchingItForNoGold()
+    {
+        MazeGame game = Level(0, 29);
+        System.Environment.SetEnvironmentVariable("MAZE_VIDEO_READY", "1");
+        game.gamePanel.heartsManager.SetHearts(1);
+        Hands.Play(DieFromStart);
+
+        ResumePanel resume = game.gamePanel.resumePanel;
+        Assert.True(resume.gameObject.activeSelf);
+        Assert.True(resume.imgVideo.GetComponent<EventTrigger>().enabled);
+        Assert.False(resume.imgGold.GetComponent<EventTrigger>().enabled);
+        Hands.Play("press ResumePanel OnVideo", "wait 1");
+        Assert.False(resume.gameObject.activeSelf);
+        Assert.Equal(MazeGame.Status.RUNNING, game.status);
+        Assert.Equal(1, game.gamePanel.heartsManager.hearts);
+        Assert.Equal(29, GameUser.Instance().gold);
+    }
+
+    [Fact]
+    public void AfterAnOnlineRaceAWatchedVideoGives20Gold()
+    {
+        NewPlayer(0);
+        System.Environment.SetEnvironmentVariable("MAZE_VIDEO_READY", "1");
+        BotResult(false);
+        Hands.Play("press FinishPanel OnVideo", "wait 0.1");
+        Assert.Equal(new[] { 20, 20 }, new[] { GameUser.Instance().gold, SavedGold() });
+    }
+
+    [Fact]
+    public void TheRatePromptOpensOnTheOnlineWinTheRemoteConfigNamesUntilRated()
+    {
+        NewPlayer(0);
+        System.Environment.SetEnvironmentVariable("MAZE_REMOTE_CONFIG", "share_link=x;rate_times=1");
+        FinishPanel finish = BotResult(true);
+        Assert.True(finish.ratePanel.activeSelf);
+        Hands.Play("press RatePanel OnRate", "wait 0.6");
+        Assert.Equal("true", Storage.ReadConfig("hasRate"));
+        Assert.False(finish.ratePanel.activeSelf);
+        Assert.Contains("[VectorNative] 106 ", TestHost.Lines);
+
+        Hands.Play("press FinishPanel OnNewMatch", "wait 0.5");
+        Assert.False(BotResult(true).ratePanel.activeSelf);
+        Assert.Equal("2", Storage.ReadConfig("winTimes"));
+    }
+
+    [Fact]
+    public void AnOnlineResultOffersTheGiftOnceItsWaitIsOverThenALongerWaitAndThe100GoldRole()
+    {
+        NewPlayer(0);
+        int now = (int)System.DateTime.Now.TimeOfDay.TotalSeconds;
+        Storage.WriteConfig("dayGiftTime", System.DateTime.Now.DayOfYear.ToString());
+        Storage.WriteConfig("giftCount", "0");
+        Storage.WriteConfig("giftTime", (now - 181).ToString());
+        Business business = BotResult(false).business;
+        Assert.True(business.giftGO.activeSelf);
+        Assert.False(business.hundredBuyRoleGO.activeSelf);
+
+        Hands.Play("press FinishPanel OnGift", "wait 0.1");
+        Assert.Equal(new[] { 20, 20 }, new[] { GameUser.Instance().gold, SavedGold() });
+        Hands.Play("press GiftPanel(Clone) OnOk", "wait 0.1");
+        Assert.True(business.waitGiftGO.activeSelf);
+        Assert.Contains("[text] Canvas/FinishPanel/business/waitGift/time: 11:59", TestHost.Lines);
+
+        // The next result: the gift's wait is far off, and 100 gold buys role_1.
+        GameUser.Instance().gold = 100;
+        Hands.Play("press FinishPanel OnNewMatch", "wait 0.5");
+        Assert.True(BotResult(false).business.hundredBuyRoleGO.activeSelf);
+        Hands.Play("press FinishPanel OnHundredBuyRole", "wait 1.5");
+        Assert.True(GameObject.Find("roleSelectPanel").activeSelf);
+        Assert.Contains("[text] Canvas/roleSelectPanel/roleBuild/coinUnlock/num: 100", TestHost.Lines);
+        Assert.Empty(TestHost.Exceptions());
+    }
+
+    [Fact]
     public void NextIsHiddenAfterTheLastLevelAndWrapsToTheFirst()
     {
         MazeGame game = Level(LevelRes.levels.Count - 1, 100);
@@ -135,9 +235,7 @@ public class AfterRaceTests
     public void AnEmojiShowsAboveTheRoleAndOnTheResultsAndItsAchievementTipFollows()
     {
         NewPlayer(100);
-        Hands.Load("MazeGame");
-        Hands.Play("press NetWorkManager ActiveLuckyEgg", "scene MazeGameOnline", "wait 3");
-        MazeGame game = Object.FindObjectOfType<MazeGame>();
+        MazeGame game = BotRace();
 
         // The button is dragged to the left edge, then tapped open.
         Hands.Play("press EmojiPanel OnPointerDown 660,440", "press EmojiPanel OnDrag 100,700",

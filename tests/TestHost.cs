@@ -15,6 +15,8 @@ static class TestHost
     {
         EngineHost.ResourcesPath = Path.Combine(Path.GetDirectoryName(here), "..", "Resources");
         System.Environment.SetEnvironmentVariable("MAZE_LAN_BROADCAST", "127.255.255.255");   // rooms announced on this machine only
+        System.Environment.SetEnvironmentVariable("MAZE_VIDEO_READY", null);
+        System.Environment.SetEnvironmentVariable("MAZE_REMOTE_CONFIG", null);
         EngineHost.DataPath = Path.Combine(Path.GetTempPath(), "maze-tests-" + System.Environment.ProcessId);
         EngineHost.Reset();
         PlayerPrefs.DeleteAll();

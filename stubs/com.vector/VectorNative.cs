@@ -1,9 +1,11 @@
 // Stand-in for the phone platform bridge (payment, rating, sharing, remote config, ads and analytics) and the
-// callback objects the native side calls back through. No platform is here: payment answers unpaid, no video ad
-// is ever ready, a remote-config key answers empty so the game's own defaults apply.
+// callback objects the native side calls back through. No platform is here: payment answers unpaid; a video ad is
+// ready only when MAZE_VIDEO_READY=1, and showing it counts as watched to the end; a remote-config key answers what
+// MAZE_REMOTE_CONFIG sets for it ("key=value;key=value"), else empty so the game's own defaults apply.
 using System;
 using System.Security.Cryptography;
 using System.Text;
+using System.Text.Json;
 using UnityEngine;
 
 namespace com.vector
@@ -17,7 +19,7 @@ namespace com.vector
 
         /// <summary>VectorMD5: the lower-case hex MD5 of arg (UTF-8). IsMZADS and 127 (stop the music?) answer
         /// "false". Everything else (InitPay, 106 rate, 107 share, 112 buy, 128 remote config) is logged and
-        /// answers "": a buy is never paid, a config key has no value.</summary>
+        /// answers "": a buy is never paid; 128 answers the value MAZE_REMOTE_CONFIG gives arg's "key".</summary>
         public static string invokeNative(int code, string arg)
         {
             switch (code)
@@ -29,8 +31,22 @@ namespace com.vector
                     return "false";
                 default:
                     Debug.Log(string.Format("[VectorNative] {0} {1}", code, arg));
-                    return "";
+                    return code == 128 ? RemoteConfig(JsonDocument.Parse(arg).RootElement.GetProperty("key").GetString()) : "";
             }
+        }
+
+        // The value set for key in MAZE_REMOTE_CONFIG ("rate_times=1;share_link=…"), "" when not set.
+        static string RemoteConfig(string key)
+        {
+            foreach (string pair in (Environment.GetEnvironmentVariable("MAZE_REMOTE_CONFIG") ?? "").Split(';'))
+            {
+                string[] keyValue = pair.Split('=', 2);
+                if (keyValue.Length == 2 && keyValue[0] == key)
+                {
+                    return keyValue[1];
+                }
+            }
+            return "";
         }
     }
 }
@@ -59,15 +75,22 @@ public static class MetaUnity
     /// <summary>META_VIDEO_AD_AWARD is 7, the raw code ResumePanel uses.</summary>
     public enum META_BUSINESS_TYPE { META_AD_BANNER, META_VIDEO_AD_AWARD = 7 }
 
-    /// <summary>6 (is a video ad ready) answers "false". Banners, 7 (show a video) and the analytics events
-    /// 4097/4098 are only logged and answer "".</summary>
+    /// <summary>6 (is a video ad ready) answers "true" only with MAZE_VIDEO_READY=1. 7 (show a video) then has the
+    /// MetaInstance in the scene answer (7, "true") on a later frame. Banners, 7 and the analytics events 4097/4098
+    /// are logged and answer "".</summary>
     public static string invokeMeta(int code, string json = "")
     {
+        bool videoReady = Environment.GetEnvironmentVariable("MAZE_VIDEO_READY") == "1";
         if (code == 6)
         {
-            return "false";
+            return videoReady ? "true" : "false";
         }
         Debug.Log(string.Format("[MetaUnity] {0} {1}", code, json));
+        MetaInstance instance = code == 7 && videoReady ? UnityEngine.Object.FindObjectOfType<MetaInstance>() : null;
+        if (instance != null)
+        {
+            instance.videoWatched = true;
+        }
         return "";
     }
 }
@@ -76,4 +99,17 @@ public static class MetaUnity
 public class MetaInstance : MonoBehaviour
 {
     public Action<int, string> mCallBack;
+    internal bool videoWatched;
+
+    void Update()
+    {
+        if (videoWatched)
+        {
+            videoWatched = false;
+            if (mCallBack != null)
+            {
+                mCallBack(7, "true");
+            }
+        }
+    }
 }
