@@ -23,13 +23,22 @@ public class AfterRaceTests
         return game;
     }
 
-    /// <summary>Level 0 with one life left, lost on the fire floor.</summary>
-    static MazeGame LastLifeLost(int gold)
+    /// <summary>Level 0 with one life left, lost on the fire floor, with or without a video ad ready.</summary>
+    static MazeGame LastLifeLost(int gold, bool videoReady = false)
     {
         MazeGame game = Level(0, gold);
+        System.Environment.SetEnvironmentVariable("MAZE_VIDEO_READY", videoReady ? "1" : null);
         game.gamePanel.heartsManager.SetHearts(1);
         Hands.Play(DieFromStart);
         return game;
+    }
+
+    // The resume panel closed on a race running again with the one life it gave back.
+    static void AssertRunsAgainWithOneLife(MazeGame game)
+    {
+        Assert.False(game.gamePanel.resumePanel.gameObject.activeSelf);
+        Assert.Equal(MazeGame.Status.RUNNING, game.status);
+        Assert.Equal(1, game.gamePanel.heartsManager.hearts);
     }
 
     static void NewPlayer(int gold)
@@ -49,14 +58,6 @@ public class AfterRaceTests
         game.selfRole.AddEvent(new MazeBlock(game.selfRole.curPoint.Copy(), MazeRoleEvent.WIN, game.timestamp));
     }
 
-    // The bot reaches the target: its WIN comes as LuckyEgg sends it.
-    static void Lose(MazeGame game)
-    {
-        MazeBlock win = new MazeBlock(game.mazeWay.target.m_Pos.Copy(), MazeRoleEvent.WIN, game.timestamp);
-        win.arrow = MazeArrow.Down;
-        game.pvpManage.BotMessage(win.BuildMazeEvent());
-    }
-
     /// <summary>A race against the bot from the menus' matching button, running.</summary>
     static MazeGame BotRace()
     {
@@ -69,7 +70,7 @@ public class AfterRaceTests
     static FinishPanel BotResult(bool won)
     {
         MazeGame game = BotRace();
-        if (won) Win(game); else Lose(game);
+        if (won) Win(game); else Hands.BotWins(game);
         Hands.Play("wait 5.5");
         Assert.True(game.finishPanel.gameObject.activeSelf);
         return game.finishPanel;
@@ -111,9 +112,7 @@ public class AfterRaceTests
         Assert.False(resume.imgVideo.GetComponent<EventTrigger>().enabled);
 
         Hands.Play("press ResumePanel OnGold", "wait 4");
-        Assert.False(resume.gameObject.activeSelf);
-        Assert.Equal(MazeGame.Status.RUNNING, game.status);
-        Assert.Equal(1, game.gamePanel.heartsManager.hearts);
+        AssertRunsAgainWithOneLife(game);
         Assert.Equal(new[] { 70, 70 }, new[] { GameUser.Instance().gold, SavedGold() });
 
         Hands.Play(DieFromReborn);
@@ -146,19 +145,14 @@ public class AfterRaceTests
     [Fact]
     public void WithAVideoReadyTheLastLifeIsWonBackByWatchingItForNoGold()
     {
-        MazeGame game = Level(0, 29);
-        System.Environment.SetEnvironmentVariable("MAZE_VIDEO_READY", "1");
-        game.gamePanel.heartsManager.SetHearts(1);
-        Hands.Play(DieFromStart);
+        MazeGame game = LastLifeLost(29, videoReady: true);
 
         ResumePanel resume = game.gamePanel.resumePanel;
         Assert.True(resume.gameObject.activeSelf);
         Assert.True(resume.imgVideo.GetComponent<EventTrigger>().enabled);
         Assert.False(resume.imgGold.GetComponent<EventTrigger>().enabled);
         Hands.Play("press ResumePanel OnVideo", "wait 1");
-        Assert.False(resume.gameObject.activeSelf);
-        Assert.Equal(MazeGame.Status.RUNNING, game.status);
-        Assert.Equal(1, game.gamePanel.heartsManager.hearts);
+        AssertRunsAgainWithOneLife(game);
         Assert.Equal(29, GameUser.Instance().gold);
     }
 

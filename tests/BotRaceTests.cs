@@ -36,9 +36,7 @@ public class BotRaceTests
 
         // The bot reaches the target: its WIN comes as LuckyEgg sends it (the whole run takes it 60 to 150 s).
         int lost = GameUser.Instance().lostCount;
-        MazeBlock win = new MazeBlock(game.mazeWay.target.m_Pos.Copy(), MazeRoleEvent.WIN, game.timestamp);
-        win.arrow = MazeArrow.Down;
-        game.pvpManage.BotMessage(win.BuildMazeEvent());
+        Hands.BotWins(game);
         Hands.Play("wait 2.5");
         Assert.True(game.finishPanel.gameObject.activeSelf);
         Assert.Contains("[text] Canvas/FinishPanel/lastWord: You Lose", TestHost.Lines);

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
+using com.vector.NetworkData;
 using Xunit;
 
 // The engine stand-in is one static world, so tests run one at a time.
@@ -50,6 +51,14 @@ static class Hands
     public static void Open(string panel)
     {
         Play("press mainPanel SetActive false", "press " + panel + " SetActive true");
+    }
+
+    /// <summary>The bot reaches the target: its WIN comes as LuckyEgg sends it.</summary>
+    public static void BotWins(MazeGame game)
+    {
+        MazeBlock win = new MazeBlock(game.mazeWay.target.m_Pos.Copy(), MazeRoleEvent.WIN, game.timestamp);
+        win.arrow = MazeArrow.Down;
+        game.pvpManage.BotMessage(win.BuildMazeEvent());
     }
 
     /// <summary>Level 0 won by swiping from the spawn (0,4) to the target (15,4).</summary>
