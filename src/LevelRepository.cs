@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 
 //不随项目状态改变，TextAsset 只读方便使用
 public class LevelRes
@@ -17,18 +18,18 @@ public class LevelRes
         for(int i = 1; i < levelCSV.Count; i++)
 		{
 			LevelResItem item = new LevelResItem();
-			item.level = (int)float.Parse(levelCSV[i][0]);
+			item.level = (int)float.Parse(levelCSV[i][0], CultureInfo.InvariantCulture);
             string[] numStrs = levelCSV[i][1].Split('/');
 			item.segs = new List<int>();
 			for (int j = 0; j < numStrs.Length; j++)
 			{
-				item.segs.Add((int)float.Parse(numStrs[j]));
+				item.segs.Add((int)float.Parse(numStrs[j], CultureInfo.InvariantCulture));
 			}
-			item.countTime = (int)float.Parse(levelCSV[i][2]);
-			item.lifes = (int)float.Parse(levelCSV[i][3]);
-            item.openSpendGold = (int)float.Parse(levelCSV[i][4]);
-            item.rewardGold = (int)float.Parse(levelCSV[i][5]);
-            item.themeIndex = (int)float.Parse(levelCSV[i][6]);
+			item.countTime = (int)float.Parse(levelCSV[i][2], CultureInfo.InvariantCulture);
+			item.lifes = (int)float.Parse(levelCSV[i][3], CultureInfo.InvariantCulture);
+            item.openSpendGold = (int)float.Parse(levelCSV[i][4], CultureInfo.InvariantCulture);
+            item.rewardGold = (int)float.Parse(levelCSV[i][5], CultureInfo.InvariantCulture);
+            item.themeIndex = (int)float.Parse(levelCSV[i][6], CultureInfo.InvariantCulture);
 			levels.Add(item);
         }
 

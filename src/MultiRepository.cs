@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 
 public class MultiRes
 {
@@ -31,7 +32,7 @@ public class MultiRes
                     item.segs = new List<int>();
                     for (int k = 0; k < numStrs.Length; k++)
                     {
-                        item.segs.Add((int)float.Parse(numStrs[k]));
+                        item.segs.Add((int)float.Parse(numStrs[k], CultureInfo.InvariantCulture));
                     }
                     allSegs[j].Add(item);
                 }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 //不随项目状态改变，TextAsset 只读方便使用
@@ -17,9 +18,9 @@ public sealed class RolesRes
 		{
 			RoleResItem item = new RoleResItem();
 			item.roleId = roleCSV[i][0];
-            item.spendType = (RoleResItem.SpendType)(int)float.Parse(roleCSV[i][1]);
-			item.spendMoney = float.Parse(roleCSV[i][2]);
-			item.spendGold = float.Parse(roleCSV[i][3]);
+            item.spendType = (RoleResItem.SpendType)(int)float.Parse(roleCSV[i][1], CultureInfo.InvariantCulture);
+			item.spendMoney = float.Parse(roleCSV[i][2], CultureInfo.InvariantCulture);
+			item.spendGold = float.Parse(roleCSV[i][3], CultureInfo.InvariantCulture);
 			// A value of exactly "0.0" in that column marks a gift; "0" would not match.
 			item.isGift = roleCSV[i][4] == "0.0";
             item.iosPayID = roleCSV[i][5];

@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.IO;
 using com.vector.NetworkData;
 using ProtoBuf;
@@ -20,6 +21,26 @@ public class StartupTests
         FmodAudioSystem.Init();
         Assert.False(FmodAudioSystem.isMusic);
         Assert.True(FmodAudioSystem.isSound);
+    }
+
+    [Fact]
+    public void TheRolesTableReadsTheSameUnderACommaDecimalCulture()
+    {
+        TestHost.Begin();
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        try
+        {
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            RolesRes.roles.Clear();
+            RolesRes.Init();
+            Assert.Equal(0.99f, RolesRes.roles[3].spendMoney);
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = culture;
+            RolesRes.roles.Clear();
+            RolesRes.Init();
+        }
     }
 
     [Fact]
