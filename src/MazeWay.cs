@@ -369,6 +369,10 @@ public class MazeWay : MonoBehaviour
             {
                 return 1;
             }
+            else if (l.m_Row == r.m_Row && l.m_Col == r.m_Col)
+            {
+                return 0;
+            }
             else
             {
                 return -1;
