@@ -151,9 +151,9 @@ public class MazeRole : MonoBehaviour {
 
 
 		MazeRole role = roleGo.GetComponent<MazeRole> ();
-        role.SwitchGrayEffect(false);
 		role.isSelf = isSelf;
 		role.game = game;
+        role.SwitchGrayEffect(false);
 		role.rolePath = rolePath;
 		role.playerName = name;
 	
@@ -541,7 +541,7 @@ public class MazeRole : MonoBehaviour {
 				if(isSelf){
 					if(speedScale > 1 && fastPlayer == null){
 						fastPlayer = FmodAudioPlayer.CreateAudioPlayer("event:/Game/role/Daoju jiasu", gameObject, false, transform.position);
-					}else if(speedScale < 1 && fastPlayer != null){
+					}else if(speedScale <= 1 && fastPlayer != null){
 						fastPlayer.Stop();
 						fastPlayer = null;
 					}
