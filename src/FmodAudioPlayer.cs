@@ -91,7 +91,7 @@ public class FmodAudioPlayer : MonoBehaviour
             Create();
         }
 
-        if (!IsPlaying())
+        if (instance != null && !IsPlaying())
         {
             instance.start();
         }

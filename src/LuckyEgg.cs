@@ -947,9 +947,9 @@ public class LuckyEgg : MonoBehaviour {
                         } else if (playTimes != 0 && boss.m_Row - curPos.m_Row <= -8) {
                             if (UnityEngine.Random.Range(0, 2) == 1)
                                 targetPos = game.mazeWay.Find12UnitCloseProps(curPos);
-                            if (targetPos == null && UnityEngine.Random.Range(0, 2) <= 1)
+                            if (targetPos == null && UnityEngine.Random.Range(0, 3) <= 1)
                                 targetPos = game.mazeWay.FindNextReborn(curPos);
-                            else {
+                            else if (targetPos == null) {
                                 targetPos = RandomClosePos(curPos);
                             }
                         } else {

@@ -54,7 +54,8 @@ public class MazeDirector : MonoBehaviour
         }
 
         mianCamera.backgroundColor = GameRes.themeBkgColor[MazeGame.themeIndex];
-        snapshotCamera.backgroundColor = GameRes.themeBkgColor[MazeGame.themeIndex];
+        if (snapshotCamera != null)
+            snapshotCamera.backgroundColor = GameRes.themeBkgColor[MazeGame.themeIndex];
 
         // 添加皮肤环境
         GameObject go = Instantiate(Resources.Load(string.Format("{0}{1}/{2}", "prefabs/env", MazeGame.themeIndex, "AddEnv"))) as GameObject;
@@ -185,7 +186,7 @@ public class MazeDirector : MonoBehaviour
         if (needMvToTarget)
         {
             transform.position = Vector3.SmoothDamp(transform.position, cacheTarget, ref velocity, 0.36f);
-            if (Mathf.Abs(transform.position.sqrMagnitude - cacheTarget.sqrMagnitude) <= 0.1f)
+            if ((transform.position - cacheTarget).sqrMagnitude <= 0.1f)
             {
                 needMvToTarget = false;
                 transform.position = cacheTarget;

@@ -9,11 +9,11 @@ public class SphereMove : MonoBehaviour
 
     void Start()
     {
-        // -1 means use the mesh's x size, which is the diameter and not the half width.
+        // -1 means use half the mesh's x size.
         if(radius == -1.0f)
         {
             MeshFilter mf = GetComponent<MeshFilter>();
-            radius = mf.mesh.bounds.size.x;
+            radius = mf.mesh.bounds.size.x * 0.5f;
         }
 
         if (targetGO != null)

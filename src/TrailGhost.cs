@@ -74,4 +74,12 @@ public class TrailGhost : MonoBehaviour
 			DestroyObject(gameObject);
 		}
 	}
+
+	void OnDestroy()
+	{
+		for (int i = 0; i < mMats.Count; i++)
+		{
+			Destroy(mMats[i]);
+		}
+	}
 }
