@@ -232,8 +232,6 @@ public class FinishPanel : BasePanel
         {
             goldGrow.SetNumber(user.gold, true, 0.3f);
 
-            EventUpdateScore();
-
             StartCoroutine(IEShowScoreAudio());
 
             if (NetWorkManager.IsGameBot)
@@ -323,6 +321,7 @@ public class FinishPanel : BasePanel
 
                 FmodAudioSystem.PlayOneShot("event:/UI/draw 打平");
             }
+            EventUpdateScore();
 
             // Local and guide games never show the reward badge, whatever the result above set.
             if (NetWorkManager.IsGameLocal || NetWorkManager.IsGameGuide)

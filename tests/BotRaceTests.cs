@@ -41,6 +41,7 @@ public class BotRaceTests
         Assert.True(game.finishPanel.gameObject.activeSelf);
         Assert.Contains("[text] Canvas/FinishPanel/lastWord: You Lose", TestHost.Lines);
         Assert.Equal(new[] { 0, 1 }, new[] { NetWorkManager.m_iP1WinCount, NetWorkManager.m_iP2WinCount });
+        Assert.Equal("1", game.finishPanel.m_pTXP2WinCount.text);
         Assert.Equal(lost + 1, GameUser.Instance().lostCount);
 
         // A rematch waits for the bot until it leaves, ten seconds after the results.
