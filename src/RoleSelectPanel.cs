@@ -369,6 +369,7 @@ public class RoleSelectPanel : BasePanel
         GameUser gu = GameUser.Instance ();
         if (gu.emojiThemes.Contains (index) && index != gu.curEmojiTheme) {
             gu.curEmojiTheme = index;
+            GameUser.Save ();
             EventUpdateShop ();
         }
     }
@@ -407,7 +408,7 @@ public class RoleSelectPanel : BasePanel
         if (choiceItemIndex==ROLE_ITEM) {
             GameUser.Instance().curUseRole = roles[curRoleIndex].rolePath;
         }else if (choiceItemIndex==BUILD_ITEM) {
-            GameUser.Instance().curBuildTheme = Array.IndexOf(GameRes.BuilderSellOrder,curBuildIndex-1);
+            GameUser.Instance().curBuildTheme = curBuildIndex==0 ? -1 : GameRes.BuilderSellOrder[curBuildIndex-1];
         }
         GameUser.Save();
         UpdateSelect();
@@ -443,7 +444,7 @@ public class RoleSelectPanel : BasePanel
         } else if (choiceItemIndex==BUILD_ITEM) {
             int curThemeIndex = gu.curBuildTheme;
             for (int i = 0; i < builds.Count; i++) {
-                int buildindex = Array.IndexOf (GameRes.BuilderSellOrder, (i - 1));
+                int buildindex = i==0 ? -1 : GameRes.BuilderSellOrder[i - 1];
                 //update curuse arrow
                 if (buildindex == curThemeIndex) {
                     selectArrow.transform.parent = builds[i].transform;
@@ -675,7 +676,7 @@ public class RoleSelectPanel : BasePanel
             }
         }
         for (int i = 0; i < GameRes.BuilderSellGold.Length; i++) {
-            if (!gu.buildThemes.Contains (i) && mincost > GameRes.BuilderSellGold [i]) {
+            if (!gu.buildThemes.Contains (GameRes.BuilderSellOrder [i]) && mincost > GameRes.BuilderSellGold [i]) {
                 mincost = GameRes.BuilderSellGold [i];
             }
         }
