@@ -13,15 +13,22 @@ public class RatePanel : BasePanel {
 	public Text m_pTxSkip;		//跳过按钮
 
 	KeyBoardListener kbl;
+	KeyBoardListener.OnBackKeyEvent lastBackKeyEvent;
 
 	void OnEnable(){
 		base.OnEnable ();
 		kbl = Transform.FindObjectOfType<KeyBoardListener>();
+		lastBackKeyEvent = kbl.onBackKeyEvent;
 		kbl.onBackKeyEvent = OnBack;
 		m_pTx.text = Localization.getLocalString ("txtRateUs","Rate us");
 		m_pTxMsg.text = Localization.getLocalString ("txtRateMsg","We wil do it better for you!");
 		m_pTxRate.text = Localization.getLocalString ("txtRateUs","Rate us");
 		m_pTxSkip.text = Localization.getLocalString ("txtSkip","Skip");
+	}
+
+	void OnDisable(){
+		base.OnDisable ();
+		kbl.onBackKeyEvent = lastBackKeyEvent;
 	}
 
 	public void OnBack(){
@@ -36,14 +43,13 @@ public class RatePanel : BasePanel {
 		if (isEnd) {
 			return;
 		}
-		isEnd = false;
+		isEnd = true;
 		VectorNative.invokeNative ((int)VectorNative.Commond.InvokeShowRatePanel,string.Empty);
 		// Recorded before the panel closes so the stored "hasRate" flag is set even if the panel
 		// is interrupted.
 		Storage.WriteConfig ("hasRate", "true");
 		PlaySwitchAnim(1,true);
-		// Stops any running close timer first so the panel hides once, 0.5 seconds after the last
-		// tap.
+		// Stops any running close timer first so the panel hides once, 0.5 seconds after the tap.
 		StopCoroutine ("SwitchAnim");
 		StartCoroutine ("SwitchAnim",0.5f);
 	}
@@ -52,7 +58,7 @@ public class RatePanel : BasePanel {
 		if (isEnd) {
 			return;
 		}
-		isEnd = false;
+		isEnd = true;
 		PlaySwitchAnim(1,true);
 		StopCoroutine ("SwitchAnim");
 		StartCoroutine ("SwitchAnim",0.5f);

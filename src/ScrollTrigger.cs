@@ -95,8 +95,12 @@ public class ScrollTrigger : MonoBehaviour,IBeginDragHandler, IDragHandler, IEnd
 		startTime = 0;
 
 		if (targetPos == curPos) {
-			onScrollTo (curPos);
-			onFocusTo (curIndex);
+			if (onScrollTo != null) {
+				onScrollTo (curPos);
+			}
+			if (onFocusTo != null) {
+				onFocusTo (curIndex);
+			}
 		}
 	}
 
