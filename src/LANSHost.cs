@@ -1,4 +1,5 @@
 using UnityEngine;
+using System;
 using System.Net;
 
 public class LANSHost
@@ -68,7 +69,7 @@ public class LANSHost
 
 	public string ToUDPString()
 	{
-		return "vectorservicestart-" + m_sName + "-" + m_iVersion + "-" + m_iPort + "-" + m_sHeadUrl + "-" + m_iWinCount + "-" + m_iLostCount + "-" + m_iEnvIndex;
+		return "vectorservicestart-" + Escape(m_sName) + "-" + m_iVersion + "-" + m_iPort + "-" + Escape(m_sHeadUrl) + "-" + m_iWinCount + "-" + m_iLostCount + "-" + m_iEnvIndex;
 	}
 
 	public void CopyInstance(LANSHost lh)
@@ -92,13 +93,19 @@ public class LANSHost
 	#endregion
 
 	#region 静态方法
+	// the name and the head url go escaped (null as empty), so a '-' in them does not split the fields
+	private static string Escape(string field)
+	{
+		return Uri.EscapeDataString(field ?? string.Empty).Replace("-", "%2D");
+	}
+
 	public static LANSHost ParseUDPData(string msg, string address)
 	{
 		string[] infos = msg.Split(new char[] { '-' });
 		if (infos.Length >= 4 && infos[0] == "vectorservicestart")
 		{
-			LANSHost newHost = new LANSHost(address, int.Parse(infos[3]), int.Parse(infos[2]), infos[1],
-										infos.Length > 4 ? infos[4] : string.Empty, infos.Length > 5 ? int.Parse(infos[5]) : 0,
+			LANSHost newHost = new LANSHost(address, int.Parse(infos[3]), int.Parse(infos[2]), Uri.UnescapeDataString(infos[1]),
+										infos.Length > 4 ? Uri.UnescapeDataString(infos[4]) : string.Empty, infos.Length > 5 ? int.Parse(infos[5]) : 0,
 										infos.Length > 6 ? int.Parse(infos[6]) : 0, infos.Length > 7 ? int.Parse(infos[7]) : 0);
 			return newHost;
 		}

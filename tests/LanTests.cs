@@ -114,6 +114,11 @@ public class LanTests
         Assert.Equal(("127.0.0.9", 40123, InitScript.versionCode), (host.m_sIpAddress, host.m_iPort, host.m_iVersion));
         Assert.Equal(("Ann", "http://img", 5, 2, 3), (host.m_sName, host.m_sHeadUrl, host.m_iWinCount, host.m_iLostCount, host.m_iEnvIndex));
 
+        var dashed = new LANSHost("Ann-Marie 100%", "http://img/a-b.png", 5, 2, 3) { m_iPort = 40123, m_iVersion = InitScript.versionCode };
+        host = LANSHost.ParseUDPData(dashed.ToUDPString(), "127.0.0.9");
+        Assert.Equal(("Ann-Marie 100%", "http://img/a-b.png", 40123, InitScript.versionCode, 5, 2, 3),
+            (host.m_sName, host.m_sHeadUrl, host.m_iPort, host.m_iVersion, host.m_iWinCount, host.m_iLostCount, host.m_iEnvIndex));
+
         var shortOne = LANSHost.ParseUDPData("vectorservicestart-Bob-14-5000", "127.0.0.1");
         Assert.Equal(("Bob", 14, 5000, "", 0, 0, 0), (shortOne.m_sName, shortOne.m_iVersion, shortOne.m_iPort, shortOne.m_sHeadUrl, shortOne.m_iWinCount, shortOne.m_iLostCount, shortOne.m_iEnvIndex));
 
