@@ -336,6 +336,7 @@ public class LANSGameMgr {
 	{
 		NetWorkUtil.Log(descript);
 		this.EventShutDownLocalGame();
+		this.IsRunning = true;	// NodeUpdate goes on to the restart
 		this.IsSupportGame = false;
 		IsRoomError = true;
 		if(m_pLocalClient != null)

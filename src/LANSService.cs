@@ -341,12 +341,12 @@ public class LANSService
             while (IsOpenRoomGate && IsRunning)
             {
                 TcpClient newClient = m_pPlayService.AcceptTcpClient();    // Waiting for TCP Request
+                LocalEvent orginInfo = EventRecevieClientData(newClient.GetStream());   // read before the lock: the room manager goes on while it waits
 
                 lock (m_pTrdLockObj)
                 {
                     if (m_aPlayers.Count <= c_iRoomMaxPeople && !IsInGame && !IsReadyGame)
                     {
-                        LocalEvent orginInfo = EventRecevieClientData(newClient.GetStream());
                         if (orginInfo != null && orginInfo.msgType == LocalMsgType.JOIN)//standard LJC format
                         {
                             if (m_aPlayers.Count < c_iRoomMaxPeople // First Join Room                                 
@@ -384,10 +384,10 @@ public class LANSService
                                 continue;
                             }
                         }
-
-                        newClient.GetStream().Close();  //  could not see us... 
-                        newClient.Close(); // bye bye~ yeah~
                     }
+
+                    newClient.GetStream().Close();  //  could not see us... 
+                    newClient.Close(); // bye bye~ yeah~
                 }
             }
         }

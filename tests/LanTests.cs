@@ -53,6 +53,8 @@ public class LanTests
         var service = new LANSService();
         var a = new LANSClient();
         var b = new LANSClient();
+        var c = new LANSClient();
+        var silent = new System.Net.Sockets.TcpClient();
         string challenger = null;
         int leaves = 0;
         service.onPlayerLeave = () => Interlocked.Increment(ref leaves);
@@ -83,6 +85,14 @@ public class LanTests
             Assert.Equal("Bob", challenger);
             Assert.True(service.IsReadyGame);
 
+            // a third player is turned away from the ready room: its connection is closed, not left open
+            string turnedAway = null;
+            EngineHost.IpAddress = "127.0.0.4";
+            c.EventStartUp(ignored, e => turnedAway = e);
+            Assert.True(c.EventJoinHost(service.ServiceLHost));
+            Assert.True(Until(() => turnedAway != null));
+            Assert.Contains("online Lost connected", turnedAway);
+
             var me = (LANSPlayer)a.m_aPlayers[0];
             a.EventAddRequest(me.BuildEvent(LocalMsgType.PLAYER_EVENT, Bytes(new MazeEvent { type = MazeEventType.PLAY_EVENT, m_Row = 4, m_Col = 9 })));
             LocalEvent got = null;
@@ -97,12 +107,43 @@ public class LanTests
             Assert.Equal(1, leaves);
             Assert.Equal(inGame, service.IsReadyGame);
             Assert.Empty(roomErrors);
+
+            // a connection that sends nothing holds up no one in the room: the other leave is seen too
+            silent.Connect(service.ServiceLHost.GetEndPoint());
+            b.EventShutDown();
+            Assert.True(Until(() => leaves == 2));
+            Assert.Empty(roomErrors);
         }
         finally
         {
+            silent.Close();
             a.EventShutDown();
             b.EventShutDown();
+            c.EventShutDown();
             service.EventShutDown();
+        }
+    }
+
+    [Fact]
+    public void AnInRoomErrorOfTheServiceRestartsTheLocalNetworkPage()
+    {
+        TestHost.Begin();
+        UIManager.showPanel = null;
+        Hands.Load("MazeGame");
+        Hands.Play("press LANSGameMgr EventEnterBroadcastPage");
+        LANSGameMgr mgr = NetWorkManager.s_pLANSGameMgr;
+        try
+        {
+            mgr.OnServiceInRoomError("LANS-Service-RoomMgr-ERROR :lost");   // as the room manager reports it
+            Assert.Null(mgr.m_pLocalService);
+            Thread.Sleep(300);   // the closed room's threads end, as they do in the 6 s before the restart
+            Hands.Play("wait 7");   // past the restart period of 300 frames
+            Assert.NotNull(mgr.m_pLocalService);
+            Assert.False(mgr.IsRoomError);
+        }
+        finally
+        {
+            mgr.EventShutDownLocalGame();
         }
     }
 
