@@ -17,6 +17,7 @@ public class LANSClient
 	private int m_iConnectedTime;							//连接超时计时器
 	private UdpClient m_pSearchClt;
 	private TcpClient m_pPlayClt;
+	private Thread m_pTcpTrd;								//房间接收线程
 	private string m_sLocalIp;
 
 	private ErrorData.OnErrorOccur onSearchError;
@@ -103,9 +104,13 @@ public class LANSClient
 			{
 				if(NetWorkUtil.IsOnline(ref m_pPlayClt)){
 					m_pPlayClt.GetStream().Close();
-					m_pPlayClt.Close();
 				}
+				m_pPlayClt.Close();
 				m_pPlayClt = null;
+			}
+			if(m_pTcpTrd != null && m_pTcpTrd != Thread.CurrentThread)
+			{
+				m_pTcpTrd.Join();	// the room's receive thread ends before another room is joined
 			}
 			if(m_aPlayers != null){
 				m_aPlayers.Clear();
@@ -247,7 +252,7 @@ public class LANSClient
 					m_pSearchClt.BeginReceive(callBack, udpState);
 				}
 				Thread.Sleep(c_iTimeTrdSearch);
-				for(int i=0; i<m_aHosts.Count; ++i)
+				for(int i=m_aHosts.Count-1; i>=0; --i)
 				{
 					LANSHost lHost = (LANSHost)(m_aHosts[i]);
 					if(lHost.m_iTimeCount >= 12)
@@ -299,6 +304,7 @@ public class LANSClient
 			{
 				Thread tcpReceived = new Thread(new ThreadStart(ThreadTCPRoomReceived));
 				tcpReceived.Start();
+				m_pTcpTrd = tcpReceived;
 			}
 		}
 	}
@@ -352,7 +358,7 @@ public class LANSClient
 		}
 		catch(System.Exception error)
 		{
-			if(onInRoomError != null && m_pPlayClt == mine)	// a room left on purpose is no error
+			if(onInRoomError != null && IsInRoom && m_pPlayClt == mine)	// a room left on purpose is no error
 			{
 				onInRoomError(string.Format("LANS-Client-ReceiveTCPData-ERROR: {0}",error.Message));
 			}
