@@ -134,7 +134,7 @@ public class LANSClient
 		}
 	}
 
-	private LocalEvent EventRecevieTCPServiceData()
+	private LocalEvent EventReceiveTCPServiceData()
 	{
 		if(!IsRunning){
 			return null;
@@ -169,8 +169,8 @@ public class LANSClient
 				LANSPlayer lPlayer = new LANSPlayer(response.id);
 				for(int i=0; i<m_aPlayers.Count; ++i)
 				{
-					LANSPlayer isOlPlayer = ((LANSPlayer)m_aPlayers[i]);
-					if(isOlPlayer.id == lPlayer.id)
+					LANSPlayer oldPlayer = ((LANSPlayer)m_aPlayers[i]);
+					if(oldPlayer.id == lPlayer.id)
 					{
 						m_aPlayers[i] = lPlayer;
 						isNew = false;
@@ -187,10 +187,10 @@ public class LANSClient
 			{
 				for(int i=0; i<m_aPlayers.Count; ++i)
 				{
-					LANSPlayer isOlPlayer = ((LANSPlayer)m_aPlayers[i]);
-					if(isOlPlayer.id == response.id)
+					LANSPlayer oldPlayer = ((LANSPlayer)m_aPlayers[i]);
+					if(oldPlayer.id == response.id)
 					{
-						m_aPlayers.Remove(isOlPlayer);
+						m_aPlayers.Remove(oldPlayer);
 						break;
 					}
 				}
@@ -241,7 +241,7 @@ public class LANSClient
 		try
 		{
 			IsSearchReceived = true;
-			m_pSearchClt = new UdpClient(new IPEndPoint(IPAddress.Any, 1901));
+			m_pSearchClt = new UdpClient(new IPEndPoint(IPAddress.Any, LANSService.c_iLOCAL_PORT));
 			AsyncCallback callBack = new AsyncCallback(OnSearchReceived);
 			UdpState udpState = new LANSClient.UdpState(m_pSearchClt, new IPEndPoint(IPAddress.Any, 0));
 			while(IsSearching && IsRunning)
@@ -325,7 +325,7 @@ public class LANSClient
 					if(stream.DataAvailable)
 					{
 						while(stream.DataAvailable){
-							LocalEvent response = EventRecevieTCPServiceData();
+							LocalEvent response = EventReceiveTCPServiceData();
 							if(response != null)
 							{
 								EventDispatchResponse(response);
@@ -393,12 +393,12 @@ public class LANSClient
 					bool isNew = true;
 					for(int i=0; i<m_aHosts.Count; ++i)
 					{
-						LANSHost isOldHost = (LANSHost)(m_aHosts[i]);
-						if(isOldHost.m_sIpAddress == newHost.m_sIpAddress)
+						LANSHost oldHost = (LANSHost)(m_aHosts[i]);
+						if(oldHost.m_sIpAddress == newHost.m_sIpAddress)
 						{
 							isNew = false;
-							isOldHost.CopyInstance(newHost);
-							isOldHost.m_iTimeCount = 0;
+							oldHost.CopyInstance(newHost);
+							oldHost.m_iTimeCount = 0;
 							break;
 						}
 					}

@@ -175,7 +175,7 @@ public class LANSService
     }
 
     // Receiving-Service Event
-    private LocalEvent EventRecevieClientData(NetworkStream stream)
+    private LocalEvent EventReceiveClientData(NetworkStream stream)
     {
         if (!IsRunning) return null;
         if (stream == null) return null;
@@ -240,10 +240,10 @@ public class LANSService
         {
             if (m_aPlayers.ContainsKey(playersId) && m_aPlayers[playersId].IsOnline() && playersId != request.id)
             {
-                LANSPlayer ohter = m_aPlayers[playersId];
+                LANSPlayer other = m_aPlayers[playersId];
 
                 LocalEvent responseInfo = m_aPlayers[request.id].BuildEvent(LocalMsgType.PLAYER_EVENT, request.playerEvent);
-                ohter.EnqueueResponseEvent(responseInfo);
+                other.EnqueueResponseEvent(responseInfo);
             }
         }
     }
@@ -341,24 +341,24 @@ public class LANSService
             while (IsOpenRoomGate && IsRunning)
             {
                 TcpClient newClient = m_pPlayService.AcceptTcpClient();    // Waiting for TCP Request
-                LocalEvent orginInfo = EventRecevieClientData(newClient.GetStream());   // read before the lock: the room manager goes on while it waits
+                LocalEvent originInfo = EventReceiveClientData(newClient.GetStream());   // read before the lock: the room manager goes on while it waits
 
                 lock (m_pTrdLockObj)
                 {
                     if (m_aPlayers.Count <= c_iRoomMaxPeople && !IsInGame && !IsReadyGame)
                     {
-                        if (orginInfo != null && orginInfo.msgType == LocalMsgType.JOIN)//standard LJC format
+                        if (originInfo != null && originInfo.msgType == LocalMsgType.JOIN)//standard LJC format
                         {
                             if (m_aPlayers.Count < c_iRoomMaxPeople // First Join Room                                 
-                                || (m_aPlayers.Count == c_iRoomMaxPeople && m_aPlayers.ContainsKey(orginInfo.id)))// rejoin
+                                || (m_aPlayers.Count == c_iRoomMaxPeople && m_aPlayers.ContainsKey(originInfo.id)))// rejoin
                             {
-                                LANSPlayer player = new LANSPlayer(orginInfo.id);
+                                LANSPlayer player = new LANSPlayer(originInfo.id);
 
                                 EventUpdateRoomPlayersInfo(player, LocalMsgType.JOIN);
 
                                 player.tcpClient = newClient;
 
-                                if (m_aPlayers.ContainsKey(orginInfo.id))
+                                if (m_aPlayers.ContainsKey(originInfo.id))
                                 {
                                     m_aPlayers[player.id] = player;
                                     NetWorkUtil.Log(string.Format("LANS-Service-Update-Client:{0}", player.id));
@@ -373,8 +373,8 @@ public class LANSService
                                 if (m_aPlayers.Count == c_iRoomMaxPeople)
                                 {
                                     String name = "???";
-                                    if (orginInfo.playerEvent != null)
-                                        name = Encoding.UTF8.GetString(orginInfo.playerEvent);
+                                    if (originInfo.playerEvent != null)
+                                        name = Encoding.UTF8.GetString(originInfo.playerEvent);
 
                                     IsReadyGame = true;
                                     EXEBroadCast(false);
@@ -433,7 +433,7 @@ public class LANSService
                                 {                    
                                     while (stream.DataAvailable)
                                     {
-                                        LocalEvent request = EventRecevieClientData(stream);
+                                        LocalEvent request = EventReceiveClientData(stream);
                                         if (request != null)
                                         {
                                             if (!EventDispatchRequest(player, request))
