@@ -36,7 +36,7 @@ public class NetWorkManager : MonoBehaviour {
 	private static bool readyStart = false;
 	private static float delayStart = 0;
 	private static float checkTimeOut = 0;
-	private static bool finishCHeck = true;
+	private static bool finishCheck = true;
 	[HideInInspector] public static int averagePlayTimes = 0;
 	[HideInInspector] public static int m_iP1WinCount = 0;
 	[HideInInspector] public static int m_iP2WinCount = 0;
@@ -458,7 +458,7 @@ public class NetWorkManager : MonoBehaviour {
 			delayStart = 0;
 			averagePlayTimes = 0;
 			IsP2Connected = true;
-			finishCHeck = true;
+			finishCheck = true;
 			checkTimeOut= 0;
 			waitInitGame = -255;
 			isGame = false;
@@ -525,7 +525,7 @@ public class NetWorkManager : MonoBehaviour {
 		delayStart = 0;
 		averagePlayTimes = 0;
 		IsP2Connected = true;
-		finishCHeck = true;
+		finishCheck = true;
 		checkTimeOut= 0;
 		waitInitGame = -255;
 		isGame = false;
@@ -547,7 +547,7 @@ public class NetWorkManager : MonoBehaviour {
 		delayStart = 0;
 		averagePlayTimes = 0;
 		IsP2Connected = true;
-		finishCHeck = true;
+		finishCheck = true;
 		checkTimeOut= 0;
 		waitInitGame = -255;
 		isGame = false;
@@ -765,7 +765,7 @@ public class NetWorkManager : MonoBehaviour {
 		}
 		// The timeout clock starts only on the first call, so re-sends do not reset it.
 		if (!readyGame) {
-			finishCHeck = false;
+			finishCheck = false;
 			checkTimeOut = 0;
 		}
 		readyGame = true;
@@ -950,7 +950,7 @@ public class NetWorkManager : MonoBehaviour {
 			}
 		}
 
-		if (!finishCHeck) {
+		if (!finishCheck) {
 			checkTimeOut += Time.fixedDeltaTime;
 			// After 2 seconds without handshake traffic, the wait indicator is shown. After 15
 			// seconds, the game starts alone and P2 is marked disconnected.
