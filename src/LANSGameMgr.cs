@@ -33,9 +33,9 @@ public class LANSGameMgr {
 	{
 		return this.IsInGame || this.IsConnected;
 	}
-    public void NodeSceneChanged(NetWorkManager um)
+    public void NodeSceneChanged(NetWorkManager nwMgr)
 	{
-		this.m_pNWMgr = um;
+		this.m_pNWMgr = nwMgr;
 		this.m_pNWMgr.onResponse += this.OnResponse;
 		this.m_pUIMgr = UnityEngine.Object.FindObjectOfType<UIManager>();
 	}
