@@ -10,11 +10,11 @@ public class CloudManager : MonoBehaviour
 
 	private void Start()
 	{
-		Image[] componentsInChildren = base.GetComponentsInChildren<Image>();
-		this.clouds = new RectTransform[componentsInChildren.Length];
-		for (int i = 0; i < componentsInChildren.Length; i++)
+		Image[] images = base.GetComponentsInChildren<Image>();
+		this.clouds = new RectTransform[images.Length];
+		for (int i = 0; i < images.Length; i++)
 		{
-			this.clouds[i] = componentsInChildren[i].GetComponent<RectTransform>();
+			this.clouds[i] = images[i].GetComponent<RectTransform>();
 		}
 	}
 
@@ -24,7 +24,7 @@ public class CloudManager : MonoBehaviour
 		{
 			Vector2 anchoredPosition = this.clouds[i].anchoredPosition;
 			// Speed rises by 2 units/s per cloud from 10, so clouds spread apart.
-			anchoredPosition.x -= Time.deltaTime * (float)(10 + i * 2);
+			anchoredPosition.x -= Time.deltaTime * (10 + i * 2);
 			// Wraps from -600 on the left to 600 on the right.
 			if (anchoredPosition.x <= -600f)
 			{
