@@ -54,7 +54,6 @@ public class CubeMove : MonoBehaviour
 		      cubeGO.transform.localPosition = Vector3.zero;
 		      transform.eulerAngles = Vector3.zero;
 		      transform.position = originPos;
-              originPos = originPos;
 		      StopCoroutine("NextStep");
               StartCoroutine("NextStep");
 		  }
@@ -67,8 +66,8 @@ public class CubeMove : MonoBehaviour
         float spendDegree = 90;
         Vector3 offsetVec = Vector3.zero;
         // Direction maps to a half-cube offset: 0 +z, 1 +x, 2 -z, 3 -x.
-        int xPos = (int)mt.arrowType % 4;
-        switch (xPos)
+        int arrowIndex = (int)mt.arrowType % 4;
+        switch (arrowIndex)
         {
             case 0:
                 offsetVec.z = cubeLength * 0.5f;

@@ -72,7 +72,6 @@ public class MazeCubeRun : MonoBehaviour
             cubeGO.transform.localPosition = Vector3.zero;
             transform.eulerAngles = Vector3.zero;
             transform.position = originPos;
-            originPos = originPos;
             StopCoroutine("NextStep");
             StartCoroutine("NextStep");
         }
@@ -116,8 +115,8 @@ public class MazeCubeRun : MonoBehaviour
         MoveTarget mt = mtList[curIndex];
         float spendDegree = 90;
         Vector3 offsetVec = Vector3.zero;
-        int xPos = (int)mt.arrowType % 4;
-        switch (xPos)
+        int arrowIndex = (int)mt.arrowType % 4;
+        switch (arrowIndex)
         {
             case 0:
                 offsetVec.z = cubeLength * 0.5f;
