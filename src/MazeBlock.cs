@@ -33,20 +33,20 @@ public class MazeBlock
     /// </summary>
     public MazeEvent BuildMazeEvent()
     {
-        MazeEvent mlBuild = new MazeEvent();
-		mlBuild.m_Row = mazePos.m_Row;
-		mlBuild.m_Col = mazePos.m_Col;
-		mlBuild.arrow = arrow;
-		mlBuild.timestamp = outTimeStamp;
-		mlBuild.roleEvent = roleEvent;
-		mlBuild.type = MazeEventType.PLAY_EVENT;
+        MazeEvent mazeEvent = new MazeEvent();
+		mazeEvent.m_Row = mazePos.m_Row;
+		mazeEvent.m_Col = mazePos.m_Col;
+		mazeEvent.arrow = arrow;
+		mazeEvent.timestamp = outTimeStamp;
+		mazeEvent.roleEvent = roleEvent;
+		mazeEvent.type = MazeEventType.PLAY_EVENT;
 
-        mlBuild.extraInt = extraInt;
-        mlBuild.extraFloat = extraFloat;
-        mlBuild.extraStr = extraStr;
-        mlBuild.extraBool = extraBool;
+        mazeEvent.extraInt = extraInt;
+        mazeEvent.extraFloat = extraFloat;
+        mazeEvent.extraStr = extraStr;
+        mazeEvent.extraBool = extraBool;
 
-        return mlBuild;
+        return mazeEvent;
     }
 
     /// <summary>
@@ -54,12 +54,12 @@ public class MazeBlock
     /// </summary>
     public static MazeBlock BuildMazeBlock(MazeEvent mazeEvent)
     {
-        MazeBlock mabBuild = new MazeBlock(new MazePos(mazeEvent.m_Row, mazeEvent.m_Col), mazeEvent.roleEvent, mazeEvent.timestamp);
-        mabBuild.arrow = mazeEvent.arrow;
-        mabBuild.extraInt = mazeEvent.extraInt;
-        mabBuild.extraFloat = mazeEvent.extraFloat;
-        mabBuild.extraStr = mazeEvent.extraStr;
-        mabBuild.extraBool = mazeEvent.extraBool;
-        return mabBuild;
+        MazeBlock block = new MazeBlock(new MazePos(mazeEvent.m_Row, mazeEvent.m_Col), mazeEvent.roleEvent, mazeEvent.timestamp);
+        block.arrow = mazeEvent.arrow;
+        block.extraInt = mazeEvent.extraInt;
+        block.extraFloat = mazeEvent.extraFloat;
+        block.extraStr = mazeEvent.extraStr;
+        block.extraBool = mazeEvent.extraBool;
+        return block;
     }
 }
