@@ -143,7 +143,6 @@ public class MazeSegment : MonoBehaviour
         {
             if (Application.isPlaying)
             {
-                MazeGame mg = FindObjectOfType<MazeGame>();
                 MazeWidget mw = widgets[i].ReplaceTheme(themeIndex, startRow, this, mazeStatic);
                 childs.Add(mw);
             }
@@ -164,11 +163,11 @@ public class MazeSegment : MonoBehaviour
         {
             // Gizmo cells are centred on the segment origin, e.g. 10 rows span z from origin -
             // 1.62 to origin + 1.98.
-            float z = origin.z + (i - m_Row / 2.0f) * 0.36f + 0.18f;
+            float z = origin.z + (i - m_Row / 2.0f) * MazeGame.SIZE + 0.18f;
             for (int j = 0; j < m_Col; j++)
             {
-                float x = origin.x + (j - m_Col / 2.0f) * 0.36f + 0.18f;
-                Gizmos.DrawWireCube(new Vector3(x, origin.y, z), new Vector3(0.36f, 1f, 0.36f));
+                float x = origin.x + (j - m_Col / 2.0f) * MazeGame.SIZE + 0.18f;
+                Gizmos.DrawWireCube(new Vector3(x, origin.y, z), new Vector3(MazeGame.SIZE, 1f, MazeGame.SIZE));
             }
         }
     }

@@ -19,7 +19,7 @@ public class MazeWay : MonoBehaviour
     int themeIndex;
 
     /// <summary>
-    /// kv is never used in the code shown.
+    /// kv is never used.
     /// </summary>
     static System.Comparison<MazePos> kv;
 
@@ -60,9 +60,9 @@ public class MazeWay : MonoBehaviour
         List<int> segs = new List<int>();
         // A normal track has 8 slots: start segment 1000, six picked slots and end segment 2000.
         // The guide track has only segment 1100.
-        int beginindex = isGuide ? 1 : 8;
+        int slotCount = isGuide ? 1 : 8;
         int index = 0;
-        while (index < beginindex)
+        while (index < slotCount)
         {
             int id = -1;
             int groupIndex = -1;
@@ -74,7 +74,7 @@ public class MazeWay : MonoBehaviour
             {
                 id = 1000;
             }
-            else if (index == beginindex - 1)
+            else if (index == slotCount - 1)
             {
                 id = 2000;
             }
@@ -90,41 +90,41 @@ public class MazeWay : MonoBehaviour
                 {
                     if (playTimes == 6)
                     {
-                        int[] arrr = { 0, 0, 0, 0, 0, 1 };
-                        groupIndex = arrr[index - 1];
+                        int[] slotGroups = { 0, 0, 0, 0, 0, 1 };
+                        groupIndex = slotGroups[index - 1];
                     }
                     else if (playTimes == 7)
                     {
-                        int[] arrr = { 0, 0, 0, 0, 1, 1 };
-                        groupIndex = arrr[index - 1];
+                        int[] slotGroups = { 0, 0, 0, 0, 1, 1 };
+                        groupIndex = slotGroups[index - 1];
                     }
                     else if (playTimes == 8)
                     {
-                        int[] arrr = { 0, 0, 0, 1, 1, 1 };
-                        groupIndex = arrr[index - 1];
+                        int[] slotGroups = { 0, 0, 0, 1, 1, 1 };
+                        groupIndex = slotGroups[index - 1];
                     }
                     else if (playTimes == 9)
                     {
-                        int[] arrr = { 0, 0, 1, 1, 1, 1 };
-                        groupIndex = arrr[index - 1];
+                        int[] slotGroups = { 0, 0, 1, 1, 1, 1 };
+                        groupIndex = slotGroups[index - 1];
                     }
                 }
                 else if (playTimes <= 20)
                 {
-                    int[] arrr = { 0, 1, 1, 1, 1, 1 };
-                    groupIndex = arrr[index - 1];
+                    int[] slotGroups = { 0, 1, 1, 1, 1, 1 };
+                    groupIndex = slotGroups[index - 1];
                 }
                 else
                 {
                     // After 20 plays the hardest group 2 starts at slot floor(8*(1-0.005*p)). With
                     // p capped at 125 this is slot 3, while at p 25 it is slot 7, which is the end
                     // slot, so no group 2 picks happen yet.
-                    int tmp0 = playTimes > 125 ? 125 : playTimes;
-                    if (index >= Mathf.FloorToInt(beginindex * (1f - 0.005f * tmp0)))
+                    int cappedPlayTimes = playTimes > 125 ? 125 : playTimes;
+                    if (index >= Mathf.FloorToInt(slotCount * (1f - 0.005f * cappedPlayTimes)))
                     {
                         groupIndex = 2;
                     }
-                    else if (index <= Mathf.FloorToInt(beginindex * 0.15f))
+                    else if (index <= Mathf.FloorToInt(slotCount * 0.15f))
                     {
                         // Slot 1 is the only slot at or below floor(8*0.15)=1, and it uses group 0
                         // with 70% chance.
@@ -149,7 +149,7 @@ public class MazeWay : MonoBehaviour
                 {
                     segs.Add(1000);
                 }
-                else if (index == beginindex)
+                else if (index == slotCount)
                 {
                     segs.Add(2000);
                 }
@@ -213,12 +213,12 @@ public class MazeWay : MonoBehaviour
             MazeSegment ms = go.GetComponent<MazeSegment>();
             total += ms.m_Row;
             Vector3 pos = go.transform.localPosition;
-            pos.x = ms.m_Col / 2f * 0.36f - 0.18f;
+            pos.x = ms.m_Col / 2f * MazeGame.SIZE - 0.18f;
             pos.y = 0;
             // Segments are laid end to end along z. width is the running track length, and each
             // segment is centred within its own length.
-            pos.z = width + ms.m_Row * 0.36f / 2f - 0.18f;
-            width += ms.m_Row * 0.36f;
+            pos.z = width + ms.m_Row * MazeGame.SIZE / 2f - 0.18f;
+            width += ms.m_Row * MazeGame.SIZE;
             go.transform.localPosition = pos;
             GameObject mazeStaticRoot = null;
             // Every three segments share one static block. Its curSize records the z range
@@ -229,18 +229,18 @@ public class MazeWay : MonoBehaviour
                 mazeStaticRoot.transform.SetParent(staticRoot.transform);
                 mazeStaticRoot.transform.position = Vector3.zero;
                 mazeStaticRoot.layer = staticRoot.layer;
-                MazeStatic ms1 = mazeStaticRoot.AddComponent<MazeStatic>();
-                ms1.curSize.x = height;
-                ms1.curSize.y = width;
-                height = ms1.curSize.y;
+                MazeStatic mazeStatic = mazeStaticRoot.AddComponent<MazeStatic>();
+                mazeStatic.curSize.x = height;
+                mazeStatic.curSize.y = width;
+                height = mazeStatic.curSize.y;
                 mazeStaticRoots.Add(mazeStaticRoot);
             }
             else
             {
                 mazeStaticRoot = mazeStaticRoots[i / 3];
-                MazeStatic ms1 = mazeStaticRoot.GetComponent<MazeStatic>();
-                ms1.curSize.y = width;
-                height = ms1.curSize.y;
+                MazeStatic mazeStatic = mazeStaticRoot.GetComponent<MazeStatic>();
+                mazeStatic.curSize.y = width;
+                height = mazeStatic.curSize.y;
             }
             
             // ReplaceTheme has to run before ReadCells, because it fills the widget list that
@@ -248,7 +248,7 @@ public class MazeWay : MonoBehaviour
             ms.ReplaceTheme(themeIndex, maxRow, mazeStaticRoot);
             ms.ReadCells(ref cells, ref reborns, maxRow);
 
-            fullRow = (ms.m_Col * 0.36f) > fullRow ? ms.m_Col * 0.36f : fullRow;
+            fullRow = (ms.m_Col * MazeGame.SIZE) > fullRow ? ms.m_Col * MazeGame.SIZE : fullRow;
             // maxCol takes the width of the last segment, so GetCell indexing assumes all segments
             // have the same column count.
             maxCol = ms.m_Col;
@@ -257,13 +257,13 @@ public class MazeWay : MonoBehaviour
         }
         rect = new Rect(-0.18f, -0.18f, fullRow, width);
         OptimizeCells();
-        int j2 = 0, jj=0;
+        int row = 0, rowIndex=0;
         // Scenery tiles are placed every 12 rows along both sides, running 10 rows past the end.
         // Blocks beyond the segment blocks get no MazeStatic and cast no shadows.
-        for (; j2 < maxRow + 10; j2 += 12)
+        for (; row < maxRow + 10; row += 12)
         {
             GameObject mazeStaticRoot = null;
-            if (jj / 3 >= mazeStaticRoots.Count)
+            if (rowIndex / 3 >= mazeStaticRoots.Count)
             {
                 mazeStaticRoot = new GameObject(string.Format("MazeStatic{0}", mazeStaticRoots.Count));
                 mazeStaticRoot.transform.SetParent(staticRoot.transform);
@@ -273,29 +273,29 @@ public class MazeWay : MonoBehaviour
             }
             else
             {
-                mazeStaticRoot = mazeStaticRoots[jj / 3];
+                mazeStaticRoot = mazeStaticRoots[rowIndex / 3];
             }
-            jj++;
+            rowIndex++;
 
             Vector3 pos = Vector3.zero;
-            pos.x = maxCol / 2f * 0.36f - 0.18f - maxCol * 0.36f - 0.36f * 2;
+            pos.x = maxCol / 2f * MazeGame.SIZE - 0.18f - maxCol * MazeGame.SIZE - MazeGame.SIZE * 2;
             pos.y = -1.6f;
-            pos.z = 1.98f + j2 * 0.36f;
+            pos.z = 1.98f + row * MazeGame.SIZE;
             AddEnvironment(pos, mazeStaticRoot);
             pos.y = -1.9f;
-            pos.x = maxCol / 2f * 0.36f - 0.18f - 2*maxCol * 0.36f;
+            pos.x = maxCol / 2f * MazeGame.SIZE - 0.18f - 2*maxCol * MazeGame.SIZE;
             AddEnvironment(pos, mazeStaticRoot);
             // A centre tile is added only past the last track row, to fill the space beyond the
             // finish.
-            if (j2 > maxRow)
+            if (row > maxRow)
             {
                 pos.y = -1.6f;
-                pos.x = maxCol / 2f * 0.36f - 0.18f ;
+                pos.x = maxCol / 2f * MazeGame.SIZE - 0.18f ;
                 AddEnvironment(pos, mazeStaticRoot);
             }
             {
                 pos.y = -1.6f;
-                pos.x = maxCol / 2f * 0.36f - 0.18f + maxCol * 0.36f + 0.36f;
+                pos.x = maxCol / 2f * MazeGame.SIZE - 0.18f + maxCol * MazeGame.SIZE + MazeGame.SIZE;
                 AddEnvironment(pos, mazeStaticRoot);
             }
         }
@@ -414,8 +414,8 @@ public class MazeWay : MonoBehaviour
             mc.widgets.Remove(mw);
         }
         // Converts the world position back to a cell, e.g. x 0.5 gives col floor(0.68/0.36) = 1.
-        mw.m_Pos.m_Col = Mathf.FloorToInt((pos.x + 0.18f) / 0.36f);
-        mw.m_Pos.m_Row = Mathf.FloorToInt((pos.z + 0.18f) / 0.36f);
+        mw.m_Pos.m_Col = Mathf.FloorToInt((pos.x + 0.18f) / MazeGame.SIZE);
+        mw.m_Pos.m_Row = Mathf.FloorToInt((pos.z + 0.18f) / MazeGame.SIZE);
         mc = GetCell(mw.m_Pos.m_Row, mw.m_Pos.m_Col, false);
         if (mc != null && !mc.widgets.Contains(mw))
         {
