@@ -174,8 +174,8 @@ public class MazeRole : MonoBehaviour {
 
 		//³õÊ¼»¯Î»ÖÃ
 		Vector3 pos = role.transform.localPosition;
-		pos.x = curPos.m_Col * 0.36f;
-		pos.z = curPos.m_Row * 0.36f;
+		pos.x = curPos.m_Col * MazeGame.SIZE;
+		pos.z = curPos.m_Row * MazeGame.SIZE;
 		pos.y = posY;
 		role.transform.localPosition = pos;
 
@@ -184,7 +184,7 @@ public class MazeRole : MonoBehaviour {
 		role.PlayAnim (MazeRole.STATUS_STAND);
 
 		//³õÊ¼»¯½ÇÉ«³¯Ïò
-		role.RoateTo (0, 0);
+		role.RotateTo (0, 0);
 
 	
 		role.curPoint = curPos;
@@ -291,7 +291,7 @@ public class MazeRole : MonoBehaviour {
 		}
 	}
 
-	public void RoateTo(int arrow, float time = 0.48f){
+	public void RotateTo(int arrow, float time = 0.48f){
 		// Repeating the same direction is ignored, so an ongoing tween is not restarted.
 		if (arrow == this.cacheArrow) {
 			return ;
@@ -330,7 +330,7 @@ public class MazeRole : MonoBehaviour {
 	//Êä³öÔ¤²âµÄ×´Ì¬ 0:Í£Ö¹ 1:ÐÐ×ß
 	private void UpdateMove(){
 		Vector3 pos = transform.localPosition;
-		float BEAT = 0.36f;
+		float BEAT = MazeGame.SIZE;
 		float speedRate = this.speedScale*(this.slowTime <= 0 ? 1 : 0.5f) * (this.fastTime <= 0 ? 1 : 1.5f);
 		// Grid cells are 0.36 units apart. Speed factors stack: slowed halves, boosted multiplies
 		// by 1.5, so with speedScale 1 and both active the rate is 0.75.
@@ -356,7 +356,7 @@ public class MazeRole : MonoBehaviour {
 		float posX = posPoint.m_Col * BEAT;
 
 		//Ô¤²â×´Ì¬
-		int status = 0;
+		int status = STATUS_STAND;
 	
 		bool isOverflow = false;
 
@@ -376,7 +376,7 @@ public class MazeRole : MonoBehaviour {
 		// A respawn or an overflow teleports straight to the target cell with no walking
 		// animation.
 		if (eventList [this.fallbackIndex].roleEvent == MazeRoleEvent.REBORN || isOverflow) {
-			status = 0;
+			status = STATUS_STAND;
 			pos.x = posX;
 			pos.z = posZ;
 		} else if (this.trusteeshipTarget != null) {
@@ -393,9 +393,9 @@ public class MazeRole : MonoBehaviour {
 			
 			if (!activeAmanda) {
 				if(pos.x == trusteeshipPos.x && pos.z == trusteeshipPos.z) {
-					status = 0;
+					status = STATUS_STAND;
 				} else {
-					status = 1;
+					status = STATUS_MOVE;
 				}
 			}
 			curPoint = trusteeshipTarget.m_Pos;
@@ -403,7 +403,7 @@ public class MazeRole : MonoBehaviour {
 		} else {
 			if (!activeAmanda) {
 				if (pos.x != posX || pos.z != posZ) {
-					status = 1;
+					status = STATUS_MOVE;
 					
 					if (posZ > pos.z) {
 						pos.z += mvSpeed;
@@ -435,7 +435,7 @@ public class MazeRole : MonoBehaviour {
 						}
 					}
 				} else {
-					status = 0;
+					status = STATUS_STAND;
 					pos.x = posX;
 					pos.z = posZ;
 				}
@@ -535,7 +535,7 @@ public class MazeRole : MonoBehaviour {
 					this.fallbackIndex = currentIndex;
 				}
 
-				RoateTo((int)eventList [currentIndex].arrow);
+				RotateTo((int)eventList [currentIndex].arrow);
 			} else if(eventList[currentIndex].roleEvent == MazeRoleEvent.SPEEDMODFILY){
 				speedScale = eventList[currentIndex].extraFloat;
 				if(isSelf){
@@ -551,7 +551,7 @@ public class MazeRole : MonoBehaviour {
 				fallbackIndex = currentIndex;
 				activeFall = true;
 
-				RoateTo((int)eventList [currentIndex].arrow);
+				RotateTo((int)eventList [currentIndex].arrow);
 			} else if (eventList[currentIndex].roleEvent == MazeRoleEvent.DIE) {
                 FmodAudioPlayer.CreateAudioPlayer ("event:/Game/role/dead", gameObject, false, transform.position);
 				fallbackIndex = currentIndex;
@@ -598,7 +598,7 @@ public class MazeRole : MonoBehaviour {
 					activeFlash = false;
 					this.trusteeshipTarget = null;
 					// Passing time 0 snaps the facing, with no tween, after the respawn.
-					RoateTo((int)eventList[currentIndex].arrow, 0);
+					RotateTo((int)eventList[currentIndex].arrow, 0);
 				}
 			} else if(eventList[currentIndex].roleEvent == MazeRoleEvent.TrusteeshipIn){
                 posPoint = eventList[currentIndex].mazePos;
@@ -606,7 +606,7 @@ public class MazeRole : MonoBehaviour {
 				// Find returns null if no object has that name, and GetComponent on it would then
 				// throw.
 				this.trusteeshipTarget = GameObject.Find(eventList[currentIndex].extraStr).GetComponent<MazeWidget>();
-				RoateTo((int)eventList [currentIndex].arrow);
+				RotateTo((int)eventList [currentIndex].arrow);
 			} else if(eventList[currentIndex].roleEvent == MazeRoleEvent.TrusteeshipOut){
 				posPoint = eventList[currentIndex].mazePos;
 				cachePoint = posPoint;
@@ -616,7 +616,7 @@ public class MazeRole : MonoBehaviour {
 				this.OnTarget();
 				
 				this.trusteeshipTarget = null;
-				RoateTo((int)eventList [currentIndex].arrow);
+				RotateTo((int)eventList [currentIndex].arrow);
 
 			} else if (eventList [currentIndex].roleEvent == MazeRoleEvent.INVOKE_SLOWSPEED) {
 				MazeProps props =  GameObject.Find(eventList[currentIndex].extraStr).GetComponent<MazeProps>();
@@ -717,7 +717,7 @@ public class MazeRole : MonoBehaviour {
 				posPoint = eventList[currentIndex].mazePos;
 				fallbackIndex = currentIndex;
 				
-				RoateTo((int)eventList [currentIndex].arrow);
+				RotateTo((int)eventList [currentIndex].arrow);
 			}else if(eventList[currentIndex].roleEvent == MazeRoleEvent.EMOJI) {
 				// extraStr must hold an integer index; otherwise int.Parse throws.
 				int emojiIndex = int.Parse(eventList[currentIndex].extraStr);
