@@ -48,13 +48,13 @@ public class MazeGuide : MonoBehaviour
 	void Start()
 	{
 		game = FindObjectOfType<MazeGame>();
-        guideSteps.Add("4x2", 1);
-        guideSteps.Add("4x9", 2); 
-        guideSteps.Add("9x9", 1);
-        guideSteps.Add("9x15", 4);
-        guideSteps.Add("0x15", 1);
-        guideSteps.Add("0x22", 2);
-        guideSteps.Add("4x22", 1);
+        guideSteps.Add("4x2", animUp);
+        guideSteps.Add("4x9", animRight); 
+        guideSteps.Add("9x9", animUp);
+        guideSteps.Add("9x15", animLeft);
+        guideSteps.Add("0x15", animUp);
+        guideSteps.Add("0x22", animRight);
+        guideSteps.Add("4x22", animUp);
 
 		botWays.Clear();
 		botWays.Add(new MazePos(6, 25));
@@ -83,7 +83,7 @@ public class MazeGuide : MonoBehaviour
 			game.director.ZoomOut();
 	
 			// Reset every frame, so a hint counts only while the player stands on a guide cell.
-			cacheAnimIndex = 0;
+			cacheAnimIndex = animIdle;
 			MazePos lPos = game.selfRole.curPoint;
 			String lCurrentPos = string.Format("{0}x{1}", lPos.m_Col, lPos.m_Row);
 			if (guideSteps.ContainsKey(lCurrentPos))   
@@ -106,12 +106,12 @@ public class MazeGuide : MonoBehaviour
 				}
 			} else {
 				m_fStayTime = 0.5f;
-				myAnim.SetInteger("AnimState", 0);
+				myAnim.SetInteger("AnimState", animIdle);
 			}
 			touchBase.InvokeUpdate();
 		}
 		else
-			myAnim.SetInteger("AnimState", 0);
+			myAnim.SetInteger("AnimState", animIdle);
 	}
 
     public void ShowHelp(MazePos pos)
