@@ -50,13 +50,13 @@ public class MazeProps : MonoBehaviour
         else
             animator.SetInteger("AnimState", PROP_HIDE);
 
-        int int_averagePlayTimes = NetWorkManager.averagePlayTimes;                   // server计数
+        int averagePlayTimes = NetWorkManager.averagePlayTimes;                   // server计数
         // The play count is capped at 10, so the multiplier never drops below 80.
-        int_averagePlayTimes = int_averagePlayTimes > 10 ? 10 : int_averagePlayTimes;
+        averagePlayTimes = averagePlayTimes > 10 ? 10 : averagePlayTimes;
         // Props deeper in the maze appear later. Example: row 5, maxRow 10, count 10: 1.5 +
         // 0.354*80 ≈ 29.8 s.
-        delayPropTime = (float)mw.m_Pos.m_Row * 0.3f +
-            Mathf.Pow((float)mw.m_Pos.m_Row * 1.0f / (float)game.mazeWay.maxRow, 1.5f) * (100 - 2 * int_averagePlayTimes);
+        delayPropTime = mw.m_Pos.m_Row * 0.3f +
+            Mathf.Pow(mw.m_Pos.m_Row * 1.0f / game.mazeWay.maxRow, 1.5f) * (100 - 2 * averagePlayTimes);
 
 		// Cells whose row+col is divisible by 3 never spawn through this timer.
 		if ((mw.m_Pos.m_Col + mw.m_Pos.m_Row) % 3 == 0)
