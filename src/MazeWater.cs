@@ -76,7 +76,7 @@ public class MazeWater : MonoBehaviour
                 {
                     // Sets tims to lifeTime to begin the visible phase, picking a random tint and
                     // a random offset within 0.13 units of the tile centre.
-                    tims = 1f;
+                    tims = lifeTime;
                     sp.gameObject.SetActive(true);
                     sp.color = UnityEngine.Random.Range(0, 2) == 0 ? mw.c1 : mw.c2;
                     startPos.x = UnityEngine.Random.Range(-0.13f, 0.13f);
