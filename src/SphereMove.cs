@@ -29,11 +29,11 @@ public class SphereMove : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        float degree = Time.deltaTime * mvSpeed;
-        transform.position = transform.position + direct * degree;
+        float distance = Time.deltaTime * mvSpeed;
+        transform.position = transform.position + direct * distance;
         // Turns the distance moved into a rolling angle using distance / (PI * radius) * 180; with
         // radius 1 and a move of PI, the angle is 180 degrees.
-        float angle = degree / (Mathf.PI * radius) * 180.0f;
+        float angle = distance / (Mathf.PI * radius) * 180.0f;
         transform.rotation = transform.rotation * (Quaternion.AngleAxis(angle, Vector3.Cross(Vector3.up, direct)));
     }
 }
