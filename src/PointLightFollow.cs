@@ -40,16 +40,14 @@ public class PointLightFollow : MonoBehaviour
 
 				// The offset is in the target's local space, so it turns and scales with the
 				// character.
-				Vector3 c = target.TransformPoint (offsetPlayer);
-				transform.position = c;
+				transform.position = target.TransformPoint (offsetPlayer);
 			}
 			
 		}else if (ui3dEnv != null)
 		{
 			// Outside a match the light follows the preview character; roleGO must exist by now.
 			Transform target 	= ui3dEnv.roleGO.transform;
-			Vector3  c = target.TransformPoint(offsetPlayer);
-			transform.position = c;
+			transform.position = target.TransformPoint(offsetPlayer);
 		}
 	}
 }
