@@ -9,60 +9,60 @@ public class MazeRole : MonoBehaviour {
 	public const int STATUS_MOVE = 1;
 	public const int STATUS_VERTIGO = 3;
 	public const int STATUS_WIN = 4;
-	public const float posY = 0.12f;//Ô­Ê¼Ìå¸ß 0.13f
+	public const float posY = 0.12f;//原始体高 0.13f
     public const float sightHeight = 0.28f;
     public delegate void RunToTarget(MazeBlock block);
 
 	/// <summary>
-	/// ½ÇÉ«Ëá¸ß£¨Éí¸ß£¬¿éÎª×ÖÎ»£©
+	/// 角色酸高（身高，块为字位）
 	/// </summary>
 	public float bodyHeight;
 
 	/// <summary>
-	/// ½ÇÉ«Ä£ÐÍ£¨¿ÉÒÔÊÇ¶à¼¶Ä£ÐÍ¸¸¼¶£©
+	/// 角色模型（可以是多级模型父级）
 	/// </summary>
     public GameObject bodyGo;
 
 	/// <summary>
-	/// 1P µÄÉÁ¹âÐ§¹û
+	/// 1P 的闪光效果
 	/// </summary>
 	public ParticleSystem effect_niba;
 
 	/// <summary>
-	/// ÒÑËÀÍö Ð§¹û½ÚµãÒýÓÃ
+	/// 已死亡 效果节点引用
 	/// </summary>
 	public ParticleSystem effect_dead;
     /// <summary>
-    /// ±¬Õ¨ Ð§¹û½ÚµãÒýÓÃ
+    /// 爆炸 效果节点引用
     /// </summary>
     public ParticleSystem effect_bomb;
 	
 	/// <summary>
-	/// »ðÑæµØ°å Ð§¹û½ÚµãÒýÓÃ
+	/// 火焰地板 效果节点引用
 	/// </summary>
 	public ParticleSystem effect_hui;
 
     /// <summary>
-    /// ÐéÔÎ ÌØÐ§
+    /// 虚晕 特效
     /// </summary>
     public GameObject effect_vertigo;
     /// <summary>
-    /// ¼õËÙ ÌØÐ§
+    /// 减速 特效
     /// </summary>
     public ParticleSystem effect_speedDown;
     /// <summary>
-    /// Ë²ÒÆ ÌØÐ§
+    /// 瞬移 特效
     /// </summary>
     public ParticleSystem effect_flashIn;
 
 	/// <summary>
-	/// self/1p ¶¨Î»µã¼ýÍ·½Úµã
+	/// self/1p 定位点箭头节点
 	/// </summary>
 	[HideInInspector]
 	public MazeRoleWidget selfFlag;
 
 	/// <summary>
-	/// ½ÇÉ«Ãû³Æ
+	/// 角色名称
 	/// </summary>
 	[HideInInspector]
 	public string playerName;
@@ -71,7 +71,7 @@ public class MazeRole : MonoBehaviour {
 	public string rolePath;
 
 	/// <summary>
-	/// ÊÂ¼þ¶ÓÁÐ
+	/// 事件队列
 	/// </summary>
 	public List<MazeBlock> eventList = new List<MazeBlock> ();
 
@@ -107,7 +107,7 @@ public class MazeRole : MonoBehaviour {
 	[HideInInspector]
 	public bool activeAmanda = false;
 	[HideInInspector]
-	public bool activeFlash = false;//Ë²ÒÆ
+	public bool activeFlash = false;//瞬移
 	[HideInInspector]
 	public MazePos cachePoint;
 
@@ -122,12 +122,12 @@ public class MazeRole : MonoBehaviour {
 	private int fallbackIndex;
 
 	/// <summary>
-	/// ¼õËÙtime
+	/// 减速time
 	/// </summary>
 	private float slowTime;
 
 	/// <summary>
-	/// ¼ÓËÙtime
+	/// 加速time
 	/// </summary>
 	private float fastTime;
 
@@ -135,7 +135,7 @@ public class MazeRole : MonoBehaviour {
 	public static float rotSelfTime = 0.37f;
 
 	/// <summary>
-	/// ´´½¨½ÇÉ«
+	/// 创建角色
 	/// </summary>
 	/// <param name="game">Game.</param>
 	/// <param name="rolePath">Role path.</param>
@@ -172,7 +172,7 @@ public class MazeRole : MonoBehaviour {
 		firstBlock.arrow = MazeArrow.Up;
 		role.AddEvent (firstBlock);
 
-		//³õÊ¼»¯Î»ÖÃ
+		//初始化位置
 		Vector3 pos = role.transform.localPosition;
 		pos.x = curPos.m_Col * MazeGame.SIZE;
 		pos.z = curPos.m_Row * MazeGame.SIZE;
@@ -180,10 +180,10 @@ public class MazeRole : MonoBehaviour {
 		role.transform.localPosition = pos;
 
 
-		//³õÊ¼»¯¶¯»­
+		//初始化动画
 		role.PlayAnim (MazeRole.STATUS_STAND);
 
-		//³õÊ¼»¯½ÇÉ«³¯Ïò
+		//初始化角色朝向
 		role.RotateTo (0, 0);
 
 	
@@ -244,7 +244,7 @@ public class MazeRole : MonoBehaviour {
 	void Start () {
 		trusteeshipTarget = null;
 		// Roles stay inactive until DropRole activates them.
-		gameObject.SetActive (false);//Ä¬ÈÏ²»¼¤»î
+		gameObject.SetActive (false);//默认不激活
 		curIndex = 0;
 		fallbackIndex = 0;
 		animator = GetComponent<Animator>();
@@ -257,7 +257,7 @@ public class MazeRole : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// ÇåÀíÓÃµÄ
+	/// 清理用的
 	/// </summary>
 	public void CleanSelf(){
 		eventList.Clear ();
@@ -266,7 +266,7 @@ public class MazeRole : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// Ìí¼ÓÒ»¸öÊÂ¼þ
+	/// 添加一个事件
 	/// </summary>
 	/// <param name="newEvent">New event.</param>
 	public void AddEvent(MazeBlock newEvent){
@@ -275,7 +275,7 @@ public class MazeRole : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// ×îºóÒ»¸ö¿é
+	/// 最后一个块
 	/// </summary>
 	/// <returns>Maze position.</returns>
 	public MazeBlock LastBlock() {
@@ -327,7 +327,7 @@ public class MazeRole : MonoBehaviour {
 		}
 	}
 
-	//Êä³öÔ¤²âµÄ×´Ì¬ 0:Í£Ö¹ 1:ÐÐ×ß
+	//输出预测的状态 0:停止 1:行走
 	private void UpdateMove(){
 		Vector3 pos = transform.localPosition;
 		float BEAT = MazeGame.SIZE;
@@ -355,7 +355,7 @@ public class MazeRole : MonoBehaviour {
 		float posZ = posPoint.m_Row * BEAT;
 		float posX = posPoint.m_Col * BEAT;
 
-		//Ô¤²â×´Ì¬
+		//预测状态
 		int status = STATUS_STAND;
 	
 		bool isOverflow = false;

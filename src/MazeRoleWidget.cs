@@ -6,7 +6,7 @@ using UnityEngine;
 public class MazeRoleWidget : MonoBehaviour {
 
 	/// <summary>
-	/// ´´½¨×Ô¼ºµÄ¼ýÍ·
+	/// 创建自己的箭头
 	/// </summary>
 	public GameObject selfArrow;
 
@@ -19,7 +19,7 @@ public class MazeRoleWidget : MonoBehaviour {
 	
 	}
 
-	//³õÊ¼»¯¼ýÍ·ÌùÍ¼
+	//初始化箭头贴图
 	public void Init(bool isSelf){
 		this.isSelf = isSelf;
 		game = GameObject.FindObjectOfType<MazeGame> ();
