@@ -13,7 +13,7 @@ public class LevelRes
     /// </summary>
     public static void Init()
 	{
-        List<List<string>> levelCSV = CSVReader.ReadCSVData("binaryData/levels");
+        List<List<string>> levelCSV = CSVReader.ReadCSVData(GameRes.LEVELS_BINARYDATA);
 		//跳过第一行文本描述
         for(int i = 1; i < levelCSV.Count; i++)
 		{

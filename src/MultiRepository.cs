@@ -12,7 +12,7 @@ public class MultiRes
     /// </summary>
     public static void Init()
 	{
-        List<List<string>> multiCSV = CSVReader.ReadCSVData("binaryData/multi");
+        List<List<string>> multiCSV = CSVReader.ReadCSVData(GameRes.MULTI_BINARYDATA);
         //第一行描述
         for (int j = 0; j < multiCSV[0].Count; j++)
         {

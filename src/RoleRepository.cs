@@ -11,7 +11,7 @@ public sealed class RolesRes
 
 	static public void Init()
 	{
-        List<List<string>> roleCSV = CSVReader.ReadCSVData("binaryData/roles");
+        List<List<string>> roleCSV = CSVReader.ReadCSVData(GameRes.ROLE_BINARYDATA);
 
 		//跳过第一行文本描述
         for(int i = 1; i < roleCSV.Count; i++)
