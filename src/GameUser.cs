@@ -14,7 +14,7 @@ public class GameUser
 
     public bool faceBookLikeUs = false;
 
-	public string curUseRole = "random_role"; //只是存储，不等于实际使用，真实返回调用CurUseRole
+	public string curUseRole = GameRes.ROLE_RANDOM; //只是存储，不等于实际使用，真实返回调用CurUseRole
 
 	public int curBuildTheme;
 
@@ -44,7 +44,7 @@ public class GameUser
 		// throws.
 		get
 		{
-			if (curUseRole == "random_role")
+			if (curUseRole == GameRes.ROLE_RANDOM)
 			{
 				return roles[UnityEngine.Random.Range(0, roles.Count)];
 			}
