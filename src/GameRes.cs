@@ -215,11 +215,11 @@ public class GameRes
 	                                          };
 	
 	public static string[] emojisTrail 		= {
-									"emoji_happy", 
-									"emoji_cry", 
-									"emoji_angry", 
-									"emoji_smile",
-									"emoji_embarrassed" 
+									EMOJI_HAPPY, 
+									EMOJI_CRY, 
+									EMOJI_ANGRY, 
+									EMOJI_SMILE,
+									EMOJI_EMBARRASSED 
 	                               };
 	
 	/// <summary>
@@ -228,32 +228,32 @@ public class GameRes
 	/// </summary>
 	public static string[,] UI_SFX_EMOJIS	=  {
 										{
-											"event:/UI/表情_happy", 
-											"event:/UI/表情_cry", 
-											"event:/UI/表情_angry", 
-											"event:/UI/表情_smile",
-											"event:/UI/表情_awkward"
+											UI_SFX_EMOJI_HAPPY, 
+											UI_SFX_EMOJI_CRY, 
+											UI_SFX_EMOJI_ANGRY, 
+											UI_SFX_EMOJI_SMILE,
+											UI_SFX_EMOJI_EMBARRASSED
 										},
 										{
-											"event:/corge/happy", 
-											"event:/corge/cry", 
-											"event:/corge/angry", 
-											"event:/corge/smile",
-											"event:/corge/awkward"
+											UI_SFX_DOGE_HAPPY, 
+											UI_SFX_DOGE_CRY, 
+											UI_SFX_DOGE_ANGRY, 
+											UI_SFX_DOGE_SMILE,
+											UI_SFX_DOGE_EMBARRASSED
 										},
 										{
-											"event:/UI/表情_happy", 
-											"event:/UI/表情_cry", 
-											"event:/UI/表情_angry", 
-											"event:/UI/表情_smile",
-											"event:/UI/表情_awkward"
+											UI_SFX_EMOJI_HAPPY, 
+											UI_SFX_EMOJI_CRY, 
+											UI_SFX_EMOJI_ANGRY, 
+											UI_SFX_EMOJI_SMILE,
+											UI_SFX_EMOJI_EMBARRASSED
 										},
 										{
-											"event:/anubis/happy", 
-											"event:/anubis/cry", 
-											"event:/anubis/angry", 
-											"event:/anubis/smile",
-											"event:/anubis/awkward"
+											UI_SFX_PHARAOH_HAPPY, 
+											UI_SFX_PHARAOH_CRY, 
+											UI_SFX_PHARAOH_ANGRY, 
+											UI_SFX_PHARAOH_SMILE,
+											UI_SFX_PHARAOH_EMBARRASSED
 										}
 	                                 };
 	
