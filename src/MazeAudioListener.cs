@@ -32,8 +32,7 @@ public class MazeAudioListener : MonoBehaviour
             {
                 target = game.selfRole.transform;
             }
-            Vector3 pos = target.TransformPoint(offsetPlayer);
-            transform.position = pos;
+            transform.position = target.TransformPoint(offsetPlayer);
             transform.eulerAngles = rotation;
         }
     }
