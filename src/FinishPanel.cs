@@ -656,7 +656,7 @@ public class FinishPanel : BasePanel
         // The role picker is forced one index past the value the business reports.
         int shopRole = business.CheckShopRoles();
         shopRole++;
-        RoleSelectPanel.roleFoceIndex = shopRole;
+        RoleSelectPanel.roleForceIndex = shopRole;
         RoleSelectPanel.choiceItemIndex = 1;
 
         StartCoroutine("BackToMain");

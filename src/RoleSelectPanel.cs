@@ -6,8 +6,8 @@ using System.Collections.Generic;
 public class RoleSelectPanel : BasePanel
 {
     public const float unit = 180;
-    public static int roleFoceIndex = -1;
-    public static int buildFoceIndex = -1;
+    public static int roleForceIndex = -1;
+    public static int buildForceIndex = -1;
 
     public const int COIN_ITEM = 0;
     public const int ROLE_ITEM = 1;
@@ -71,8 +71,8 @@ public class RoleSelectPanel : BasePanel
     }
 
     void OnDestroy(){
-        roleFoceIndex = -1;
-        buildFoceIndex = -1;
+        roleForceIndex = -1;
+        buildForceIndex = -1;
         choiceItemIndex = 0;
     }
 
@@ -120,11 +120,11 @@ public class RoleSelectPanel : BasePanel
                 scrollTrigger.onFocusTo = OnRoleFocusTo;
                 EventLoadRoles ();
             } else {
-                if (roleFoceIndex != -1) {
-                    scrollTrigger.ScrolltoTarget (roleFoceIndex);
+                if (roleForceIndex != -1) {
+                    scrollTrigger.ScrolltoTarget (roleForceIndex);
                 } else {
-                    roleFoceIndex = roles.FindIndex (obj=>obj.rolePath == GameUser.Instance().curUseRole);
-                    scrollTrigger.ScrolltoTarget (roleFoceIndex);
+                    roleForceIndex = roles.FindIndex (obj=>obj.rolePath == GameUser.Instance().curUseRole);
+                    scrollTrigger.ScrolltoTarget (roleForceIndex);
                 }
                 UpdateSelect ();
             }
@@ -139,10 +139,10 @@ public class RoleSelectPanel : BasePanel
 
                 LoadBuilds ();
             } else {
-                if (buildFoceIndex == -1) {
-                    buildFoceIndex = GameUser.Instance().curBuildTheme==-1 ? 0: Array.IndexOf (GameRes.BuilderSellOrder,GameUser.Instance().curBuildTheme)+1;
+                if (buildForceIndex == -1) {
+                    buildForceIndex = GameUser.Instance().curBuildTheme==-1 ? 0: Array.IndexOf (GameRes.BuilderSellOrder,GameUser.Instance().curBuildTheme)+1;
                 }
-                scrollTrigger.ScrolltoTarget (buildFoceIndex);
+                scrollTrigger.ScrolltoTarget (buildForceIndex);
                 UpdateSelect ();
             }
         }
@@ -212,13 +212,13 @@ public class RoleSelectPanel : BasePanel
             curRoleIndex = 0;
         }
 
-        curRoleIndex = roleFoceIndex != -1 ? roleFoceIndex : curRoleIndex;
-        roleFoceIndex = curRoleIndex;
+        curRoleIndex = roleForceIndex != -1 ? roleForceIndex : curRoleIndex;
+        roleForceIndex = curRoleIndex;
         scrollTrigger.totalNum = roles.Count;
         scrollTrigger.unit = unit;
         scrollTrigger.startIndex = 0;
-        scrollTrigger.Init (roleFoceIndex);
-        roleFoceIndex = -1;
+        scrollTrigger.Init (roleForceIndex);
+        roleForceIndex = -1;
 
         UpdateSelect ();
     }
@@ -245,15 +245,15 @@ public class RoleSelectPanel : BasePanel
             }
         }
 
-        if (buildFoceIndex == -1) {
-            buildFoceIndex = GameUser.Instance().curBuildTheme==-1 ? 0: Array.IndexOf (GameRes.BuilderSellOrder,GameUser.Instance().curBuildTheme)+1;
+        if (buildForceIndex == -1) {
+            buildForceIndex = GameUser.Instance().curBuildTheme==-1 ? 0: Array.IndexOf (GameRes.BuilderSellOrder,GameUser.Instance().curBuildTheme)+1;
         }
-        curBuildIndex = buildFoceIndex;
+        curBuildIndex = buildForceIndex;
         scrollTrigger.totalNum = builds.Count;
         scrollTrigger.unit = unit;
         scrollTrigger.startIndex = 0;
         scrollTrigger.Init (curBuildIndex);
-        buildFoceIndex = -1;
+        buildForceIndex = -1;
 
         UpdateSelect ();
     }
@@ -534,7 +534,7 @@ public class RoleSelectPanel : BasePanel
 				FmodAudioSystem.PlayOneShot ("event:/UI/select 选择角色");
 			}
 			curBuildIndex = index;
-			buildFoceIndex = index;
+			buildForceIndex = index;
             name.text = Localization.getLocalString(string.Format("txtBuild_{0}",(index - 1)),"Null");
             if (effectStar.gameObject.activeSelf && index != effectStar.curIndex) {
 				effectStar.Stop ();
@@ -567,7 +567,7 @@ public class RoleSelectPanel : BasePanel
     public void OnBuildFocusTo(int index)
     {
         curBuildIndex = index;
-        buildFoceIndex = index;
+        buildForceIndex = index;
         name.text = Localization.getLocalString(string.Format("txtBuild_{0}",(index - 1)),"Null");
 
         if (curBuildIndex != 0) {
@@ -624,7 +624,7 @@ public class RoleSelectPanel : BasePanel
                 FmodAudioSystem.PlayOneShot ("event:/UI/select 选择角色");
             }
             curRoleIndex = index;
-            roleFoceIndex = index;
+            roleForceIndex = index;
             name.text = Localization.getLocalString(string.Format("role_{0}",roles[curRoleIndex].rolePath),"Null");
             if (effectStar.gameObject.activeSelf && curRoleIndex != effectStar.curIndex) {
                 effectStar.Stop ();
@@ -659,7 +659,7 @@ public class RoleSelectPanel : BasePanel
     public void OnRoleFocusTo(int index)
     {
         curRoleIndex = index;
-        roleFoceIndex = index;
+        roleForceIndex = index;
         name.text = Localization.getLocalString(string.Format("role_{0}",roles[curRoleIndex].rolePath),"Null");
 
         if (curRoleIndex != 0 && roles[curRoleIndex].animator.GetInteger("AnimState")!=4) {
