@@ -186,7 +186,6 @@ public class RoleSelectPanel : BasePanel
 
     void EventLoadRoles()
     {
-        GameUser gu = GameUser.Instance ();
         for (int i = -1; i < RolesRes.roles.Count; i++) {
             string roleid = i == -1 ? "random_role" : RolesRes.roles [i].roleId;
             string rolesfile = string.Format ("{0}{1}", "prefabs/roles/", roleid);
@@ -197,11 +196,11 @@ public class RoleSelectPanel : BasePanel
             mrole.PlayAnim (0);
             roles.Add (mrole);
 
-            Transform goTransfrom = roleGO.GetComponent<Transform> ();
-            goTransfrom.parent = roleContain;
-            goTransfrom.localScale = new Vector3 (scale.x, scale.y, scale.z);
-            goTransfrom.localPosition = new Vector3 (1000, 1000, 0);
-            goTransfrom.localEulerAngles = new Vector3 (17, 125, -19);
+            Transform goTransform = roleGO.GetComponent<Transform> ();
+            goTransform.parent = roleContain;
+            goTransform.localScale = new Vector3 (scale.x, scale.y, scale.z);
+            goTransform.localPosition = new Vector3 (1000, 1000, 0);
+            goTransform.localEulerAngles = new Vector3 (17, 125, -19);
             foreach (Transform childTF in roleGO.GetComponentsInChildren<Transform>()) {
                 childTF.gameObject.layer = LayerMask.NameToLayer ("UI");
             }
@@ -225,21 +224,19 @@ public class RoleSelectPanel : BasePanel
 
     void LoadBuilds()
     {
-        GameUser gu = GameUser.Instance ();
         for (int i = -1; i < GameRes.BuilderSellOrder.Length; i++) {
-            string roleid = i == -1 ? GameRes.THEME_BUILD_RANDOM : string.Format ("{0}{1}",GameRes.THEME_BUILDHEAD,GameRes.BuilderSellOrder[i]);
-            string rolesfile = roleid;
-            GameObject roleGO = (GameObject)Instantiate (Resources.Load (rolesfile));
+            string buildPath = i == -1 ? GameRes.THEME_BUILD_RANDOM : string.Format ("{0}{1}",GameRes.THEME_BUILDHEAD,GameRes.BuilderSellOrder[i]);
+            GameObject roleGO = (GameObject)Instantiate (Resources.Load (buildPath));
             MazeRole mrole = roleGO.GetComponent<MazeRole> ();
-            mrole.rolePath = roleid;
+            mrole.rolePath = buildPath;
             mrole.enabled = false;
             builds.Add (mrole);
 
-            Transform goTransfrom = roleGO.GetComponent<Transform> ();
-            goTransfrom.parent = buildContain;
-            goTransfrom.localScale = new Vector3 (scale.x, scale.y, scale.z);
-            goTransfrom.localPosition = new Vector3 (1000, 1000, 0);
-            goTransfrom.localEulerAngles = new Vector3 (17, 125, -19);
+            Transform goTransform = roleGO.GetComponent<Transform> ();
+            goTransform.parent = buildContain;
+            goTransform.localScale = new Vector3 (scale.x, scale.y, scale.z);
+            goTransform.localPosition = new Vector3 (1000, 1000, 0);
+            goTransform.localEulerAngles = new Vector3 (17, 125, -19);
             foreach (Transform childTF in roleGO.GetComponentsInChildren<Transform>()) {
                 childTF.gameObject.layer = LayerMask.NameToLayer ("UI");
             }
