@@ -129,7 +129,7 @@ public class ProfilePanel : BasePanel {
 		if (isEnd){
 			return;
 		}
-		RoleSelectPanel.choiceItemIndex = 0;
+		RoleSelectPanel.choiceItemIndex = RoleSelectPanel.COIN_ITEM;
 		NextPanel (m_pUIMgr.roleSelectPanel.gameObject);
 	}
 

@@ -56,7 +56,7 @@ public class RoleSelectPanel : BasePanel
     void OnClickCoins(){
         if (isEnd)
             return;
-        OnChangeChoice (0);
+        OnChangeChoice (COIN_ITEM);
     }
 
     void OnDisable()
