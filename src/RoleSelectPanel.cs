@@ -193,7 +193,7 @@ public class RoleSelectPanel : BasePanel
             MazeRole mrole = roleGO.GetComponent<MazeRole> ();
             mrole.rolePath = roleid;
             mrole.enabled = false;
-            mrole.PlayAnim (0);
+            mrole.PlayAnim (MazeRole.STATUS_STAND);
             roles.Add (mrole);
 
             Transform goTransform = roleGO.GetComponent<Transform> ();
@@ -470,12 +470,12 @@ public class RoleSelectPanel : BasePanel
             }
 
             //做角色解锁动画
-            roles[curRoleIndex].PlayAnim (4);
+            roles[curRoleIndex].PlayAnim (MazeRole.STATUS_WIN);
             roles[curRoleIndex].SwitchGrayEffect (false,143/255f,57/255f,72/255f);
 
             effectStar.Show (curRoleIndex, (int index) => {
 				if (curRoleIndex == index) {
-                    roles[curRoleIndex].PlayAnim (1);
+                    roles[curRoleIndex].PlayAnim (MazeRole.STATUS_MOVE);
 				}
 			});
 
@@ -500,7 +500,7 @@ public class RoleSelectPanel : BasePanel
             if (gu.buildThemes.Contains (buildIndex)) {
                 return;
             }
-            builds[curBuildIndex].PlayAnim (1);
+            builds[curBuildIndex].PlayAnim (MazeRole.STATUS_MOVE);
             builds[curBuildIndex].SwitchGrayEffect (false,143/255f,57/255f,72/255f);
             effectStar.Show (curBuildIndex, null);
 
@@ -522,7 +522,7 @@ public class RoleSelectPanel : BasePanel
 		//pos to scale
 
         if (curBuildIndex != 0) {
-            builds[curBuildIndex].PlayAnim (0);
+            builds[curBuildIndex].PlayAnim (MazeRole.STATUS_STAND);
         }
 
 		int index = Mathf.RoundToInt (-len / unit);
@@ -568,7 +568,7 @@ public class RoleSelectPanel : BasePanel
         name.text = Localization.getLocalString(string.Format("txtBuild_{0}",(index - 1)),"Null");
 
         if (curBuildIndex != 0) {
-            builds[curBuildIndex].PlayAnim (1);
+            builds[curBuildIndex].PlayAnim (MazeRole.STATUS_MOVE);
         }
 
     }
@@ -610,8 +610,8 @@ public class RoleSelectPanel : BasePanel
 
     public void OnRoleScrollTo(float len)
     {
-        if (curRoleIndex != 0 && roles[curRoleIndex].animator.GetInteger("AnimState")!=4) {
-            roles[curRoleIndex].PlayAnim (0);
+        if (curRoleIndex != 0 && roles[curRoleIndex].animator.GetInteger("AnimState")!=MazeRole.STATUS_WIN) {
+            roles[curRoleIndex].PlayAnim (MazeRole.STATUS_STAND);
         }
 
         //pos to scale
@@ -659,8 +659,8 @@ public class RoleSelectPanel : BasePanel
         roleForceIndex = index;
         name.text = Localization.getLocalString(string.Format("role_{0}",roles[curRoleIndex].rolePath),"Null");
 
-        if (curRoleIndex != 0 && roles[curRoleIndex].animator.GetInteger("AnimState")!=4) {
-            roles[curRoleIndex].PlayAnim (1);
+        if (curRoleIndex != 0 && roles[curRoleIndex].animator.GetInteger("AnimState")!=MazeRole.STATUS_WIN) {
+            roles[curRoleIndex].PlayAnim (MazeRole.STATUS_MOVE);
         }
     }
         

@@ -48,7 +48,7 @@ public class UI3DEnv : MonoBehaviour
 		// Only a pose: the MazeRole is turned off before its Start, as in the role picker.
 		MazeRole role = go.GetComponent<MazeRole>();
 		role.enabled = false;
-		role.PlayAnim(0);
+		role.PlayAnim(MazeRole.STATUS_STAND);
 		go.transform.SetParent(transform, false);
 		return go;
 	}
