@@ -66,7 +66,7 @@ public class ResumePanel : BasePanel {
 	internal void InvokeMetaCallback(int type,string msg){
 		// A failed video result re-checks whether another video is available and refreshes the
 		// button to match.
-		if (type == 7) {
+		if (type == (int)MetaUnity.META_BUSINESS_TYPE.META_VIDEO_AD_AWARD) {
 			if (msg == "true") {
 				// Set before the transition so no further taps act while the panel closes.
 				isEnd = true;
@@ -94,7 +94,7 @@ public class ResumePanel : BasePanel {
 		if (isEnd) {
 			return;
 		}
-		MetaUnity.invokeMeta (7, "{\"page\":\"main\",\"entry\":\"\"}");
+		MetaUnity.invokeMeta ((int)MetaUnity.META_BUSINESS_TYPE.META_VIDEO_AD_AWARD, "{\"page\":\"main\",\"entry\":\"\"}");
 	}
 
 	//金币图片
