@@ -29,8 +29,8 @@ public class ProfilePanel : BasePanel {
 	void LanguageAdaptation()
 	{
 		m_txWinRote.fontSize = 30;
-		RectTransform ret = m_txWinRote.GetComponent<RectTransform> ();
-		ret.sizeDelta = new Vector2 (160f, 80f);
+		RectTransform rect = m_txWinRote.GetComponent<RectTransform> ();
+		rect.sizeDelta = new Vector2 (160f, 80f);
 		m_RoteCountImage.transform.localPosition = new Vector3(-53f,43.92f,0);
 		m_txWinRote.transform.localPosition = new Vector3(-34f,43.92f,0);
 		if( Localization.getCurFlag() == "Portugal" )
@@ -40,20 +40,20 @@ public class ProfilePanel : BasePanel {
 		}
 		else if( Localization.getCurFlag() == "Russia" )
 		{
-			ret.sizeDelta = new Vector2 (160f, 100f);
+			rect.sizeDelta = new Vector2 (160f, 100f);
 			m_txWinRote.fontSize = 25;
 		}
 		else if( Localization.getCurFlag() == "French" )
 		{
-			ret.sizeDelta = new Vector2 (100f, 100f);
+			rect.sizeDelta = new Vector2 (100f, 100f);
 		}
 		else if( Localization.getCurFlag() == "Italy" )
 		{
-			ret.sizeDelta = new Vector2 (100f, 100f);
+			rect.sizeDelta = new Vector2 (100f, 100f);
 		}
 		else if( Localization.getCurFlag() == "Spain" )
 		{
-			ret.sizeDelta = new Vector2 (100f, 100f);
+			rect.sizeDelta = new Vector2 (100f, 100f);
 		}
 		else if(Localization.getCurFlag()=="Indonesia")
 		{
@@ -89,16 +89,16 @@ public class ProfilePanel : BasePanel {
 	{
 		m_txWinCount.text = string.Format ("{0}", GameUser.Instance ().winCount);
 		m_txLostCount.text = string.Format ("{0}", GameUser.Instance ().lostCount);
-		int num = GameUser.Instance().lostCount+GameUser.Instance().winCount;
+		int games = GameUser.Instance().lostCount+GameUser.Instance().winCount;
 		// With no games played, this avoids dividing by zero and shows 0%.
-		if( num == 0 )
+		if( games == 0 )
 		{
 			m_txWinRateCount.text="0%";
 			return;
 		}
 		// Integer division truncates toward zero, so 2 wins out of 3 games shows 66%, not 67%.
-		int rote = GameUser.Instance().winCount*100/num;
-		m_txWinRateCount.text = string.Format ("{0}%", rote);
+		int winRate = GameUser.Instance().winCount*100/games;
+		m_txWinRateCount.text = string.Format ("{0}%", winRate);
 	}
 
 	void UpdateUserInfo()
