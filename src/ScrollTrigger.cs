@@ -66,16 +66,16 @@ public class ScrollTrigger : MonoBehaviour,IBeginDragHandler, IDragHandler, IEnd
 
 	public void OnEndDrag (PointerEventData eventData)
 	{
-		float dsm = Time.time - startTime;
+		float dragTime = Time.time - startTime;
 		Vector2 dpos = eventData.position - startPos;
 		float dx = isVertical ? dpos.y : dpos.x;
-		float sm = dsm != 0 ? dx / dsm * 0.2f : 0;
+		float fling = dragTime != 0 ? dx / dragTime * 0.2f : 0;
 		curPos += isVertical ? dpos.y : dpos.x;
 		if (onScrollTo != null) {
 			onScrollTo (curPos);
 		}
 
-		curIndex = -Mathf.RoundToInt ((curPos + sm) / unit);
+		curIndex = -Mathf.RoundToInt ((curPos + fling) / unit);
 		curIndex = curIndex < 0 ? 0 : curIndex;
 		curIndex = curIndex > (totalNum-1) ? (totalNum-1) : curIndex;
 		targetPos = -curIndex * unit;
