@@ -6,8 +6,8 @@ using System.Collections.Generic;
 public class RoleSelectPanel : BasePanel
 {
     public const float unit = 180;
-    public static int roleFoceIndex = -1;
-    public static int buildFoceIndex = -1;
+    public static int roleForceIndex = -1;
+    public static int buildForceIndex = -1;
 
     public const int COIN_ITEM = 0;
     public const int ROLE_ITEM = 1;
@@ -56,7 +56,7 @@ public class RoleSelectPanel : BasePanel
     void OnClickCoins(){
         if (isEnd)
             return;
-        OnChangeChoice (0);
+        OnChangeChoice (COIN_ITEM);
     }
 
     void OnDisable()
@@ -71,8 +71,8 @@ public class RoleSelectPanel : BasePanel
     }
 
     void OnDestroy(){
-        roleFoceIndex = -1;
-        buildFoceIndex = -1;
+        roleForceIndex = -1;
+        buildForceIndex = -1;
         choiceItemIndex = 0;
     }
 
@@ -120,11 +120,11 @@ public class RoleSelectPanel : BasePanel
                 scrollTrigger.onFocusTo = OnRoleFocusTo;
                 EventLoadRoles ();
             } else {
-                if (roleFoceIndex != -1) {
-                    scrollTrigger.ScrolltoTarget (roleFoceIndex);
+                if (roleForceIndex != -1) {
+                    scrollTrigger.ScrolltoTarget (roleForceIndex);
                 } else {
-                    roleFoceIndex = roles.FindIndex (obj=>obj.rolePath == GameUser.Instance().curUseRole);
-                    scrollTrigger.ScrolltoTarget (roleFoceIndex);
+                    roleForceIndex = roles.FindIndex (obj=>obj.rolePath == GameUser.Instance().curUseRole);
+                    scrollTrigger.ScrolltoTarget (roleForceIndex);
                 }
                 UpdateSelect ();
             }
@@ -139,10 +139,10 @@ public class RoleSelectPanel : BasePanel
 
                 LoadBuilds ();
             } else {
-                if (buildFoceIndex == -1) {
-                    buildFoceIndex = GameUser.Instance().curBuildTheme==-1 ? 0: Array.IndexOf (GameRes.BuilderSellOrder,GameUser.Instance().curBuildTheme)+1;
+                if (buildForceIndex == -1) {
+                    buildForceIndex = GameUser.Instance().curBuildTheme==-1 ? 0: Array.IndexOf (GameRes.BuilderSellOrder,GameUser.Instance().curBuildTheme)+1;
                 }
-                scrollTrigger.ScrolltoTarget (buildFoceIndex);
+                scrollTrigger.ScrolltoTarget (buildForceIndex);
                 UpdateSelect ();
             }
         }
@@ -186,7 +186,6 @@ public class RoleSelectPanel : BasePanel
 
     void EventLoadRoles()
     {
-        GameUser gu = GameUser.Instance ();
         for (int i = -1; i < RolesRes.roles.Count; i++) {
             string roleid = i == -1 ? "random_role" : RolesRes.roles [i].roleId;
             string rolesfile = string.Format ("{0}{1}", "prefabs/roles/", roleid);
@@ -194,14 +193,14 @@ public class RoleSelectPanel : BasePanel
             MazeRole mrole = roleGO.GetComponent<MazeRole> ();
             mrole.rolePath = roleid;
             mrole.enabled = false;
-            mrole.PlayAnim (0);
+            mrole.PlayAnim (MazeRole.STATUS_STAND);
             roles.Add (mrole);
 
-            Transform goTransfrom = roleGO.GetComponent<Transform> ();
-            goTransfrom.parent = roleContain;
-            goTransfrom.localScale = new Vector3 (scale.x, scale.y, scale.z);
-            goTransfrom.localPosition = new Vector3 (1000, 1000, 0);
-            goTransfrom.localEulerAngles = new Vector3 (17, 125, -19);
+            Transform goTransform = roleGO.GetComponent<Transform> ();
+            goTransform.parent = roleContain;
+            goTransform.localScale = new Vector3 (scale.x, scale.y, scale.z);
+            goTransform.localPosition = new Vector3 (1000, 1000, 0);
+            goTransform.localEulerAngles = new Vector3 (17, 125, -19);
             foreach (Transform childTF in roleGO.GetComponentsInChildren<Transform>()) {
                 childTF.gameObject.layer = LayerMask.NameToLayer ("UI");
             }
@@ -212,48 +211,46 @@ public class RoleSelectPanel : BasePanel
             curRoleIndex = 0;
         }
 
-        curRoleIndex = roleFoceIndex != -1 ? roleFoceIndex : curRoleIndex;
-        roleFoceIndex = curRoleIndex;
+        curRoleIndex = roleForceIndex != -1 ? roleForceIndex : curRoleIndex;
+        roleForceIndex = curRoleIndex;
         scrollTrigger.totalNum = roles.Count;
         scrollTrigger.unit = unit;
         scrollTrigger.startIndex = 0;
-        scrollTrigger.Init (roleFoceIndex);
-        roleFoceIndex = -1;
+        scrollTrigger.Init (roleForceIndex);
+        roleForceIndex = -1;
 
         UpdateSelect ();
     }
 
     void LoadBuilds()
     {
-        GameUser gu = GameUser.Instance ();
         for (int i = -1; i < GameRes.BuilderSellOrder.Length; i++) {
-            string roleid = i == -1 ? GameRes.THEME_BUILD_RANDOM : string.Format ("{0}{1}",GameRes.THEME_BUILDHEAD,GameRes.BuilderSellOrder[i]);
-            string rolesfile = roleid;
-            GameObject roleGO = (GameObject)Instantiate (Resources.Load (rolesfile));
+            string buildPath = i == -1 ? GameRes.THEME_BUILD_RANDOM : string.Format ("{0}{1}",GameRes.THEME_BUILDHEAD,GameRes.BuilderSellOrder[i]);
+            GameObject roleGO = (GameObject)Instantiate (Resources.Load (buildPath));
             MazeRole mrole = roleGO.GetComponent<MazeRole> ();
-            mrole.rolePath = roleid;
+            mrole.rolePath = buildPath;
             mrole.enabled = false;
             builds.Add (mrole);
 
-            Transform goTransfrom = roleGO.GetComponent<Transform> ();
-            goTransfrom.parent = buildContain;
-            goTransfrom.localScale = new Vector3 (scale.x, scale.y, scale.z);
-            goTransfrom.localPosition = new Vector3 (1000, 1000, 0);
-            goTransfrom.localEulerAngles = new Vector3 (17, 125, -19);
+            Transform goTransform = roleGO.GetComponent<Transform> ();
+            goTransform.parent = buildContain;
+            goTransform.localScale = new Vector3 (scale.x, scale.y, scale.z);
+            goTransform.localPosition = new Vector3 (1000, 1000, 0);
+            goTransform.localEulerAngles = new Vector3 (17, 125, -19);
             foreach (Transform childTF in roleGO.GetComponentsInChildren<Transform>()) {
                 childTF.gameObject.layer = LayerMask.NameToLayer ("UI");
             }
         }
 
-        if (buildFoceIndex == -1) {
-            buildFoceIndex = GameUser.Instance().curBuildTheme==-1 ? 0: Array.IndexOf (GameRes.BuilderSellOrder,GameUser.Instance().curBuildTheme)+1;
+        if (buildForceIndex == -1) {
+            buildForceIndex = GameUser.Instance().curBuildTheme==-1 ? 0: Array.IndexOf (GameRes.BuilderSellOrder,GameUser.Instance().curBuildTheme)+1;
         }
-        curBuildIndex = buildFoceIndex;
+        curBuildIndex = buildForceIndex;
         scrollTrigger.totalNum = builds.Count;
         scrollTrigger.unit = unit;
         scrollTrigger.startIndex = 0;
         scrollTrigger.Init (curBuildIndex);
-        buildFoceIndex = -1;
+        buildForceIndex = -1;
 
         UpdateSelect ();
     }
@@ -473,12 +470,12 @@ public class RoleSelectPanel : BasePanel
             }
 
             //做角色解锁动画
-            roles[curRoleIndex].PlayAnim (4);
+            roles[curRoleIndex].PlayAnim (MazeRole.STATUS_WIN);
             roles[curRoleIndex].SwitchGrayEffect (false,143/255f,57/255f,72/255f);
 
             effectStar.Show (curRoleIndex, (int index) => {
 				if (curRoleIndex == index) {
-                    roles[curRoleIndex].PlayAnim (1);
+                    roles[curRoleIndex].PlayAnim (MazeRole.STATUS_MOVE);
 				}
 			});
 
@@ -503,7 +500,7 @@ public class RoleSelectPanel : BasePanel
             if (gu.buildThemes.Contains (buildIndex)) {
                 return;
             }
-            builds[curBuildIndex].PlayAnim (1);
+            builds[curBuildIndex].PlayAnim (MazeRole.STATUS_MOVE);
             builds[curBuildIndex].SwitchGrayEffect (false,143/255f,57/255f,72/255f);
             effectStar.Show (curBuildIndex, null);
 
@@ -525,7 +522,7 @@ public class RoleSelectPanel : BasePanel
 		//pos to scale
 
         if (curBuildIndex != 0) {
-            builds[curBuildIndex].PlayAnim (0);
+            builds[curBuildIndex].PlayAnim (MazeRole.STATUS_STAND);
         }
 
 		int index = Mathf.RoundToInt (-len / unit);
@@ -534,7 +531,7 @@ public class RoleSelectPanel : BasePanel
 				FmodAudioSystem.PlayOneShot ("event:/UI/select 选择角色");
 			}
 			curBuildIndex = index;
-			buildFoceIndex = index;
+			buildForceIndex = index;
             name.text = Localization.getLocalString(string.Format("txtBuild_{0}",(index - 1)),"Null");
             if (effectStar.gameObject.activeSelf && index != effectStar.curIndex) {
 				effectStar.Stop ();
@@ -567,11 +564,11 @@ public class RoleSelectPanel : BasePanel
     public void OnBuildFocusTo(int index)
     {
         curBuildIndex = index;
-        buildFoceIndex = index;
+        buildForceIndex = index;
         name.text = Localization.getLocalString(string.Format("txtBuild_{0}",(index - 1)),"Null");
 
         if (curBuildIndex != 0) {
-            builds[curBuildIndex].PlayAnim (1);
+            builds[curBuildIndex].PlayAnim (MazeRole.STATUS_MOVE);
         }
 
     }
@@ -613,8 +610,8 @@ public class RoleSelectPanel : BasePanel
 
     public void OnRoleScrollTo(float len)
     {
-        if (curRoleIndex != 0 && roles[curRoleIndex].animator.GetInteger("AnimState")!=4) {
-            roles[curRoleIndex].PlayAnim (0);
+        if (curRoleIndex != 0 && roles[curRoleIndex].animator.GetInteger("AnimState")!=MazeRole.STATUS_WIN) {
+            roles[curRoleIndex].PlayAnim (MazeRole.STATUS_STAND);
         }
 
         //pos to scale
@@ -624,7 +621,7 @@ public class RoleSelectPanel : BasePanel
                 FmodAudioSystem.PlayOneShot ("event:/UI/select 选择角色");
             }
             curRoleIndex = index;
-            roleFoceIndex = index;
+            roleForceIndex = index;
             name.text = Localization.getLocalString(string.Format("role_{0}",roles[curRoleIndex].rolePath),"Null");
             if (effectStar.gameObject.activeSelf && curRoleIndex != effectStar.curIndex) {
                 effectStar.Stop ();
@@ -659,11 +656,11 @@ public class RoleSelectPanel : BasePanel
     public void OnRoleFocusTo(int index)
     {
         curRoleIndex = index;
-        roleFoceIndex = index;
+        roleForceIndex = index;
         name.text = Localization.getLocalString(string.Format("role_{0}",roles[curRoleIndex].rolePath),"Null");
 
-        if (curRoleIndex != 0 && roles[curRoleIndex].animator.GetInteger("AnimState")!=4) {
-            roles[curRoleIndex].PlayAnim (1);
+        if (curRoleIndex != 0 && roles[curRoleIndex].animator.GetInteger("AnimState")!=MazeRole.STATUS_WIN) {
+            roles[curRoleIndex].PlayAnim (MazeRole.STATUS_MOVE);
         }
     }
         
