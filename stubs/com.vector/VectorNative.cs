@@ -72,7 +72,7 @@ public static class MetaUnity
 {
     public enum Method { HideBanner }
 
-    /// <summary>META_VIDEO_AD_AWARD is 7, the raw code ResumePanel uses.</summary>
+    /// <summary>META_VIDEO_AD_AWARD is 7, the code that shows a video ad.</summary>
     public enum META_BUSINESS_TYPE { META_AD_BANNER, META_VIDEO_AD_AWARD = 7 }
 
     /// <summary>6 (is a video ad ready) answers "true" only with MAZE_VIDEO_READY=1. 7 (show a video) then has the
