@@ -39,20 +39,20 @@ public sealed class AchieveSystem
 	public static bool WriteAchieve(string type)
 	{
 		GameUser user 		= GameUser.Instance();
-		string archive 		= string.Format("{0}{1}", "achieve_", type);
+		string configKey 	= string.Format("{0}{1}", "achieve_", type);
 		if (user.achieves.Contains(type))
 			return false;
-		Storage.WriteConfig(archive, "true");
+		Storage.WriteConfig(configKey, "true");
 		return true;
 	}
 	
-	private static bool CheckLocalArchieve(GameObject parent, string type, int reward)
+	private static bool CheckLocalAchieve(GameObject parent, string type, int reward)
 	{
 		GameUser user 		= GameUser.Instance();
-		string archive 		= string.Format("{0}{1}", "achieve_", type);
+		string configKey 	= string.Format("{0}{1}", "achieve_", type);
 		// Grants only once: the setting must be "true" and the user must not already have the
 		// type.
-		if (!user.achieves.Contains(type) && Storage.ReadConfig(archive, "false") == "true")
+		if (!user.achieves.Contains(type) && Storage.ReadConfig(configKey, "false") == "true")
 		{
 			TipPanel.ShowTip(parent, GameRes.ARCHIEVE_HEAD + type, Localization.getLocalString("ach" + type + "Title", string.Empty), reward);
 			user.AddAchieve(type);
@@ -67,14 +67,14 @@ public sealed class AchieveSystem
 		bool ret 			= false;
 		// Every check runs with no short-circuit, so several achievements can be granted in one
 		// call.
-		ret 				= CheckLocalArchieve(parent, NewGuy, 30) ? true : ret;
-		ret 				= CheckLocalArchieve(parent, FstWon, 20) ? true : ret;
-		ret 				= CheckLocalArchieve(parent, TenCup, 50) ? true : ret;
-		ret 				= CheckLocalArchieve(parent, FiftyCup, 100) ? true : ret;
-		ret 				= CheckLocalArchieve(parent, HundredCup, 500) ? true : ret;
+		ret 				= CheckLocalAchieve(parent, NewGuy, 30) ? true : ret;
+		ret 				= CheckLocalAchieve(parent, FstWon, 20) ? true : ret;
+		ret 				= CheckLocalAchieve(parent, TenCup, 50) ? true : ret;
+		ret 				= CheckLocalAchieve(parent, FiftyCup, 100) ? true : ret;
+		ret 				= CheckLocalAchieve(parent, HundredCup, 500) ? true : ret;
 		
-		ret 				= CheckLocalArchieve(parent, PlayFriend, 30) ? true : ret;
-		ret 				= CheckLocalArchieve(parent, PlayWifi, 30) ? true : ret;
+		ret 				= CheckLocalAchieve(parent, PlayFriend, 30) ? true : ret;
+		ret 				= CheckLocalAchieve(parent, PlayWifi, 30) ? true : ret;
 		
 		// One sound and one save cover all grants from this call.
 		if (ret)
@@ -88,9 +88,9 @@ public sealed class AchieveSystem
 	public static bool CheckFinishPanel(GameObject parent)
 	{
 		bool ret 			= false;
-		ret 				= CheckLocalArchieve(parent, FstUseProp, 5) ? true : ret;
-		ret 				= CheckLocalArchieve(parent, FstDown, 5) ? true : ret;
-		ret 				= CheckLocalArchieve(parent, FstSendEmj, 5) ? true : ret;
+		ret 				= CheckLocalAchieve(parent, FstUseProp, 5) ? true : ret;
+		ret 				= CheckLocalAchieve(parent, FstDown, 5) ? true : ret;
+		ret 				= CheckLocalAchieve(parent, FstSendEmj, 5) ? true : ret;
 		
 		if (ret)
 		{
@@ -103,8 +103,8 @@ public sealed class AchieveSystem
 	public static bool CheckRoleSelectPanel(GameObject parent)
 	{
 		bool ret 			= false;
-		ret 				= CheckLocalArchieve(parent, NewRole, 20) ? true : ret;
-		ret 				= CheckLocalArchieve(parent, TenRole, 50) ? true : ret;
+		ret 				= CheckLocalAchieve(parent, NewRole, 20) ? true : ret;
+		ret 				= CheckLocalAchieve(parent, TenRole, 50) ? true : ret;
 		
 		if (ret)
 		{
