@@ -25,7 +25,7 @@ public class Business : MonoBehaviour
 	/// <summary>
 	/// Starts huge so no gift or countdown shows before InitGiftCount sets the real wait.
 	/// </summary>
-	private float waitGiftTime = 1.6777215E+07f;
+	private float waitGiftTime = 16777215f;
 
 	public long checkTime;
 
@@ -83,18 +83,18 @@ public class Business : MonoBehaviour
 		this.waitGiftGO.SetActive(false);
 		DateTime now = DateTime.Now;
 		int dayOfYear = now.DayOfYear;
-		int num = (int)now.TimeOfDay.TotalSeconds;
-		string text = Storage.ReadConfig("dayGiftTime", "0");
+		int nowSeconds = (int)now.TimeOfDay.TotalSeconds;
+		string giftDay = Storage.ReadConfig("dayGiftTime", "0");
 		// The first call on a new day of the year resets the gift count and starts the timer from
 		// the current second.
-		if (text != dayOfYear.ToString())
+		if (giftDay != dayOfYear.ToString())
 		{
 			Storage.WriteConfig("dayGiftTime", dayOfYear.ToString());
 			Storage.WriteConfig("giftCount", "0");
-			Storage.WriteConfig("giftTime", num.ToString());
+			Storage.WriteConfig("giftTime", nowSeconds.ToString());
 		}
 		this.InitGiftCount();
-		int num2 = this.CheckShopRoles();
+		int shopRole = this.CheckShopRoles();
 		if (this.waitGiftTime <= 0f)
 		{
 			this.giftGO.SetActive(true);
@@ -131,7 +131,7 @@ public class Business : MonoBehaviour
 				Business.stayShare = false;
 			}
 		}
-		else if (num2 != -1)
+		else if (shopRole != -1)
 		{
 			this.hundredBuyRoleGO.SetActive(true);
 		}
@@ -165,22 +165,22 @@ public class Business : MonoBehaviour
 	private void InitGiftCount()
 	{
 		DateTime now = DateTime.Now;
-		int num = (int)now.TimeOfDay.TotalSeconds;
+		int nowSeconds = (int)now.TimeOfDay.TotalSeconds;
 		// The wait grows with gifts taken today: 180 s, 720 s, then 1800 s after the stored
 		// giftTime. E.g. stored 3600, count 1, now 4000 gives 320 s.
-		int num2 = int.Parse(Storage.ReadConfig("giftCount", "10"));
-		int num3 = int.Parse(Storage.ReadConfig("giftTime", num.ToString()));
-		if (num2 == 0)
+		int giftCount = int.Parse(Storage.ReadConfig("giftCount", "10"));
+		int timerStart = int.Parse(Storage.ReadConfig("giftTime", nowSeconds.ToString()));
+		if (giftCount == 0)
 		{
-			this.waitGiftTime = (float)(num3 + 180 - num);
+			this.waitGiftTime = timerStart + 180 - nowSeconds;
 		}
-		else if (num2 == 1)
+		else if (giftCount == 1)
 		{
-			this.waitGiftTime = (float)(num3 + 720 - num);
+			this.waitGiftTime = timerStart + 720 - nowSeconds;
 		}
 		else
 		{
-			this.waitGiftTime = (float)(num3 + 1800 - num);
+			this.waitGiftTime = timerStart + 1800 - nowSeconds;
 		}
 	}
 
