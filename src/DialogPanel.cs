@@ -46,21 +46,20 @@ public class DialogPanel : BasePanel
 	/// </summary>
 	public static DialogPanel ShowDialog(GameObject parent, DialogPanel.Mode mode, string text, DialogPanel.OnResponse onResponse = null, bool overstepEvent = true, bool disAbleOverStepEvent = false)
 	{
-		GameObject gameObject = UnityEngine.Object.Instantiate(Resources.Load("prefabs/ui/DialogPanel")) as GameObject;
-		RectTransform component = gameObject.GetComponent<RectTransform>();
-		RectTransform component2 = parent.GetComponent<RectTransform>();
-		component.SetParent(component2);
+		GameObject dialogGO = UnityEngine.Object.Instantiate(Resources.Load(GameRes.UI_DIALOG)) as GameObject;
+		RectTransform rect = dialogGO.GetComponent<RectTransform>();
+		rect.SetParent(parent.GetComponent<RectTransform>());
 		// The panel is resized to fill the object named Canvas, not the parent.
-		component.anchoredPosition3D = new Vector3(0f, 0f, -700f);
-		component.sizeDelta = (UnityEngine.GameObject.Find("Canvas").transform as RectTransform).sizeDelta;
-		component.localScale = Vector3.one;
-		DialogPanel component3 = gameObject.GetComponent<DialogPanel>();
-		component3.mode = mode;
-		component3.text = text;
-		component3.onResponse = onResponse;
-		component3.overstepEvent = overstepEvent;
-		component3.disAbleOverStepEvent = disAbleOverStepEvent;
-		return component3;
+		rect.anchoredPosition3D = new Vector3(0f, 0f, -700f);
+		rect.sizeDelta = (UnityEngine.GameObject.Find("Canvas").transform as RectTransform).sizeDelta;
+		rect.localScale = Vector3.one;
+		DialogPanel dialog = dialogGO.GetComponent<DialogPanel>();
+		dialog.mode = mode;
+		dialog.text = text;
+		dialog.onResponse = onResponse;
+		dialog.overstepEvent = overstepEvent;
+		dialog.disAbleOverStepEvent = disAbleOverStepEvent;
+		return dialog;
 	}
 
 	private void Start()
