@@ -48,11 +48,11 @@ public class EmojiPanel : BasePanel
 			}
 		}
 		// Stored as "XxY". The default is the button's layout position.
-		string text = Storage.ReadConfig("emojiPosition", string.Format("{0}x{1}", this.curPosition.x, this.curPosition.y));
-		this.curPosition = new Vector2(float.Parse(text.Split(new char[]
+		string saved = Storage.ReadConfig("emojiPosition", string.Format("{0}x{1}", this.curPosition.x, this.curPosition.y));
+		this.curPosition = new Vector2(float.Parse(saved.Split(new char[]
 		{
 			"x"[0]
-		})[0]), float.Parse(text.Split(new char[]
+		})[0]), float.Parse(saved.Split(new char[]
 		{
 			"x"[0]
 		})[1]));
@@ -78,31 +78,31 @@ public class EmojiPanel : BasePanel
 	/// Picks a side by the sign of x and centres the button 55.5 units in from that edge. Clamps y
 	/// to keep it fully on the canvas, then saves. E.g. canvas 720 wide, x = -10 becomes -304.5.
 	/// </summary>
-	private void UpdateToPosition(Vector2 targetPos, bool im = false)
+	private void UpdateToPosition(Vector2 targetPos, bool immediate = false)
 	{
-		Vector2 sizeDelta = (this.emojiBtn.transform as RectTransform).sizeDelta;
-		Vector2 sizeDelta2 = (this.canvas.transform as RectTransform).sizeDelta;
+		Vector2 btnSize = (this.emojiBtn.transform as RectTransform).sizeDelta;
+		Vector2 canvasSize = (this.canvas.transform as RectTransform).sizeDelta;
 		// Stops any running slide so two tweens don't fight over the position.
 		iTween.Stop(this.emojiBtn);
 		if (targetPos.x < 0f)
 		{
-			targetPos.x = -sizeDelta2.x * 0.5f + 55.5f;
+			targetPos.x = -canvasSize.x * 0.5f + 55.5f;
 			(this.emojiCotain.transform as RectTransform).anchoredPosition = new Vector2(20f, 220f);
 		}
 		else
 		{
-			targetPos.x = sizeDelta2.x * 0.5f - 55.5f;
+			targetPos.x = canvasSize.x * 0.5f - 55.5f;
 			(this.emojiCotain.transform as RectTransform).anchoredPosition = new Vector2(8f, 220f);
 		}
-		if (targetPos.y < sizeDelta.y * 0.5f - sizeDelta2.y * 0.5f)
+		if (targetPos.y < btnSize.y * 0.5f - canvasSize.y * 0.5f)
 		{
-			targetPos.y = sizeDelta.y * 0.5f - sizeDelta2.y * 0.5f;
+			targetPos.y = btnSize.y * 0.5f - canvasSize.y * 0.5f;
 		}
-		else if (targetPos.y > sizeDelta2.y * 0.5f - sizeDelta.y * 0.5f)
+		else if (targetPos.y > canvasSize.y * 0.5f - btnSize.y * 0.5f)
 		{
-			targetPos.y = sizeDelta2.y * 0.5f - sizeDelta.y * 0.5f;
+			targetPos.y = canvasSize.y * 0.5f - btnSize.y * 0.5f;
 		}
-		if (im)
+		if (immediate)
 		{
 			(this.emojiBtn.transform as RectTransform).anchoredPosition = targetPos;
 		}
@@ -150,12 +150,12 @@ public class EmojiPanel : BasePanel
 		{
 			this.isClick = false;
 		}
-		Vector2 vector = Vector2.zero;
-		RectTransformUtility.ScreenPointToLocalPointInRectangle(this.canvas.transform as RectTransform, position, this.canvas.worldCamera, out vector);
+		Vector2 localPoint = Vector2.zero;
+		RectTransformUtility.ScreenPointToLocalPointInRectangle(this.canvas.transform as RectTransform, position, this.canvas.worldCamera, out localPoint);
 		// The button does not follow the finger while the menu is open.
 		if (!this.isClick && !this.emojiCotain.activeSelf)
 		{
-			(this.emojiBtn.transform as RectTransform).anchoredPosition = vector;
+			(this.emojiBtn.transform as RectTransform).anchoredPosition = localPoint;
 		}
 	}
 
@@ -168,9 +168,9 @@ public class EmojiPanel : BasePanel
 		}
 		else if (!this.emojiCotain.activeSelf)
 		{
-			Vector2 vector = Vector2.zero;
-			RectTransformUtility.ScreenPointToLocalPointInRectangle(this.canvas.transform as RectTransform, (eventData as PointerEventData).position, this.canvas.worldCamera, out vector);
-			this.UpdateToPosition(vector, false);
+			Vector2 localPoint = Vector2.zero;
+			RectTransformUtility.ScreenPointToLocalPointInRectangle(this.canvas.transform as RectTransform, (eventData as PointerEventData).position, this.canvas.worldCamera, out localPoint);
+			this.UpdateToPosition(localPoint, false);
 		}
 	}
 
@@ -181,10 +181,9 @@ public class EmojiPanel : BasePanel
 			return;
 		}
 		FmodAudioSystem.PlayOneShot("event:/UI/button");
-		string name = go.name;
 		// The PublicEmoji index follows the button name. An unknown name sends nothing, yet still
 		// records the achievement and closes the menu.
-		switch (name)
+		switch (go.name)
 		{
 		case "BtnHappy":
 			this.game.PublicEmoji(0);
@@ -210,7 +209,7 @@ public class EmojiPanel : BasePanel
 		// Not recorded while NetWorkManager.IsGameGuide is set.
 		if (!NetWorkManager.IsGameGuide)
 		{
-			AchieveSystem.WriteAchieve("FstSendEmj");
+			AchieveSystem.WriteAchieve(AchieveSystem.FstSendEmj);
 		}
 		this.emojiCotain.SetActive(false);
 	}
