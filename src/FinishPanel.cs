@@ -154,7 +154,7 @@ public class FinishPanel : BasePanel
         {
             // After the countdown passes zero the exit animation starts, and at -1 the object is
             // removed, which gives the exit animation one second.
-            selfEmojiKeptT -= Time.unscaledDeltaTime; ;
+            selfEmojiKeptT -= Time.unscaledDeltaTime;
             if (selfEmojiKeptT <= 0)
             {
                 selfEmoji.GetComponent<Animator>().SetInteger("AnimState", 1);
@@ -272,20 +272,20 @@ public class FinishPanel : BasePanel
                 {
                     user.gold += 30;
                     user.winCount++;
-                    AchieveSystem.WriteAchieve("FstWon");
+                    AchieveSystem.WriteAchieve(AchieveSystem.FstWon);
                     // The milestone checks are not exclusive, so each win at or above a threshold
                     // writes every achievement reached so far again.
                     if (user.winCount >= 10)
                     {
-                        AchieveSystem.WriteAchieve("TenCup");
+                        AchieveSystem.WriteAchieve(AchieveSystem.TenCup);
                     }
                     if (user.winCount >= 50)
                     {
-                        AchieveSystem.WriteAchieve("FiftyCup");
+                        AchieveSystem.WriteAchieve(AchieveSystem.FiftyCup);
                     }
                     if (user.winCount >= 100)
                     {
-                        AchieveSystem.WriteAchieve("HundredCup");
+                        AchieveSystem.WriteAchieve(AchieveSystem.HundredCup);
                     }
                     GoldFly.ShowGoldFly(game.director.uiCamera, p1EarnGo.gameObject, 10, new Vector2(60, 60), 1.5f, false);
                 }
@@ -380,36 +380,36 @@ public class FinishPanel : BasePanel
         }
     }
 
-    GameObject EventAddRole(GameObject parent, string rolePath, bool isWiner = false)
+    GameObject EventAddRole(GameObject parent, string rolePath, bool isWinner = false)
     {
-        GameObject p1_go = Instantiate(Resources.Load(string.Format("{0}{1}", "prefabs/roles/", rolePath))) as GameObject;
-        MazeRole p1_mr = p1_go.GetComponent<MazeRole>();
-        p1_mr.enabled = false;
-        p1_mr.PlayAnim(0);
-        p1_go.transform.parent = parent.transform;
-        if (isWiner)
+        GameObject role = Instantiate(Resources.Load(string.Format("{0}{1}", "prefabs/roles/", rolePath))) as GameObject;
+        MazeRole mazeRole = role.GetComponent<MazeRole>();
+        mazeRole.enabled = false;
+        mazeRole.PlayAnim(MazeRole.STATUS_STAND);
+        role.transform.parent = parent.transform;
+        if (isWinner)
         {
             // The winner's parent is scaled to 420 and the loser's to 360, so the winner looks
             // larger. These are UI-space scales, since the model keeps a local scale of one.
             parent.transform.localScale = new Vector3(420f, 420f, 420f);
             // Only the winner's model is handed to the maze target.
-            game.mazeWay.target.ChangeParent(p1_mr.gameObject, Vector3.zero);
+            game.mazeWay.target.ChangeParent(mazeRole.gameObject, Vector3.zero);
         }
         else
         {
             parent.transform.localScale = new Vector3(360f, 360f, 360f);
         }
-        p1_go.transform.localPosition = Vector3.zero;
-        p1_go.transform.localEulerAngles = Vector3.zero;
-        p1_go.transform.localScale = Vector3.one;
+        role.transform.localPosition = Vector3.zero;
+        role.transform.localEulerAngles = Vector3.zero;
+        role.transform.localScale = Vector3.one;
 
         // Every child moves to the UI layer so the model is drawn by the UI camera over the panel.
-        Transform[] ts = p1_go.GetComponentsInChildren<Transform>();
+        Transform[] ts = role.GetComponentsInChildren<Transform>();
         for (int i = 0; i < ts.Length; ++i)
         {
             ts[i].gameObject.layer = LayerMask.NameToLayer("UI");
         }
-        return p1_go;
+        return role;
     }
 
     public void EventPlayerStatusChanged(bool isOnline)
@@ -797,11 +797,11 @@ public class FinishPanel : BasePanel
         // shows in the shared picture.
         if (game.selfRole.isWin)
         {
-            p1RoleParent.GetComponentInChildren<MazeRole>().PlayAnim(4);
+            p1RoleParent.GetComponentInChildren<MazeRole>().PlayAnim(MazeRole.STATUS_WIN);
         }
         else if (game.p2Role != null && game.p2Role.isWin)
         {
-            p2RoleParent.GetComponentInChildren<MazeRole>().PlayAnim(4);
+            p2RoleParent.GetComponentInChildren<MazeRole>().PlayAnim(MazeRole.STATUS_WIN);
         }
 
         string filePath = utils.GetWritablePath() + "/share.png";
