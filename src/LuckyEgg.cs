@@ -8,8 +8,8 @@ public class LuckyEgg : MonoBehaviour {
     public new string name;
     public string rolePath;
     private MazeGame game;
-    private float emojiCount = 0;
-    private float emptyEmoji = 0;
+    private float emojiCooldown = 0;
+    private float emojiIdleTime = 0;
     private Queue<int> cacheEmoji = new Queue<int>();
     private float lockTime = 0;
     private bool inMove = false;
@@ -601,11 +601,11 @@ public class LuckyEgg : MonoBehaviour {
             // Emoji replies only while silentTime is above zero, which covers the running game and
             // a short stretch after it stops.
             if (game != null && game.status != MazeGame.Status.FINISH && silentTime > 0) {
-                // A non-negative emojiCount acts as a cooldown. Each incoming emoji wears it down
+                // A non-negative emojiCooldown holds replies back. Each incoming emoji wears it down
                 // by 1 to 3. Once it is below zero, there is a 1 in 2 chance of replying with a
                 // value 0 to 3.
-                if (emojiCount >= 0) {
-                    emojiCount -= UnityEngine.Random.Range(1.0f, 3f);
+                if (emojiCooldown >= 0) {
+                    emojiCooldown -= UnityEngine.Random.Range(1.0f, 3f);
                 } else if (UnityEngine.Random.Range(0, 2) == 1) {
                     cacheEmoji.Enqueue(UnityEngine.Random.Range(0, 4));
                     StartCoroutine("SendEmoji");
@@ -627,8 +627,8 @@ public class LuckyEgg : MonoBehaviour {
     /// queue sends nothing.
     /// </summary>
     IEnumerator SendEmoji() {
-        emojiCount = UnityEngine.Random.Range(3, 10f);
-        emptyEmoji = 0;
+        emojiCooldown = UnityEngine.Random.Range(3, 10f);
+        emojiIdleTime = 0;
         yield return new WaitForSecondsRealtime(UnityEngine.Random.Range(0.3f, 1.0f));
         if (cacheEmoji.Count > 0) {
             MazeBlock targetPoint = new MazeBlock(game.p2Role.curPoint.Copy(), MazeRoleEvent.EMOJI, game.timestamp);
@@ -1219,14 +1219,14 @@ public class LuckyEgg : MonoBehaviour {
             // and emoji replies end when it reaches zero.
             silentTime = UnityEngine.Random.Range(5f, 10);
             if (!game.readyPanel.gameObject.activeSelf) {
-                if (emojiCount > 0) {
-                    emojiCount -= Time.unscaledDeltaTime;
+                if (emojiCooldown > 0) {
+                    emojiCooldown -= Time.unscaledDeltaTime;
                 }
-                emptyEmoji += Time.unscaledDeltaTime;
+                emojiIdleTime += Time.unscaledDeltaTime;
                 // After 10 s with no emoji, or on a 1 in 666 chance, roll to send one. At 10 s
                 // idle the chance is 1 in 290 per frame, and it rises as idle time grows.
-                if (emptyEmoji >= 10f || UnityEngine.Random.Range(0, 666) == 1) {
-                    if (UnityEngine.Random.Range(0, 300 - (int)emptyEmoji) == 1) {
+                if (emojiIdleTime >= 10f || UnityEngine.Random.Range(0, 666) == 1) {
+                    if (UnityEngine.Random.Range(0, 300 - (int)emojiIdleTime) == 1) {
                         cacheEmoji.Enqueue(UnityEngine.Random.Range(0, 4));
                         StartCoroutine("SendEmoji");
                     }
