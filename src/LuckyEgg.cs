@@ -876,10 +876,10 @@ public class LuckyEgg : MonoBehaviour {
             Vector3 localPos = game.p2Role.transform.localPosition;
             // Cells are 0.36 units apart, so cell (row 2, col 3) sits at local x 1.08, z 0.72. Off
             // a platform, the bot must sit exactly on that spot before a new step is chosen.
-            float upRow = game.p2Role.curPoint.m_Row * 0.36f;
-            float upCol = game.p2Role.curPoint.m_Col * 0.36f;
+            float rowZ = game.p2Role.curPoint.m_Row * MazeGame.SIZE;
+            float colX = game.p2Role.curPoint.m_Col * MazeGame.SIZE;
             if (game.p2Role.trusteeshipTarget == null) {
-                if (upCol != localPos.x || upRow != localPos.z) {
+                if (colX != localPos.x || rowZ != localPos.z) {
                     return;
                 }
             }
@@ -1235,28 +1235,27 @@ public class LuckyEgg : MonoBehaviour {
                 float offsetVal = 0.06f;
                 int lookCol = game.p2Role.cachePoint.m_Col;
                 int lookRow = game.p2Role.cachePoint.m_Row;
-                float up = 0.36f;
                 // Two parallel rays, offset by ±0.06 on x and z at height 0.28, run from the
                 // current cell toward the target cell for 0.432 units, just over one cell. They
                 // catch a blocking object on the environment layer even when it hits only one
                 // side.
-                Vector3 from = new Vector3(game.p2Role.curPoint.m_Col * up - offsetVal, 0.28f, game.p2Role.curPoint.m_Row * up - offsetVal);
-                Vector3 to = new Vector3(lookCol * up - offsetVal, 0.28f, lookRow * up - offsetVal);
-                Vector3 from2 = new Vector3(game.p2Role.curPoint.m_Col * up + offsetVal, 0.28f, game.p2Role.curPoint.m_Row * up + offsetVal);
-                Vector3 to2 = new Vector3(lookCol * up + offsetVal, 0.28f, lookRow * up + offsetVal);
+                Vector3 from = new Vector3(game.p2Role.curPoint.m_Col * MazeGame.SIZE - offsetVal, 0.28f, game.p2Role.curPoint.m_Row * MazeGame.SIZE - offsetVal);
+                Vector3 to = new Vector3(lookCol * MazeGame.SIZE - offsetVal, 0.28f, lookRow * MazeGame.SIZE - offsetVal);
+                Vector3 from2 = new Vector3(game.p2Role.curPoint.m_Col * MazeGame.SIZE + offsetVal, 0.28f, game.p2Role.curPoint.m_Row * MazeGame.SIZE + offsetVal);
+                Vector3 to2 = new Vector3(lookCol * MazeGame.SIZE + offsetVal, 0.28f, lookRow * MazeGame.SIZE + offsetVal);
                 RaycastHit hit;
                 RaycastHit hit2;
-                Physics.Raycast(from, (to - from).normalized, out hit, up * 1.2f, 1 << LayerMask.NameToLayer("environment"));
-                Physics.Raycast(from2, (to2 - from2).normalized, out hit2, up * 1.2f, 1 << LayerMask.NameToLayer("environment"));
-                MazeWidget bmw = null;
+                Physics.Raycast(from, (to - from).normalized, out hit, MazeGame.SIZE * 1.2f, 1 << LayerMask.NameToLayer("environment"));
+                Physics.Raycast(from2, (to2 - from2).normalized, out hit2, MazeGame.SIZE * 1.2f, 1 << LayerMask.NameToLayer("environment"));
+                MazeWidget hitWidget = null;
                 if (hit.collider != null) {
-                    bmw = hit.collider.gameObject.GetComponentInParent<MazeWidget>();
+                    hitWidget = hit.collider.gameObject.GetComponentInParent<MazeWidget>();
                 } else if (hit2.collider != null) {
-                    bmw = hit2.collider.gameObject.GetComponentInParent<MazeWidget>();
+                    hitWidget = hit2.collider.gameObject.GetComponentInParent<MazeWidget>();
                 }
                 MazeCell cell = null;
-                if (bmw != null) {
-                    cell = game.mazeWay.GetCell(bmw.m_Pos.m_Row, bmw.m_Pos.m_Col, true);
+                if (hitWidget != null) {
+                    cell = game.mazeWay.GetCell(hitWidget.m_Pos.m_Row, hitWidget.m_Pos.m_Col, true);
                 }
                 
                 // A hit on a widget that is active and is not a prop means the way ahead closed.
