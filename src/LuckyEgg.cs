@@ -511,9 +511,9 @@ public class LuckyEgg : MonoBehaviour {
     /// </summary>
     public static void HandsGame(int playTimes) {
         if (instance == null) {
-            GameObject obj = new GameObject();
-            instance = obj.AddComponent<LuckyEgg>();
-            obj.name = "LuckyEgg";
+            GameObject botObject = new GameObject();
+            instance = botObject.AddComponent<LuckyEgg>();
+            botObject.name = "LuckyEgg";
             instance.playTimes = playTimes;
         }
     }
@@ -550,9 +550,9 @@ public class LuckyEgg : MonoBehaviour {
                 // The game is looked up again here because this message arrives once a new maze
                 // scene is ready. PLAY_START is sent before the hooks are attached.
                 game = FindObjectOfType<MazeGame>();
-                MazeEvent status = new MazeEvent();
-                status.type = MazeEventType.PLAY_START;
-                game.pvpManage.BotMessage(status);
+                MazeEvent startEvent = new MazeEvent();
+                startEvent.type = MazeEventType.PLAY_START;
+                game.pvpManage.BotMessage(startEvent);
                 ReadyLuckyEgg();
                 break;
             }
@@ -751,8 +751,8 @@ public class LuckyEgg : MonoBehaviour {
             
                 // Leaving a fast floor first reports INVOKE_FASTSPEED from the exit cell, then
                 // resets the speed to 1, in that order.
-                MazeBlock dyingMessages = new MazeBlock(new MazePos(curPos.m_Row, curPos.m_Col), MazeRoleEvent.INVOKE_FASTSPEED, game.timestamp);
-                game.pvpManage.BotMessage(dyingMessages.BuildMazeEvent());
+                MazeBlock fastSpeedBlock = new MazeBlock(new MazePos(curPos.m_Row, curPos.m_Col), MazeRoleEvent.INVOKE_FASTSPEED, game.timestamp);
+                game.pvpManage.BotMessage(fastSpeedBlock.BuildMazeEvent());
                 
                 targetPoint = new MazeBlock(new MazePos(curPos.m_Row, curPos.m_Col), MazeRoleEvent.SPEEDMODFILY, game.timestamp);
                 targetPoint.extraFloat = 1;
@@ -838,7 +838,7 @@ public class LuckyEgg : MonoBehaviour {
     /// TriggerAIFloatIn gives a widget, and returns that widget's position. The shared dictionary
     /// marks visited cells so each is tried once. Returns null when nothing is reachable.
     /// </summary>
-    public MazePos FindForwadCloseFloatAIPos(Dictionary<MazeCell, bool> dic, MazePos myPos) {
+    public MazePos FindForwardCloseFloatAIPos(Dictionary<MazeCell, bool> dic, MazePos myPos) {
         for (int i = 0; i < addPos.Length; i++) {
             MazePos pos = myPos + addPos[i];
             MazeCell mCell = game.mazeWay.GetCell(pos.m_Row, pos.m_Col, true);
@@ -846,14 +846,14 @@ public class LuckyEgg : MonoBehaviour {
                 dic.Add(mCell, true);
                 if (mCell.TriggerMove(false)) {
                     MazeWidget result = mCell.TriggerAIFloatIn();
-                    MazePos pos2 = null;
+                    MazePos floatPos = null;
                     if (result == null) {
-                        pos2 = FindForwadCloseFloatAIPos(dic, pos);
+                        floatPos = FindForwardCloseFloatAIPos(dic, pos);
                     } else {
-                        pos2 = result.m_Pos.Copy();
+                        floatPos = result.m_Pos.Copy();
                     }
-                    if (pos2 != null) {
-                        return pos2;
+                    if (floatPos != null) {
+                        return floatPos;
                     }
                 }
             }
@@ -931,20 +931,20 @@ public class LuckyEgg : MonoBehaviour {
                     game.pvpManage.BotMessage(targetPoint.BuildMazeEvent());
                 } else {
                     if (cachePath.Count <= 1) {
-                        MazePos boss = game.selfRole.curPoint;
+                        MazePos playerPos = game.selfRole.curPoint;
                         // playTimes 0 skips these branches. When the player leads by 6 or more
                         // rows, the bot heads for the next respawn point 2 times in 3, and
                         // otherwise splits evenly between the player's cell and a random nearby
                         // cell.
-                        if (playTimes != 0 && boss.m_Row - curPos.m_Row >= 6) {
+                        if (playTimes != 0 && playerPos.m_Row - curPos.m_Row >= 6) {
                             if (UnityEngine.Random.Range(0, 3) <= 1)
                                 targetPos = game.mazeWay.FindNextReborn(curPos);
                             else if (UnityEngine.Random.Range(0, 2) == 1) {
-                                targetPos = boss;
+                                targetPos = playerPos;
                             } else {
                                 targetPos = RandomClosePos(curPos);
                             }
-                        } else if (playTimes != 0 && boss.m_Row - curPos.m_Row <= -8) {
+                        } else if (playTimes != 0 && playerPos.m_Row - curPos.m_Row <= -8) {
                             if (UnityEngine.Random.Range(0, 2) == 1)
                                 targetPos = game.mazeWay.Find12UnitCloseProps(curPos);
                             if (targetPos == null && UnityEngine.Random.Range(0, 3) <= 1)
@@ -957,7 +957,7 @@ public class LuckyEgg : MonoBehaviour {
                             // in 3, and each choice may leave targetPos null.
                             if (playTimes == 0 && UnityEngine.Random.Range(0, 3) <= 1) {
                                 if (targetPos == null && UnityEngine.Random.Range(0, 2) == 1)
-                                    targetPos = boss;
+                                    targetPos = playerPos;
                                 else if (targetPos == null && UnityEngine.Random.Range(0, 2) == 1) {
                                     targetPos = RandomClosePos(curPos);
                                 }
@@ -968,7 +968,7 @@ public class LuckyEgg : MonoBehaviour {
                             // Any branch that is still null gets another even chance at the
                             // player, then at a random nearby cell.
                             if (targetPos == null && UnityEngine.Random.Range(0, 2) == 1) {
-                                targetPos = boss;
+                                targetPos = playerPos;
                             } else if (targetPos == null && UnityEngine.Random.Range(0, 2) == 1) {
                                 targetPos = RandomClosePos(curPos);
                             }
@@ -976,7 +976,7 @@ public class LuckyEgg : MonoBehaviour {
                         // The last fallback is the nearest reachable platform. If even that is
                         // null, the old path is kept and PlanB below makes a single random step.
                         if (targetPos == null)
-                            targetPos = FindForwadCloseFloatAIPos(new Dictionary<MazeCell, bool>(), curPos);
+                            targetPos = FindForwardCloseFloatAIPos(new Dictionary<MazeCell, bool>(), curPos);
                         if (targetPos != null) {
                             PlanAStar(targetPos);
                         }
@@ -1036,10 +1036,10 @@ public class LuckyEgg : MonoBehaviour {
     /// neighbour exists, targetPoint is left unchanged.
     /// </summary>
     private void PlanB(ref MazeBlock targetPoint) {
-        int index = 4;
+        int triesLeft = 4;
         int aiArrow = UnityEngine.Random.Range(0, 4);
         MazePos nextPos = game.p2Role.curPoint.Copy();
-        while (index-- > 0) {
+        while (triesLeft-- > 0) {
             UpdateArrowPos(ref nextPos, game.p2Role.curPoint, (MazeArrow) aiArrow);
             MazeCell mCell = game.mazeWay.GetCell(nextPos.m_Row, nextPos.m_Col, true);
             if (mCell != null) {
@@ -1098,13 +1098,11 @@ public class LuckyEgg : MonoBehaviour {
                 // Keeps only the fractional part of the looped animation time, e.g. 3.7 becomes
                 // 0.7, and compares it with the spike's active range.
                 float normalUseTim = animInfo.normalizedTime - Mathf.FloorToInt(animInfo.normalizedTime);
-                bool trigger = normalUseTim > spikeRange.x && normalUseTim < spikeRange.y;
-                if (trigger) {
+                if (normalUseTim > spikeRange.x && normalUseTim < spikeRange.y) {
                     // The bot turns toward a wall and stays locked exactly until the window
                     // closes. With no wall to face, the path is dropped and a random step is taken
                     // instead.
-                    bool result = PlanC(ref targetPoint, true, spikeRange.y - normalUseTim);
-                    if (!result) {
+                    if (!PlanC(ref targetPoint, true, spikeRange.y - normalUseTim)) {
                         cachePath.Clear();
                         PlanB(ref targetPoint);
                     }
