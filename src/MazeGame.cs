@@ -238,9 +238,9 @@ public class MazeGame : MonoBehaviour
     }
 
     /// <summary>
-    /// With im set, the finish panel opens at once instead of after the 1.64 s crown animation.
+    /// With immediately set, the finish panel opens at once instead of after the 1.64 s crown animation.
     /// </summary>
-    public void GameOver(bool im = false)
+    public void GameOver(bool immediately = false)
     {
         status = Status.FINISH;
         ShutDownEvent();
@@ -265,12 +265,12 @@ public class MazeGame : MonoBehaviour
         // Stops pending reborn, vertigo and flash coroutines so they cannot send events once the
         // round is over.
         StopAllCoroutines();
-        StartCoroutine(ShowFinished(im));
+        StartCoroutine(ShowFinished(immediately));
     }
 
-    IEnumerator ShowFinished(bool im)
+    IEnumerator ShowFinished(bool immediately)
     {
-        yield return new MazeWaitForSecond(!isSinglePlayer, im ? 0.0f : 1.64f);
+        yield return new MazeWaitForSecond(!isSinglePlayer, immediately ? 0.0f : 1.64f);
 
         // IDLE with the finish panel open tells Update to keep the crown above the winner's head.
         this.status = Status.IDLE;
@@ -382,7 +382,7 @@ public class MazeGame : MonoBehaviour
             this.pvpManage.SendNetMessage(targetPoint.BuildMazeEvent());
     }
 
-    public void CreateRole(bool isHost, string rolePath, string selfPlay)
+    public void CreateRole(bool isHost, string rolePath, string selfName)
     {
         status = Status.IDLE;
 
@@ -391,14 +391,14 @@ public class MazeGame : MonoBehaviour
 
         // Spawn 0 belongs to the host and spawn 1 to the guest. The trigger handler is attached
         // only to the local role, so only local collisions produce events.
-        this.selfRole = MazeRole.CreateRole(this, rolePath, selfPlay, true, isHost ? mazeWay.reborns[0].Copy() : mazeWay.reborns[1].Copy());
+        this.selfRole = MazeRole.CreateRole(this, rolePath, selfName, true, isHost ? mazeWay.reborns[0].Copy() : mazeWay.reborns[1].Copy());
         this.selfRole.gameObject.AddComponent<MazeRoleTrigger>().onTriggerHappen = this.OnTriggerHappen;
         this.selfRole.onRunToTarget = this.OnRunToTarget;
     }
 
-    public void CreateRole(string selfPlay, string p1RolePath, string p2Play, string p2RolePath)
+    public void CreateRole(string selfName, string p1RolePath, string p2Name, string p2RolePath)
     {
-        CreateRole(NetWorkManager.IsPlayerHost, p1RolePath, selfPlay);
+        CreateRole(NetWorkManager.IsPlayerHost, p1RolePath, selfName);
 
         if (this.p2Role != null)
             this.p2Role.CleanSelf();
@@ -407,11 +407,11 @@ public class MazeGame : MonoBehaviour
         {
             // In the guide the opponent uses a third spawn point, so the maze must provide at
             // least three reborns.
-            this.p2Role = MazeRole.CreateRole(this, p2RolePath, p2Play, false, mazeWay.reborns[2].Copy());
+            this.p2Role = MazeRole.CreateRole(this, p2RolePath, p2Name, false, mazeWay.reborns[2].Copy());
         }
         else
         {
-            this.p2Role = MazeRole.CreateRole(this, p2RolePath, p2Play, false, NetWorkManager.IsPlayerHost ? mazeWay.reborns[1].Copy() : mazeWay.reborns[0].Copy());
+            this.p2Role = MazeRole.CreateRole(this, p2RolePath, p2Name, false, NetWorkManager.IsPlayerHost ? mazeWay.reborns[1].Copy() : mazeWay.reborns[0].Copy());
         }
     }
 
@@ -455,15 +455,14 @@ public class MazeGame : MonoBehaviour
             MazeCell floatCell = this.mazeWay.GetCell(row, col);
             if (floatCell != null)
             {
-                MazeWidget tarFloat = floatCell.TriggerFloat();
-                return tarFloat;
+                return floatCell.TriggerFloat();
             }
             return null;
         }
 
-        MazeCell self = mazeWay.GetCell(row, col);
+        MazeCell tarCell = mazeWay.GetCell(row, col);
 
-        if (self != null && self.TriggerMove(false))
+        if (tarCell != null && tarCell.TriggerMove(false))
             return null;
 
         List<MazePos> poss = new List<MazePos>();
@@ -533,7 +532,7 @@ public class MazeGame : MonoBehaviour
 
         if (trusFlr == null && (tarCell == null || !tarCell.TriggerMove(true)))
         {
-            // ArrowType is the MazeArrow value plus one, as line 509 shows. A blocked turn that
+            // ArrowType is the MazeArrow value plus one, as the cast below shows. A blocked turn that
             // repeats the role's last facing is dropped rather than sent again.
             if (selfRole.cacheArrow == (int)arrowType - 1)
                 return false;
@@ -660,10 +659,10 @@ public class MazeGame : MonoBehaviour
             {
                 // Leaving a fast floor first sends the boost item event and then resets speed to
                 // 1.0. Both are sent so the opponent sees the same sequence.
-                MazeBlock anim = new MazeBlock(new MazePos(pos.m_Row, pos.m_Col), MazeRoleEvent.INVOKE_FASTSPEED, this.timestamp);
-                selfRole.AddEvent(anim);
+                MazeBlock fastSpeedBlock = new MazeBlock(new MazePos(pos.m_Row, pos.m_Col), MazeRoleEvent.INVOKE_FASTSPEED, this.timestamp);
+                selfRole.AddEvent(fastSpeedBlock);
                 if (!isSinglePlayer)
-                    pvpManage.SendNetMessage(anim.BuildMazeEvent());
+                    pvpManage.SendNetMessage(fastSpeedBlock.BuildMazeEvent());
 
                 targetPoint = new MazeBlock(new MazePos(pos.m_Row, pos.m_Col), MazeRoleEvent.SPEEDMODFILY, this.timestamp);
                 targetPoint.extraFloat = 1.0f;
@@ -1001,9 +1000,9 @@ public class MazeGame : MonoBehaviour
                         Vector3 targetPos = mazeWay.target.transform.localPosition;
                         if (selfRole.isWin || (p2Role != null && p2Role.isWin))
                         {
-                            MazeRole ro = mazeWay.target.GetComponentInParent<MazeRole>();
-                            targetPos = ro.bodyGo.transform.localPosition;
-                            targetPos.y = ro.bodyGo.transform.localPosition.y + ro.bodyHeight - 0.42f;
+                            MazeRole winner = mazeWay.target.GetComponentInParent<MazeRole>();
+                            targetPos = winner.bodyGo.transform.localPosition;
+                            targetPos.y = winner.bodyGo.transform.localPosition.y + winner.bodyHeight - 0.42f;
                         }
                         mazeWay.target.transform.localPosition = targetPos;
                     }
