@@ -235,10 +235,10 @@ public class MazeDirector : MonoBehaviour
             var p2Pos = game.p2Role.bodyGo.transform.position;
             var mePos = game.selfRole.bodyGo.transform.position;
             // 敌人与自己太远
-            var disVector2 = mePos - p2Pos;
-            if (disVector2.magnitude > 10)
+            var disVector = mePos - p2Pos;
+            if (disVector.magnitude > 10)
             {
-                p2Pos = Vector3.Lerp(mePos, p2Pos, 10 / disVector2.magnitude);
+                p2Pos = Vector3.Lerp(mePos, p2Pos, 10 / disVector.magnitude);
             }
 
             p2Pos = mianCamera.WorldToViewportPoint(p2Pos);
@@ -259,10 +259,10 @@ public class MazeDirector : MonoBehaviour
                     if (emoji.bkgImg != null)
                     {
                         // 设置背景的背景大小
-                        var imgDer = emoji.bkgImg.GetComponent<RectTransform>();
-                        var v = imgDer.sizeDelta;
+                        var bkgRect = emoji.bkgImg.GetComponent<RectTransform>();
+                        var v = bkgRect.sizeDelta;
                         v.x = 130.0f;
-                        imgDer.sizeDelta = v;
+                        bkgRect.sizeDelta = v;
                     }
                 }
 
@@ -277,10 +277,10 @@ public class MazeDirector : MonoBehaviour
                     if (emoji.bkgImg != null)
                     {
                         // 设置背景的背景大小
-                        var imgDer = emoji.bkgImg.GetComponent<RectTransform>();
-                        var v = imgDer.sizeDelta;
+                        var bkgRect = emoji.bkgImg.GetComponent<RectTransform>();
+                        var v = bkgRect.sizeDelta;
                         v.x = 100.0f;
-                        imgDer.sizeDelta = v;
+                        bkgRect.sizeDelta = v;
                     }
                 }
 
