@@ -335,7 +335,7 @@ public class MazeGame : MonoBehaviour
     /// Only PLAY_EVENT messages are applied, and always to p2Role, so this assumes a second role
     /// exists.
     /// </summary>
-    public void OnReciverMessage(MazeEvent newMsg)
+    public void OnReceiveMessage(MazeEvent newMsg)
     {
         if (newMsg.type == MazeEventType.PLAY_EVENT)
         {

@@ -709,7 +709,7 @@ public class NetWorkManager : MonoBehaviour {
 				m_pMazeGame.ReadyGame ();
 				isGame = true;
 			} 
-			m_pMazeGame.OnReciverMessage (ev);
+			m_pMazeGame.OnReceiveMessage (ev);
 		}else if (ev.type == MazeEventType.CHALLENGEREPLY) {
 			if (s_pLANSGameMgr != null) {
 				s_pLANSGameMgr.OnChallengeReply (ev.extraBool);
@@ -847,7 +847,7 @@ public class NetWorkManager : MonoBehaviour {
 			m_pMazeGame.ReadyGame ();
 			isGame = true;
 		} else if (t.type == MazeEventType.PLAY_EVENT) {
-			m_pMazeGame.OnReciverMessage (t);
+			m_pMazeGame.OnReceiveMessage (t);
 		} 
 	}
 
