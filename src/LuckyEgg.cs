@@ -13,7 +13,7 @@ public class LuckyEgg : MonoBehaviour {
     private Queue<int> cacheEmoji = new Queue<int>();
     private float lockTime = 0;
     private bool inMove = false;
-    private bool focusStop = false;
+    private bool forceStop = false;
     private MazePos cacheFarPos = new MazePos(0, 0);
     private float silentTime = 0;
     private Stack<MazePos> cachePath = new Stack<MazePos>();
@@ -838,17 +838,17 @@ public class LuckyEgg : MonoBehaviour {
     /// TriggerAIFloatIn gives a widget, and returns that widget's position. The shared dictionary
     /// marks visited cells so each is tried once. Returns null when nothing is reachable.
     /// </summary>
-    public MazePos FindForwardCloseFloatAIPos(Dictionary<MazeCell, bool> dic, MazePos myPos) {
+    public MazePos FindForwardCloseFloatAIPos(Dictionary<MazeCell, bool> visited, MazePos myPos) {
         for (int i = 0; i < addPos.Length; i++) {
             MazePos pos = myPos + addPos[i];
             MazeCell mCell = game.mazeWay.GetCell(pos.m_Row, pos.m_Col, true);
-            if (mCell != null && !dic.ContainsKey(mCell)) {
-                dic.Add(mCell, true);
+            if (mCell != null && !visited.ContainsKey(mCell)) {
+                visited.Add(mCell, true);
                 if (mCell.TriggerMove(false)) {
                     MazeWidget result = mCell.TriggerAIFloatIn();
                     MazePos floatPos = null;
                     if (result == null) {
-                        floatPos = FindForwardCloseFloatAIPos(dic, pos);
+                        floatPos = FindForwardCloseFloatAIPos(visited, pos);
                     } else {
                         floatPos = result.m_Pos.Copy();
                     }
@@ -866,7 +866,7 @@ public class LuckyEgg : MonoBehaviour {
     private void GetASolution() {
         // While the role is in the activeAmanda state, dizzy, or force-stopped by the wall check,
         // any planned path is dropped and planning pauses for 0.3 to 1 s.
-        if (!game.p2Role.activeAmanda && !game.p2Role.effect_vertigo.activeSelf && !focusStop) {
+        if (!game.p2Role.activeAmanda && !game.p2Role.effect_vertigo.activeSelf && !forceStop) {
         
             // Plans only when the lock has expired, no step is in progress, and the role has
             // settled on the cell it was heading for.
@@ -1064,20 +1064,20 @@ public class LuckyEgg : MonoBehaviour {
     /// </summary>
     private bool PlanC(ref MazeBlock targetPoint, bool force = false, float useLockTim = 0.2f) {
         MazePos fixCurPos = game.p2Role.curPoint.Copy();
-        List<int> arrowAlign = new List<int>();
+        List<int> blockedArrows = new List<int>();
         for (int i = 0; i < addPos.Length; i++) {
             MazePos pos = addPos[i] + fixCurPos;
             MazeCell mCell = game.mazeWay.GetCell(pos.m_Row, pos.m_Col, true);
             if (mCell == null || !mCell.TriggerMove(false)) {
-                arrowAlign.Add(i);
+                blockedArrows.Add(i);
             }
         }
-        if (arrowAlign.Count > 0) {
-            if (force || UnityEngine.Random.Range(0, 120 - (arrowAlign.Count * arrowAlign.Count)) <= 2) {
+        if (blockedArrows.Count > 0) {
+            if (force || UnityEngine.Random.Range(0, 120 - (blockedArrows.Count * blockedArrows.Count)) <= 2) {
                 // With force, the lock equals the given time. Range(0, 0) returns 0, so forced
                 // turns always face the first blocked direction in addPos order.
                 lockTime = force ? useLockTim : UnityEngine.Random.Range(0.2f, 1.2f);
-                targetPoint.arrow = (MazeArrow) arrowAlign[UnityEngine.Random.Range(0, force ? 0 : arrowAlign.Count)];
+                targetPoint.arrow = (MazeArrow) blockedArrows[UnityEngine.Random.Range(0, force ? 0 : blockedArrows.Count)];
                 return true;
             }
             return false;
@@ -1260,15 +1260,15 @@ public class LuckyEgg : MonoBehaviour {
                 // The bot stops once in its current facing and stays stopped until the path
                 // clears.
                 if ((hit.collider != null || hit2.collider != null) && !cell.TriggerProps() && cell.TriggerActive()) {
-                    if (!focusStop) {
+                    if (!forceStop) {
                         MazeBlock targetPoint = new MazeBlock(game.p2Role.curPoint.Copy(), MazeRoleEvent.MOVE, game.timestamp);
                         targetPoint.arrow = (MazeArrow) game.p2Role.cacheArrow;
                         game.pvpManage.BotMessage(targetPoint.BuildMazeEvent());
                         inMove = false;
-                        focusStop = true;
+                        forceStop = true;
                     }
                 } else {
-                    focusStop = false;
+                    forceStop = false;
                 }
                 GetASolution();
             }
