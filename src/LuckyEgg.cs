@@ -8,12 +8,12 @@ public class LuckyEgg : MonoBehaviour {
     public new string name;
     public string rolePath;
     private MazeGame game;
-    private float emojiCount = 0;
-    private float emptyEmoji = 0;
+    private float emojiCooldown = 0;
+    private float emojiIdleTime = 0;
     private Queue<int> cacheEmoji = new Queue<int>();
     private float lockTime = 0;
     private bool inMove = false;
-    private bool focusStop = false;
+    private bool forceStop = false;
     private MazePos cacheFarPos = new MazePos(0, 0);
     private float silentTime = 0;
     private Stack<MazePos> cachePath = new Stack<MazePos>();
@@ -511,9 +511,9 @@ public class LuckyEgg : MonoBehaviour {
     /// </summary>
     public static void HandsGame(int playTimes) {
         if (instance == null) {
-            GameObject obj = new GameObject();
-            instance = obj.AddComponent<LuckyEgg>();
-            obj.name = "LuckyEgg";
+            GameObject botObject = new GameObject();
+            instance = botObject.AddComponent<LuckyEgg>();
+            botObject.name = "LuckyEgg";
             instance.playTimes = playTimes;
         }
     }
@@ -550,9 +550,9 @@ public class LuckyEgg : MonoBehaviour {
                 // The game is looked up again here because this message arrives once a new maze
                 // scene is ready. PLAY_START is sent before the hooks are attached.
                 game = FindObjectOfType<MazeGame>();
-                MazeEvent status = new MazeEvent();
-                status.type = MazeEventType.PLAY_START;
-                game.pvpManage.BotMessage(status);
+                MazeEvent startEvent = new MazeEvent();
+                startEvent.type = MazeEventType.PLAY_START;
+                game.pvpManage.BotMessage(startEvent);
                 ReadyLuckyEgg();
                 break;
             }
@@ -601,11 +601,11 @@ public class LuckyEgg : MonoBehaviour {
             // Emoji replies only while silentTime is above zero, which covers the running game and
             // a short stretch after it stops.
             if (game != null && game.status != MazeGame.Status.FINISH && silentTime > 0) {
-                // A non-negative emojiCount acts as a cooldown. Each incoming emoji wears it down
+                // A non-negative emojiCooldown holds replies back. Each incoming emoji wears it down
                 // by 1 to 3. Once it is below zero, there is a 1 in 2 chance of replying with a
                 // value 0 to 3.
-                if (emojiCount >= 0) {
-                    emojiCount -= UnityEngine.Random.Range(1.0f, 3f);
+                if (emojiCooldown >= 0) {
+                    emojiCooldown -= UnityEngine.Random.Range(1.0f, 3f);
                 } else if (UnityEngine.Random.Range(0, 2) == 1) {
                     cacheEmoji.Enqueue(UnityEngine.Random.Range(0, 4));
                     StartCoroutine("SendEmoji");
@@ -627,8 +627,8 @@ public class LuckyEgg : MonoBehaviour {
     /// queue sends nothing.
     /// </summary>
     IEnumerator SendEmoji() {
-        emojiCount = UnityEngine.Random.Range(3, 10f);
-        emptyEmoji = 0;
+        emojiCooldown = UnityEngine.Random.Range(3, 10f);
+        emojiIdleTime = 0;
         yield return new WaitForSecondsRealtime(UnityEngine.Random.Range(0.3f, 1.0f));
         if (cacheEmoji.Count > 0) {
             MazeBlock targetPoint = new MazeBlock(game.p2Role.curPoint.Copy(), MazeRoleEvent.EMOJI, game.timestamp);
@@ -751,8 +751,8 @@ public class LuckyEgg : MonoBehaviour {
             
                 // Leaving a fast floor first reports INVOKE_FASTSPEED from the exit cell, then
                 // resets the speed to 1, in that order.
-                MazeBlock dyingMessages = new MazeBlock(new MazePos(curPos.m_Row, curPos.m_Col), MazeRoleEvent.INVOKE_FASTSPEED, game.timestamp);
-                game.pvpManage.BotMessage(dyingMessages.BuildMazeEvent());
+                MazeBlock fastSpeedBlock = new MazeBlock(new MazePos(curPos.m_Row, curPos.m_Col), MazeRoleEvent.INVOKE_FASTSPEED, game.timestamp);
+                game.pvpManage.BotMessage(fastSpeedBlock.BuildMazeEvent());
                 
                 targetPoint = new MazeBlock(new MazePos(curPos.m_Row, curPos.m_Col), MazeRoleEvent.SPEEDMODFILY, game.timestamp);
                 targetPoint.extraFloat = 1;
@@ -838,22 +838,22 @@ public class LuckyEgg : MonoBehaviour {
     /// TriggerAIFloatIn gives a widget, and returns that widget's position. The shared dictionary
     /// marks visited cells so each is tried once. Returns null when nothing is reachable.
     /// </summary>
-    public MazePos FindForwadCloseFloatAIPos(Dictionary<MazeCell, bool> dic, MazePos myPos) {
+    public MazePos FindForwardCloseFloatAIPos(Dictionary<MazeCell, bool> visited, MazePos myPos) {
         for (int i = 0; i < addPos.Length; i++) {
             MazePos pos = myPos + addPos[i];
             MazeCell mCell = game.mazeWay.GetCell(pos.m_Row, pos.m_Col, true);
-            if (mCell != null && !dic.ContainsKey(mCell)) {
-                dic.Add(mCell, true);
+            if (mCell != null && !visited.ContainsKey(mCell)) {
+                visited.Add(mCell, true);
                 if (mCell.TriggerMove(false)) {
                     MazeWidget result = mCell.TriggerAIFloatIn();
-                    MazePos pos2 = null;
+                    MazePos floatPos = null;
                     if (result == null) {
-                        pos2 = FindForwadCloseFloatAIPos(dic, pos);
+                        floatPos = FindForwardCloseFloatAIPos(visited, pos);
                     } else {
-                        pos2 = result.m_Pos.Copy();
+                        floatPos = result.m_Pos.Copy();
                     }
-                    if (pos2 != null) {
-                        return pos2;
+                    if (floatPos != null) {
+                        return floatPos;
                     }
                 }
             }
@@ -866,7 +866,7 @@ public class LuckyEgg : MonoBehaviour {
     private void GetASolution() {
         // While the role is in the activeAmanda state, dizzy, or force-stopped by the wall check,
         // any planned path is dropped and planning pauses for 0.3 to 1 s.
-        if (!game.p2Role.activeAmanda && !game.p2Role.effect_vertigo.activeSelf && !focusStop) {
+        if (!game.p2Role.activeAmanda && !game.p2Role.effect_vertigo.activeSelf && !forceStop) {
         
             // Plans only when the lock has expired, no step is in progress, and the role has
             // settled on the cell it was heading for.
@@ -876,10 +876,10 @@ public class LuckyEgg : MonoBehaviour {
             Vector3 localPos = game.p2Role.transform.localPosition;
             // Cells are 0.36 units apart, so cell (row 2, col 3) sits at local x 1.08, z 0.72. Off
             // a platform, the bot must sit exactly on that spot before a new step is chosen.
-            float upRow = game.p2Role.curPoint.m_Row * 0.36f;
-            float upCol = game.p2Role.curPoint.m_Col * 0.36f;
+            float rowZ = game.p2Role.curPoint.m_Row * MazeGame.SIZE;
+            float colX = game.p2Role.curPoint.m_Col * MazeGame.SIZE;
             if (game.p2Role.trusteeshipTarget == null) {
-                if (upCol != localPos.x || upRow != localPos.z) {
+                if (colX != localPos.x || rowZ != localPos.z) {
                     return;
                 }
             }
@@ -931,20 +931,20 @@ public class LuckyEgg : MonoBehaviour {
                     game.pvpManage.BotMessage(targetPoint.BuildMazeEvent());
                 } else {
                     if (cachePath.Count <= 1) {
-                        MazePos boss = game.selfRole.curPoint;
+                        MazePos playerPos = game.selfRole.curPoint;
                         // playTimes 0 skips these branches. When the player leads by 6 or more
                         // rows, the bot heads for the next respawn point 2 times in 3, and
                         // otherwise splits evenly between the player's cell and a random nearby
                         // cell.
-                        if (playTimes != 0 && boss.m_Row - curPos.m_Row >= 6) {
+                        if (playTimes != 0 && playerPos.m_Row - curPos.m_Row >= 6) {
                             if (UnityEngine.Random.Range(0, 3) <= 1)
                                 targetPos = game.mazeWay.FindNextReborn(curPos);
                             else if (UnityEngine.Random.Range(0, 2) == 1) {
-                                targetPos = boss;
+                                targetPos = playerPos;
                             } else {
                                 targetPos = RandomClosePos(curPos);
                             }
-                        } else if (playTimes != 0 && boss.m_Row - curPos.m_Row <= -8) {
+                        } else if (playTimes != 0 && playerPos.m_Row - curPos.m_Row <= -8) {
                             if (UnityEngine.Random.Range(0, 2) == 1)
                                 targetPos = game.mazeWay.Find12UnitCloseProps(curPos);
                             if (targetPos == null && UnityEngine.Random.Range(0, 3) <= 1)
@@ -957,7 +957,7 @@ public class LuckyEgg : MonoBehaviour {
                             // in 3, and each choice may leave targetPos null.
                             if (playTimes == 0 && UnityEngine.Random.Range(0, 3) <= 1) {
                                 if (targetPos == null && UnityEngine.Random.Range(0, 2) == 1)
-                                    targetPos = boss;
+                                    targetPos = playerPos;
                                 else if (targetPos == null && UnityEngine.Random.Range(0, 2) == 1) {
                                     targetPos = RandomClosePos(curPos);
                                 }
@@ -968,7 +968,7 @@ public class LuckyEgg : MonoBehaviour {
                             // Any branch that is still null gets another even chance at the
                             // player, then at a random nearby cell.
                             if (targetPos == null && UnityEngine.Random.Range(0, 2) == 1) {
-                                targetPos = boss;
+                                targetPos = playerPos;
                             } else if (targetPos == null && UnityEngine.Random.Range(0, 2) == 1) {
                                 targetPos = RandomClosePos(curPos);
                             }
@@ -976,7 +976,7 @@ public class LuckyEgg : MonoBehaviour {
                         // The last fallback is the nearest reachable platform. If even that is
                         // null, the old path is kept and PlanB below makes a single random step.
                         if (targetPos == null)
-                            targetPos = FindForwadCloseFloatAIPos(new Dictionary<MazeCell, bool>(), curPos);
+                            targetPos = FindForwardCloseFloatAIPos(new Dictionary<MazeCell, bool>(), curPos);
                         if (targetPos != null) {
                             PlanAStar(targetPos);
                         }
@@ -1036,10 +1036,10 @@ public class LuckyEgg : MonoBehaviour {
     /// neighbour exists, targetPoint is left unchanged.
     /// </summary>
     private void PlanB(ref MazeBlock targetPoint) {
-        int index = 4;
+        int triesLeft = 4;
         int aiArrow = UnityEngine.Random.Range(0, 4);
         MazePos nextPos = game.p2Role.curPoint.Copy();
-        while (index-- > 0) {
+        while (triesLeft-- > 0) {
             UpdateArrowPos(ref nextPos, game.p2Role.curPoint, (MazeArrow) aiArrow);
             MazeCell mCell = game.mazeWay.GetCell(nextPos.m_Row, nextPos.m_Col, true);
             if (mCell != null) {
@@ -1064,20 +1064,20 @@ public class LuckyEgg : MonoBehaviour {
     /// </summary>
     private bool PlanC(ref MazeBlock targetPoint, bool force = false, float useLockTim = 0.2f) {
         MazePos fixCurPos = game.p2Role.curPoint.Copy();
-        List<int> arrowAlign = new List<int>();
+        List<int> blockedArrows = new List<int>();
         for (int i = 0; i < addPos.Length; i++) {
             MazePos pos = addPos[i] + fixCurPos;
             MazeCell mCell = game.mazeWay.GetCell(pos.m_Row, pos.m_Col, true);
             if (mCell == null || !mCell.TriggerMove(false)) {
-                arrowAlign.Add(i);
+                blockedArrows.Add(i);
             }
         }
-        if (arrowAlign.Count > 0) {
-            if (force || UnityEngine.Random.Range(0, 120 - (arrowAlign.Count * arrowAlign.Count)) <= 2) {
+        if (blockedArrows.Count > 0) {
+            if (force || UnityEngine.Random.Range(0, 120 - (blockedArrows.Count * blockedArrows.Count)) <= 2) {
                 // With force, the lock equals the given time. Range(0, 0) returns 0, so forced
                 // turns always face the first blocked direction in addPos order.
                 lockTime = force ? useLockTim : UnityEngine.Random.Range(0.2f, 1.2f);
-                targetPoint.arrow = (MazeArrow) arrowAlign[UnityEngine.Random.Range(0, force ? 0 : arrowAlign.Count)];
+                targetPoint.arrow = (MazeArrow) blockedArrows[UnityEngine.Random.Range(0, force ? 0 : blockedArrows.Count)];
                 return true;
             }
             return false;
@@ -1098,13 +1098,11 @@ public class LuckyEgg : MonoBehaviour {
                 // Keeps only the fractional part of the looped animation time, e.g. 3.7 becomes
                 // 0.7, and compares it with the spike's active range.
                 float normalUseTim = animInfo.normalizedTime - Mathf.FloorToInt(animInfo.normalizedTime);
-                bool trigger = normalUseTim > spikeRange.x && normalUseTim < spikeRange.y;
-                if (trigger) {
+                if (normalUseTim > spikeRange.x && normalUseTim < spikeRange.y) {
                     // The bot turns toward a wall and stays locked exactly until the window
                     // closes. With no wall to face, the path is dropped and a random step is taken
                     // instead.
-                    bool result = PlanC(ref targetPoint, true, spikeRange.y - normalUseTim);
-                    if (!result) {
+                    if (!PlanC(ref targetPoint, true, spikeRange.y - normalUseTim)) {
                         cachePath.Clear();
                         PlanB(ref targetPoint);
                     }
@@ -1219,14 +1217,14 @@ public class LuckyEgg : MonoBehaviour {
             // and emoji replies end when it reaches zero.
             silentTime = UnityEngine.Random.Range(5f, 10);
             if (!game.readyPanel.gameObject.activeSelf) {
-                if (emojiCount > 0) {
-                    emojiCount -= Time.unscaledDeltaTime;
+                if (emojiCooldown > 0) {
+                    emojiCooldown -= Time.unscaledDeltaTime;
                 }
-                emptyEmoji += Time.unscaledDeltaTime;
+                emojiIdleTime += Time.unscaledDeltaTime;
                 // After 10 s with no emoji, or on a 1 in 666 chance, roll to send one. At 10 s
                 // idle the chance is 1 in 290 per frame, and it rises as idle time grows.
-                if (emptyEmoji >= 10f || UnityEngine.Random.Range(0, 666) == 1) {
-                    if (UnityEngine.Random.Range(0, 300 - (int)emptyEmoji) == 1) {
+                if (emojiIdleTime >= 10f || UnityEngine.Random.Range(0, 666) == 1) {
+                    if (UnityEngine.Random.Range(0, 300 - (int)emojiIdleTime) == 1) {
                         cacheEmoji.Enqueue(UnityEngine.Random.Range(0, 4));
                         StartCoroutine("SendEmoji");
                     }
@@ -1235,43 +1233,42 @@ public class LuckyEgg : MonoBehaviour {
                 float offsetVal = 0.06f;
                 int lookCol = game.p2Role.cachePoint.m_Col;
                 int lookRow = game.p2Role.cachePoint.m_Row;
-                float up = 0.36f;
                 // Two parallel rays, offset by ±0.06 on x and z at height 0.28, run from the
                 // current cell toward the target cell for 0.432 units, just over one cell. They
                 // catch a blocking object on the environment layer even when it hits only one
                 // side.
-                Vector3 from = new Vector3(game.p2Role.curPoint.m_Col * up - offsetVal, 0.28f, game.p2Role.curPoint.m_Row * up - offsetVal);
-                Vector3 to = new Vector3(lookCol * up - offsetVal, 0.28f, lookRow * up - offsetVal);
-                Vector3 from2 = new Vector3(game.p2Role.curPoint.m_Col * up + offsetVal, 0.28f, game.p2Role.curPoint.m_Row * up + offsetVal);
-                Vector3 to2 = new Vector3(lookCol * up + offsetVal, 0.28f, lookRow * up + offsetVal);
+                Vector3 from = new Vector3(game.p2Role.curPoint.m_Col * MazeGame.SIZE - offsetVal, 0.28f, game.p2Role.curPoint.m_Row * MazeGame.SIZE - offsetVal);
+                Vector3 to = new Vector3(lookCol * MazeGame.SIZE - offsetVal, 0.28f, lookRow * MazeGame.SIZE - offsetVal);
+                Vector3 from2 = new Vector3(game.p2Role.curPoint.m_Col * MazeGame.SIZE + offsetVal, 0.28f, game.p2Role.curPoint.m_Row * MazeGame.SIZE + offsetVal);
+                Vector3 to2 = new Vector3(lookCol * MazeGame.SIZE + offsetVal, 0.28f, lookRow * MazeGame.SIZE + offsetVal);
                 RaycastHit hit;
                 RaycastHit hit2;
-                Physics.Raycast(from, (to - from).normalized, out hit, up * 1.2f, 1 << LayerMask.NameToLayer("environment"));
-                Physics.Raycast(from2, (to2 - from2).normalized, out hit2, up * 1.2f, 1 << LayerMask.NameToLayer("environment"));
-                MazeWidget bmw = null;
+                Physics.Raycast(from, (to - from).normalized, out hit, MazeGame.SIZE * 1.2f, 1 << LayerMask.NameToLayer("environment"));
+                Physics.Raycast(from2, (to2 - from2).normalized, out hit2, MazeGame.SIZE * 1.2f, 1 << LayerMask.NameToLayer("environment"));
+                MazeWidget hitWidget = null;
                 if (hit.collider != null) {
-                    bmw = hit.collider.gameObject.GetComponentInParent<MazeWidget>();
+                    hitWidget = hit.collider.gameObject.GetComponentInParent<MazeWidget>();
                 } else if (hit2.collider != null) {
-                    bmw = hit2.collider.gameObject.GetComponentInParent<MazeWidget>();
+                    hitWidget = hit2.collider.gameObject.GetComponentInParent<MazeWidget>();
                 }
                 MazeCell cell = null;
-                if (bmw != null) {
-                    cell = game.mazeWay.GetCell(bmw.m_Pos.m_Row, bmw.m_Pos.m_Col, true);
+                if (hitWidget != null) {
+                    cell = game.mazeWay.GetCell(hitWidget.m_Pos.m_Row, hitWidget.m_Pos.m_Col, true);
                 }
                 
                 // A hit on a widget that is active and is not a prop means the way ahead closed.
                 // The bot stops once in its current facing and stays stopped until the path
                 // clears.
                 if ((hit.collider != null || hit2.collider != null) && !cell.TriggerProps() && cell.TriggerActive()) {
-                    if (!focusStop) {
+                    if (!forceStop) {
                         MazeBlock targetPoint = new MazeBlock(game.p2Role.curPoint.Copy(), MazeRoleEvent.MOVE, game.timestamp);
                         targetPoint.arrow = (MazeArrow) game.p2Role.cacheArrow;
                         game.pvpManage.BotMessage(targetPoint.BuildMazeEvent());
                         inMove = false;
-                        focusStop = true;
+                        forceStop = true;
                     }
                 } else {
-                    focusStop = false;
+                    forceStop = false;
                 }
                 GetASolution();
             }
