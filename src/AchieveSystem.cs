@@ -54,7 +54,7 @@ public sealed class AchieveSystem
 		// type.
 		if (!user.achieves.Contains(type) && Storage.ReadConfig(configKey, "false") == "true")
 		{
-			TipPanel.ShowTip(parent, GameRes.ARCHIEVE_HEAD + type, Localization.getLocalString("ach" + type + "Title", string.Empty), reward);
+			TipPanel.ShowTip(parent, GameRes.ACHIEVE_HEAD + type, Localization.getLocalString("ach" + type + "Title", string.Empty), reward);
 			user.AddAchieve(type);
 			user.gold 		+= reward;
 			return true;

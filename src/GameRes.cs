@@ -21,7 +21,7 @@ public class GameRes
 	public const string WALL_GRILLE1	= "grilleWall1";	
 	public const string WALL_FOUNTAIN	= "fountainWall";
 	public const string WALL_DOOR		= "doorWall";
-	public const string TAGER			= "target";
+	public const string TARGET			= "target";
 	
 	public const string FLR_SPIKEWEED	= "spikeweedFloor";
 	public const string WALL_EJECTOR	= "ejectorWall";
@@ -119,7 +119,7 @@ public class GameRes
 	public const string UI_SFX_COUNT	= "event:/UI/countdown 倒计时";
 	public const string UI_SFX_GETCROWN	= "event:/UI/获取皇冠";
 	
-	public const string UI_SFX_MATHCHING= "event:/UI/VS_角色翻滚";
+	public const string UI_SFX_MATCHING= "event:/UI/VS_角色翻滚";
 	public const string UI_SFX_BUSINESS	= "event:/UI/menu ui_business";
 	public const string UI_SFX_GETCOIN	= "event:/UI/获取金币";
 	public const string UI_SFX_SAVECOIN	= "event:/UI/savecoin 金币收集";
@@ -159,7 +159,7 @@ public class GameRes
 	public const string UI_SFX_PHARAOH_SMILE	= "event:/anubis/smile";
 	public const string UI_SFX_PHARAOH_EMBARRASSED	= "event:/anubis/awkward";
 	
-	public const string ARCHIEVE_HEAD	= "achievement/";
+	public const string ACHIEVE_HEAD	= "achievement/";
 
 	/// <summary>
 	/// Theme ids index themeBkgColor, so the colour order must follow these values.
@@ -261,7 +261,7 @@ public class GameRes
 	/// Twelve entries, one per achievement constant; these differ from the rewards passed in
 	/// AchieveSystem.
 	/// </summary>
-	public static int[] archieveReward 	= {
+	public static int[] achieveReward 	= {
 											30,
 											30,
 											30,
