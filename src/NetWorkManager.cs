@@ -841,13 +841,13 @@ public class NetWorkManager : MonoBehaviour {
 	/// <summary>
 	/// Bots the message.
 	/// </summary>
-	/// <param name="t">T.</param>
-	public void BotMessage(MazeEvent t){
-		if (t.type == MazeEventType.PLAY_START) {
+	/// <param name="ev">The bot's event.</param>
+	public void BotMessage(MazeEvent ev){
+		if (ev.type == MazeEventType.PLAY_START) {
 			m_pMazeGame.ReadyGame ();
 			isGame = true;
-		} else if (t.type == MazeEventType.PLAY_EVENT) {
-			m_pMazeGame.OnReceiveMessage (t);
+		} else if (ev.type == MazeEventType.PLAY_EVENT) {
+			m_pMazeGame.OnReceiveMessage (ev);
 		} 
 	}
 
