@@ -1093,7 +1093,7 @@ namespace PVPProtobuf
         /// Tag 2 is not used in this message. Tags are the wire identity of each field, so
         /// renumbering or reusing a tag breaks decoding against the other side.
         /// </summary>
-        [DefaultValue((float) 0f), ProtoMember(3, IsRequired=false, Name="leave_player_id", DataFormat=DataFormat.TwosComplement)]
+        [DefaultValue(0f), ProtoMember(3, IsRequired=false, Name="leave_player_id", DataFormat=DataFormat.TwosComplement)]
         internal ulong leave_player_id
         {
             get
